@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class KOHRadius : MonoBehaviour
+{
+    public float radius;
+
+    public GameObject tower;
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Boomlagoon.JSON;
+
+/// <summary>
+/// Plain text mail with no rewards.
+/// </summary>
+public class MailSystem : MailTemplate
+{
+    [SerializeField]
+    private UILabel title;
+    [SerializeField]
+    private UILabel content;
+
+    public override void Set(Mail data)
+    {
+        base.Set(data);
+        JSONObject obj = JSONObject.Parse(data.data);
+        // ToString on the JSON value is used here, not Str as in MailReward.
+        title.text = obj["title"].ToString();
+        content.text = obj["content"].ToString();
+    }
+}

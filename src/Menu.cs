@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members and carries no behavior.
+/// </summary>
+public class Menu {
+}

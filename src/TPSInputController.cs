@@ -1,0 +1,42 @@
+using System;
+using BrariVex;
+using UnityEngine;
+
+public class TPSInputController : InputController
+{
+	private bool m_bUsePCInput = true;
+
+	public TPSInputController()
+	{
+    }
+
+    public override void Update(float deltaTime)
+    {
+        // Old values are read before the enable flags clear them, so disabling input counts as a
+        // change and is sent.
+        Vector3 oldMoveDir = m_MoveDirection;
+        bool oldFire = IsFire;
+
+        if (!EnableMoveInput)
+        {
+            m_MoveDirection = Vector3.zero;
+        }
+
+        if (!EnableShootingInput)
+        {
+            IsFire = false;
+        }
+
+        // Single-player mode never sends input syncs.
+        if (GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.Table.SimpleDungeonTable.enPlayMode.Single)
+        {
+            // A sync is sent only when fire toggles or horizontal movement starts or stops.
+            // Turning while moving and changes in Y are not sent.
+            if (oldFire != IsFire || (new Vector2(oldMoveDir.x, oldMoveDir.z) == Vector2.zero && new Vector2(m_MoveDirection.x, m_MoveDirection.z) != Vector2.zero) || (new Vector2(oldMoveDir.x, oldMoveDir.z) != Vector2.zero && new Vector2(m_MoveDirection.x, m_MoveDirection.z) == Vector2.zero))//输入变化
+            {
+                if (null != GameSetup.Instance)
+                    GameSetup.Instance.ReqSyncPlayerInputSignal(m_MoveDirection, IsFire);
+            }
+        }
+    }
+}

@@ -1,0 +1,127 @@
+using UnityEngine;
+using BrariVex;
+using BrariVex.DataConfig;
+
+/// <summary>
+/// Same blast flow as the 052 missile, but using the Missile explosion config. m_Damage and
+/// m_AttackRadius are not read here.
+/// </summary>
+public class WeaponBulletMissileScript : WeaponBulletScript
+{
+    public GameObject m_ExplosionParticleObj;
+    private float m_Damage;
+    private bool m_bExploded = false;
+    private float m_AttackRadius = 5f;
+
+    protected void Explode()
+    {
+        if (m_bExploded)
+        {
+            return;
+        }
+        
+        Player player = m_Weapon.GetWeaponOwner().GetOwnerPlayer();
+        if (null != player && GameApp.GetInstance().GetGameScene().IsMaster(player))   // 主机结算
+        {
+            int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
+            ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Missile);
+            Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
+            for (int i = 0; i < colliders.Length; i++)
+            {
+                if (PhysicsLayer.CollisionWithPlayer(colliders[i].gameObject))    // 玩家
+                {
+                    GameObject recipient = colliders[i].transform.gameObject;
+                    if (recipient == player.PlayerObject)
+                    {
+                        continue;
+                    }
+                    if (GameApp.GetInstance().GetGameScene().IsMaster(player))  // 主机结算
+                    {
+                        float damage = CalcDamage(recipient.transform.position);
+
+                        if (damage > 0)
+                        {
+                            // Overwrites the shared hit info, so later targets scale from an
+                            // already reduced base.
+                            m_WeaponHitInfo.damage = damage;
+                            m_WeaponHitInfo.hitBackType = WeaponHitInfo.enHitBackType.HitBack_Explode;
+                            m_WeaponHitInfo.hitDir = new Vector3(recipient.transform.position.x - transform.position.x, 0, recipient.transform.position.z - transform.position.z);
+                            Player recipientPlayer = PlayerManager.Instance.GetRecipientByObj(recipient, false);
+                            if (null != recipientPlayer && recipientPlayer.m_iNGroupID != player.m_iNGroupID) // 暂时不处理队友、自己受伤
+                            {
+                                recipientPlayer.NPlayerOnHitted(m_WeaponHitInfo);
+                                PlayerHitProperty hitProperty = recipientPlayer.OnHit(m_WeaponHitInfo, -1);
+                                if (null != hitProperty)
+                                {
+                                    GameApp.GetInstance().GetGameScene().HandleHitResult(hitProperty, recipientPlayer.GetTransform().position + new Vector3(0f, 2.1f, 0f));
+                                }
+                            }
+                        }
+                    }
+                }
+                else if (PhysicsLayer.CollisionWithItems(colliders[i].gameObject))  // Item
+                {
+                    // 这里会是出生点，目前不对出生点做伤害处理
+                    GameObject item = colliders[i].transform.gameObject;
+
+                    float damage = CalcDamage(item.transform.position);
+                    if (damage > 0)
+                    {
+                        m_WeaponHitInfo.headShot = false;
+                        m_WeaponHitInfo.damage = damage;
+                        m_WeaponHitInfo.hitBackType = WeaponHitInfo.enHitBackType.HitBack_Explode;
+                        m_WeaponHitInfo.hitDir = new Vector3(item.transform.position.x - transform.position.x, 0, item.transform.position.z - transform.position.z);
+                        ItemScript itemScript = colliders[i].transform.gameObject.GetComponent<ItemScript>();
+                        if (null != itemScript)
+                        {
+                            itemScript.OnHit(m_WeaponHitInfo, player);
+                        }
+                    }
+                }
+            }
+        }
+        // Set after damage, so re-entering during OnHit would apply it again.
+        m_bExploded = true;
+        ShowExplodeEffect();
+        Destroy(this.gameObject);
+    }
+    protected void ShowExplodeEffect()
+    {
+        GameObject particle = Instantiate(m_ExplosionParticleObj, transform.position, transform.rotation) as GameObject;
+        if (BrariVex.Utils.SoundOn)
+        {
+            TAudioController audiocontroller = particle.AddComponent<TAudioController>();
+            audiocontroller.useAuidoEvent = true;
+            audiocontroller.PlayAudio("Weap_explo");
+        }
+        float duration = 1.0f;
+        ParticleSystem ps = particle.GetComponent<ParticleSystem>();
+        if (null != ps)
+        {
+            ps.playOnAwake = false;
+            ps.loop = false;
+            ps.Clear(true);
+            ps.enableEmission = true;
+            ps.Play(true);
+        }
+        Destroy(particle, duration);
+    }
+    protected void OnTriggerEnter(Collider collider)
+    {
+        Explode();
+    }
+
+    private float CalcDamage(Vector3 pos)
+    {
+        float damage = 0;
+        ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Missile);
+        float distance = Vector3.Distance(transform.position, pos);
+        if (distance < explisionConfigData.m_MaxAttackRange)
+        {
+            // Example: range 5, min 0.3, distance 1 gives 1 − 0.2 × 0.7 = 0.86.
+            float ratio = 1 - distance / explisionConfigData.m_MaxAttackRange * (1 - explisionConfigData.m_MaxRangeDamageMinPercent);
+            damage = m_WeaponHitInfo.damage * ratio;
+        }
+        return damage;
+    } 
+}

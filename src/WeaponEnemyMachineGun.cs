@@ -1,0 +1,9 @@
+using UnityEngine;
+using BrariVex;
+
+/// <summary>
+/// Uses the base shoot-weapon behaviour unchanged.
+/// </summary>
+public class WeaponEnemyMachineGun : WeaponEnemyShootWeapon
+{
+}
