@@ -112,7 +112,7 @@ public class Bomb : MonoBehaviour {
 			this.nameText.TargetTransform = this.gameObject.transform;
 		}
 		
-		this.nameText.SetName(name, color);
+		this.nameText.SetName(name, color, -1);
 	}
 	
 	public void HideName() {

@@ -109,7 +109,7 @@ public class BombStatePickup : BombState {
 		if (collider.gameObject.layer == LayerMask.NameToLayer("Stronghold")) {
 			Stronghold sh = collider.GetComponent<Stronghold>();
 			//如果不是自家的领地
-			if (bomb.Owner.m_iNGroupID != sh.groupId) {
+			if (bomb.Owner.m_iNGroupID != sh.groupId && GameApp.GetInstance().GetGameScene().IsMaster(bomb.Owner)) {
 				bomb.Explode();
 			}
 		}

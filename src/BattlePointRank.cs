@@ -112,7 +112,7 @@ public class BattlePointRank : MonoBehaviour, IDataSetter<BattlePointRankData>
         // A non-numeric avatar id leaves the avatar sprite unchanged.
         if (int.TryParse(data.avatar, out avatarIndex))
         {
-            avatar.spriteName = BrariVex.ConfigManager.Instance().GetDataConfig().GetAvatarInfo((BrariVex.Avatar.AvatarType)avatarIndex).m_IconName;
+            avatar.spriteName = BrariVex.ConfigManager.Instance().GetDataConfig().GetAvatarInfo((BrariVex.Avatar.AvatarType)avatarIndex, 0).m_IconName;
         }
 
         bpLevel.spriteName = BattlePoint.GetCurrentLevelByBP(data.bp).icon;

@@ -1,5 +1,5 @@
 using BrariVex;
-using PlayerUIShow;
+using static PlayerUIShow;
 using UnityEngine;
 
 public class BrariVexTools

@@ -61,7 +61,7 @@ public class CommonModule_CommonAnimation : TUIIgnoreTimeScale
 		float moveSpeed = distance / time;
 		float delta = 0f;
 		float current;
-		if (arrangement == CommonModule_TUIMisc.Arrangement.HORIZONTAL)
+		if (arrangement == CommonModule_TUIMisc.Arrangement.Horizontal)
 		{
 			current = go.transform.localPosition.x;
 		}
@@ -106,7 +106,7 @@ public class CommonModule_CommonAnimation : TUIIgnoreTimeScale
 		float moveSpeed = distance / time;
 		float delta = 0f;
 		float current;
-		if (arrangement == CommonModule_TUIMisc.Arrangement.HORIZONTAL)
+		if (arrangement == CommonModule_TUIMisc.Arrangement.Horizontal)
 		{
 			current = go.transform.position.x;
 		}
@@ -148,7 +148,7 @@ public class CommonModule_CommonAnimation : TUIIgnoreTimeScale
 		float moveSpeed = 2f * distance / time;
 		float delta = 0f;
 		float current;
-		if (arrangement == CommonModule_TUIMisc.Arrangement.HORIZONTAL)
+		if (arrangement == CommonModule_TUIMisc.Arrangement.Horizontal)
 		{
 			current = go.transform.position.x;
 		}
@@ -176,7 +176,7 @@ public class CommonModule_CommonAnimation : TUIIgnoreTimeScale
 		// The start point is read again from the snapped position, so the return leg ends exactly
 		// where the outward leg began.
 		delta = 0f;
-		if (arrangement == CommonModule_TUIMisc.Arrangement.HORIZONTAL)
+		if (arrangement == CommonModule_TUIMisc.Arrangement.Horizontal)
 		{
 			current = go.transform.position.x;
 		}

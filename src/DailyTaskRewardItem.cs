@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrariVex;
-using DailyTask;
+using static DailyTask;
 
 public class DailyTaskRewardItem : MonoBehaviour {
 	

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 using BrariVex;
-using DailyTask;
+using static DailyTask;
 using System.Collections.Generic;
 
 public class DailyTaskUI : MonoBehaviour 
@@ -60,7 +60,7 @@ public class DailyTaskUI : MonoBehaviour
 	public UIImageButton m_ExchCrystal;
 	
 	public Hola_CommonPopPanelTip_NGUI m_PopPanel;
-	public WeaponUpdatePopPanel m_GetWeaponPanel;
+	public UpgradePopPanel m_GetWeaponPanel;
 	/// <summary>
 	/// -1 stands for the weapon-exchange entry, 0 and above index the task list.
 	/// </summary>
@@ -318,7 +318,7 @@ public class DailyTaskUI : MonoBehaviour
 					can_start = false;
 				}
 			}
-			else if( m_dailyTaskDataList[index].m_DailyTaskInfo.profession != Profession.ProfessionType.NONE )
+			else if( m_dailyTaskDataList[index].m_DailyTaskInfo.profession != Profession.ProfessionType.None )
 			{
 				Profession.ProfessionInfo profession_info = ConfigManager.Instance().GetDataConfig().GetProfessionInfo( m_dailyTaskDataList[index].m_DailyTaskInfo.profession );
 				CommonModule_TUIMisc.ShowGameObjectRecursively( m_SecondLimitGO, true );
@@ -352,7 +352,7 @@ public class DailyTaskUI : MonoBehaviour
 			
 			DailyTaskInfo.enStageRewardType reward_type = m_dailyTaskDataList[index].m_DailyTaskInfo.m_Stage1RewardType;
 			
-			if( reward_type == DailyTaskInfo.enStageRewardType.StageRewardType_None )
+			if( reward_type == DailyTaskInfo.enStageRewardType.StageRewardType_Null )
 			{
 				reward_item_1_.gameObject.SetActive( false );
 			}
@@ -364,7 +364,7 @@ public class DailyTaskUI : MonoBehaviour
 			
 			reward_type = m_dailyTaskDataList[index].m_DailyTaskInfo.m_Stage2RewardType;
 			
-			if( reward_type == DailyTaskInfo.enStageRewardType.StageRewardType_None )
+			if( reward_type == DailyTaskInfo.enStageRewardType.StageRewardType_Null )
 			{
 				reward_item_2_.gameObject.SetActive( false );
 			}

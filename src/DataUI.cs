@@ -506,7 +506,7 @@ public class ItemDataUI : MonoBehaviour, IDataUI
         ItemDataInfo.description = headColor + tempInfo.m_Introduction;
         // Set bonus text appears only for items with a partner; the count is this item being
         // equipped plus the partner being equipped in the slot, from 0 to 2.
-        if (tempInfo.m_PartnerType != Props.enPropsType.Prop_ALL)
+        if (tempInfo.m_PartnerType != Props.enPropsType.None)
         {
             ItemDataInfo.description += "\n" + col_actived + "Have equipped: ";
             bool isOwned2 = (this.ItemData.currentState == Hola_UIDataCenter.CommonState.STATE_EQUIP);

@@ -8,15 +8,16 @@ public class GameClient : MonoBehaviour
 {
 	////服务端地址
 	public const string m_PlatformServerName = "_PlatformServer";
-	public string m_PlatformServer = "http://203.0.113.10:80/gameapi/Infinity2.do";
+	public static string PlatformServerUrl = "http://203.0.113.10:80/gameapi/Infinity2.do";  // a host may point it elsewhere before the first GameClient; the servers below start there too
+	public string m_PlatformServer = PlatformServerUrl;
 	public const string m_GameServerName = "_GameServer";
-	public string m_GameServer = "http://203.0.113.10:80/gameapi/Infinity2.do";
+	public string m_GameServer = PlatformServerUrl;
 	public const string gameServerNotKeepAlive = "GameServerNotKeepAlive";
 
 	public const string chatServerName = "ChatServer";
-	public string chatServerAddress = "http://203.0.113.10:80/gameapi/Infinity2.do";
+	public string chatServerAddress = PlatformServerUrl;
 	public const string bpRankServerName = "BPRankServer";
-	public string bpRankServerAddress = "http://203.0.113.10:80/gameapi/Infinity2.do";
+	public string bpRankServerAddress = PlatformServerUrl;
 
 	//游戏大数据服务器地址
 	public string m_GameCollectionServer = "http://audit.gameserver.example:8081/gameapi/turboPlatform2.do";
@@ -696,7 +697,7 @@ public class GameClient : MonoBehaviour
 				{
 					if (returnJSON.ContainsKey("normal"))
 					{
-						server_crack_state_ = ((int.Parse(returnJSON.GetString("normal")) < 0 ) ? BrariVex.ClientCrackState.Server_Crack_User : BrariVex.ClientCrackState.Server_Normal_User);
+						server_crack_state_ = ((int.Parse(returnJSON.GetString("normal")) < 0 ) ? BrariVex.ClientCrackState.Cracked : BrariVex.ClientCrackState.Normal);
 					}
 				
 					if (returnJSON.ContainsKey("dayrank"))
@@ -822,7 +823,7 @@ public class GameClient : MonoBehaviour
 		bool bClearLastRank=false, bool bClearDailyKillRank=false, bool bClearWeekKillRank=false, bool bClearTrainRank=false)
 	{
 		bool is_cracked = GameApp.GetInstance().GetGameData().IsLocalCrackedUser();
-		int status = (is_cracked)?(int)BrariVex.ClientCrackState.Local_Crack_User:(int)BrariVex.ClientCrackState.Local_Normal_User;
+		int status = (is_cracked)?(int)BrariVex.ClientCrackState.Cracked:(int)BrariVex.ClientCrackState.Normal;
 		
 		System.Collections.Hashtable jsBasicHashtable = new System.Collections.Hashtable();
 		jsBasicHashtable["status"]   = status;
@@ -2604,7 +2605,7 @@ public class GameClient : MonoBehaviour
 									guild.ID = guildUUID;
 									guild.Level = (int)jsonObj.GetNumber("guild_level");
 									guild.m_openType = jsonObj.ContainsKey("guild_open_type") ?
-										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 									guild.m_MasterName = jsonObj.ContainsKey("guild_master_name") ? 
 										jsonObj.GetString("guild_master_name") : string.Empty;
 									guild.m_iGuildIconIndex = jsonObj.ContainsKey("guild_icon_index") ? 
@@ -2707,7 +2708,7 @@ public class GameClient : MonoBehaviour
 								guild.ID = strGuildUUID;
 								guild.Level = (int)returnJSON.GetNumber("guild_level");
 								guild.m_openType = returnJSON.ContainsKey("guild_open_type") ?
-									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 								guild.m_MasterName = returnJSON.ContainsKey("guild_master_name") ? 
 									returnJSON.GetString("guild_master_name") : string.Empty;
 								guild.m_iGuildIconIndex = returnJSON.ContainsKey("guild_icon_index") ? 
@@ -2872,7 +2873,7 @@ public class GameClient : MonoBehaviour
 									guild.ID = guildUUID;
 									guild.Level = (int)jsonObj.GetNumber("guild_level");
 									guild.m_openType = jsonObj.ContainsKey("guild_open_type") ?
-										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 									guild.m_MasterName = jsonObj.ContainsKey("guild_master_name") ? 
 										jsonObj.GetString("guild_master_name") : string.Empty;
 									guild.m_iGuildIconIndex = jsonObj.ContainsKey("guild_icon_index") ? 
@@ -2975,7 +2976,7 @@ public class GameClient : MonoBehaviour
 								guild.ID = strGuildUUID;
 								guild.Level = (int)returnJSON.GetNumber("guild_level");
 								guild.m_openType = returnJSON.ContainsKey("guild_open_type") ?
-									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 								guild.m_MasterName = returnJSON.ContainsKey("guild_master_name") ? 
 									returnJSON.GetString("guild_master_name") : string.Empty;
 								guild.m_iGuildIconIndex = returnJSON.ContainsKey("guild_icon_index") ? 
@@ -3139,7 +3140,7 @@ public class GameClient : MonoBehaviour
 								guild.ID = strGuildUUID;
 								guild.Level = (int)returnJSON.GetNumber("guild_level");
 								guild.m_openType = returnJSON.ContainsKey("guild_open_type") ?
-									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 								guild.m_MasterName = returnJSON.ContainsKey("guild_master_name") ? 
 									returnJSON.GetString("guild_master_name") : string.Empty;
 								guild.m_iGuildIconIndex = returnJSON.ContainsKey("guild_icon_index") ? 
@@ -3263,7 +3264,7 @@ public class GameClient : MonoBehaviour
 									guild.ID = guildUUID;
 									guild.Level = (int)jsonObj.GetNumber("guild_level");
 									guild.m_openType = jsonObj.ContainsKey("guild_open_type") ?
-										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 									guild.m_MasterName = jsonObj.ContainsKey("guild_master_name") ? 
 										jsonObj.GetString("guild_master_name") : string.Empty;
 									guild.m_iGuildIconIndex = jsonObj.ContainsKey("guild_icon_index") ? 
@@ -3882,7 +3883,7 @@ public class GameClient : MonoBehaviour
 									guild.ID = guildUUID;
 									guild.Level = (int)jsonObj.GetNumber("guild_level");
 									guild.m_openType = jsonObj.ContainsKey("guild_open_type") ?
-										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+										(Guild.enGuildOpenType)(int)jsonObj.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 									guild.m_MasterName = jsonObj.ContainsKey("guild_master_name") ? 
 										jsonObj.GetString("guild_master_name") : string.Empty;
 									guild.m_iGuildIconIndex = jsonObj.ContainsKey("guild_icon_index") ? 
@@ -4272,7 +4273,7 @@ public class GameClient : MonoBehaviour
 								guild.ID = strGuildUUID;
 								guild.Level = (int)returnJSON.GetNumber("guild_level");
 								guild.m_openType = returnJSON.ContainsKey("guild_open_type") ?
-									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.Verify;
+									(Guild.enGuildOpenType)(int)returnJSON.GetNumber("guild_open_type") : Guild.enGuildOpenType.GuildOpenType_NeedVerify;
 								guild.m_MasterName = returnJSON.ContainsKey("guild_master_name") ? 
 									returnJSON.GetString("guild_master_name") : string.Empty;
 								guild.m_iGuildIconIndex = returnJSON.ContainsKey("guild_icon_index") ? 

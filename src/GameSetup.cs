@@ -637,7 +637,7 @@ public class GameSetup : MonoBehaviour
 			}
 
 			WeaponInfo info = ConfigManager.Instance().GetDataConfig().GetWeaponInfo(deadProperty.m_weaponCat, 0);
-			if (info != null && (int)info.type == (int)EquipType.StageTool)
+			if (info != null && (int)info.type == (int)WeaponType.Knife)
 			{
 				m_GameData.HandleTaskMessage(Task.enTaskMessageType.TaskMessage_KillOnceWithKnife);
 			}
@@ -1523,6 +1523,11 @@ public class GameSetup : MonoBehaviour
 				else if (varType == TNetRoomVarType.R_KOHInfo)
 				{
 					OnUpdateKOHInfo();
+				}
+				else if (varType == TNetRoomVarType.R_BombModeTeamScore)
+				{
+					BlueTeamBombScore = room.GetVariable(varType).GetInt("blue");
+					RedTeamBombScore = room.GetVariable(varType).GetInt("red");
 				}
 			}
 		}

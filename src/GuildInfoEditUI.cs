@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BrariVex;
-using BrariVex.DataConfig;
-using BrariVex.Exceptions;
+using static BrariVex.DataConfig;
 using System;
 
 public class GuildInfoEditUI : MonoBehaviour

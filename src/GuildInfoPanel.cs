@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BrariVex.Avatar;
-using BrariVex.DataConfig;
+using static BrariVex.Avatar;
+using static BrariVex.DataConfig;
 using BrariVex;
 
 /// <summary>
@@ -213,8 +213,8 @@ public class GuildInfoPanel : MonoBehaviour
 	{
 		if(mbGetGuildMemberUserInfo)
 		{
-			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataOtherStatus", (int)GameClient.GetServerDataStatus.NotStart);
-			if(status != GameClient.GetServerDataStatus.NotStart)
+			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataOtherStatus", (int)GameClient.GetServerDataStatus.Loading);
+			if(status != GameClient.GetServerDataStatus.Loading)
 			{
 				if(status == GameClient.GetServerDataStatus.Done)
 				{
@@ -280,8 +280,8 @@ public class GuildInfoPanel : MonoBehaviour
 		{
 			// NotStart means no reply yet; every other status ends the wait, and only the reply
 			// code decides the message.
-			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("JoinGuild_Status", (int)GameClient.GetServerDataStatus.NotStart);
-        	if(status != GameClient.GetServerDataStatus.NotStart)
+			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("JoinGuild_Status", (int)GameClient.GetServerDataStatus.Loading);
+        	if(status != GameClient.GetServerDataStatus.Loading)
         	{
 					mbJoinGuild = false;
 					ShowLoadingPanel(false);
@@ -340,8 +340,8 @@ public class GuildInfoPanel : MonoBehaviour
 	{
 		if(mbJoinNewGuild)
 		{
-			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("JoinNewGuild_Status", (int)GameClient.GetServerDataStatus.NotStart);
-        	if(status != GameClient.GetServerDataStatus.NotStart)
+			GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("JoinNewGuild_Status", (int)GameClient.GetServerDataStatus.Loading);
+        	if(status != GameClient.GetServerDataStatus.Loading)
         	{
 				mbJoinNewGuild = false;
 				ShowLoadingPanel(false);

@@ -1,6 +1,6 @@
 using UnityEngine;
-using BrariVex.Avatar;
-using BrariVex.DataConfig;
+using static BrariVex.Avatar;
+using static BrariVex.DataConfig;
 using BrariVex;
 
 public class GuildInfoUI : MonoBehaviour 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using BrariVex;
 
 public class GuildMemberItem : ListItem_ButtonAndToggle 
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using BrariVex;
 
 /// <summary>
 /// Search result row; its button and toggle handling come from the base class.

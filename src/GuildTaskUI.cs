@@ -350,7 +350,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
             // Status keys and result objects are read from GameClient's shared property store by
             // string name. They must match the names GameClient writes.
             GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("getGuildChallengeList_Status", (int)0);
-            if (status != GameClient.GetServerDataStatus.Running)
+            if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbGetGuildChallengeList = false;
                 mGuildUI.ShowLoadingPanel(false);
@@ -422,7 +422,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         if (mbCreateGuildChallenge)
         {
             GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("setChallengeGuild_Status", (int)0);
-            if (status != GameClient.GetServerDataStatus.Running)
+            if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbCreateGuildChallenge = false;
                 mGuildUI.ShowLoadingPanel(false);
@@ -525,7 +525,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         if (mbAddChallengeCount)
         {
             GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("AddChallengeCount_Status", (int)0);
-            if (status != GameClient.GetServerDataStatus.Running)
+            if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbAddChallengeCount = false;
                 mGuildUI.ShowLoadingPanel(false);
@@ -613,7 +613,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         if (mbGetOtherGuildInfo)
         {
             GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetGuildInfo_Status", (int)0);
-            if (status != GameClient.GetServerDataStatus.Running)
+            if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbGetOtherGuildInfo = false;
                 mGuildUI.ShowLoadingPanel(false);
@@ -683,7 +683,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         if (mbBuyShield)
         {
             GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("BuyGuildShield_Status", (int)0);
-            if (status != GameClient.GetServerDataStatus.Running)
+            if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbBuyShield = false;
                 mGuildUI.ShowLoadingPanel(false);

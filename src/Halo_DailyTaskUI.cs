@@ -420,7 +420,7 @@ public class Halo_DailyTaskUI : MonoBehaviour {
 			DailyTask.DailyTaskInfo.enStageRewardType stageRewardType = m_dailyTaskDataList[index].m_DailyTaskInfo.m_Stage1RewardType;
 			
 			{
-				if (stageRewardType == DailyTask.DailyTaskInfo.enStageRewardType.StageRewardType_None)
+				if (stageRewardType == DailyTask.DailyTaskInfo.enStageRewardType.StageRewardType_Null)
 				{
 					CommonModule_TUIMisc.ShowGameObjectRecursively(m_Reward1GO, false);
 
@@ -592,7 +592,7 @@ public class Halo_DailyTaskUI : MonoBehaviour {
 			DailyTask.DailyTaskInfo.enStageRewardType stageRewardType = m_dailyTaskDataList[index].m_DailyTaskInfo.m_Stage2RewardType;
 			
 			{
-				if (stageRewardType == DailyTask.DailyTaskInfo.enStageRewardType.StageRewardType_None)
+				if (stageRewardType == DailyTask.DailyTaskInfo.enStageRewardType.StageRewardType_Null)
 				{
 					CommonModule_TUIMisc.ShowGameObjectRecursively(m_Reward2GO, false);
 					

@@ -470,7 +470,7 @@ public class Halo_HudPopPanel : CommonModule_PopPanel
 	{
 		CommonModule_TUIMisc.ShowGameObjectRecursively(m_achievementText[0].gameObject, true);
 		CommonModule_TUIMisc.SetLabel(m_achievementText[0].GetComponent<UILabel>(), UISaveData.Instance().GetFirstAchievement().name);
-		if(UISaveData.Instance().GetFirstAchievement().type == Hola_UIDataCenter.AchievementType.SCORE)
+		if(UISaveData.Instance().GetFirstAchievement().type == Hola_UIDataCenter.TextType.TYPE_YELLOW)
 		{
 			m_achievementText[0].GetComponent<UILabel>().color = new Color(255 / 255.0f, 178 / 255.0f, 31 / 255.0f);
 		}

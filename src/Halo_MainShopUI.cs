@@ -15,7 +15,7 @@ public class Halo_MainShopUI : MonoBehaviour
     }
 
     public PlayerUIShow m_PlayerUIShow;
-    public TUIMove     m_UIShowMove;
+    public Halo_TUIMove     m_UIShowMove;
     public TUIControl  m_PlayerUIShowLeft;
     public TUIButtonClick m_PlayerPreviewButton;
     public TUIButtonClick m_PlayerUnPreviewButton;
@@ -200,7 +200,7 @@ public class Halo_MainShopUI : MonoBehaviour
         // The title key comes from ShopName by index. Weapon and skill sections then override it
         // with fixed keys, e.g. index 1 gives "Weapon 2" and index 6 gives "Skill 2". The key is
         // localized by Global.GetString.
-        string shopname = BrariVex.GameApp.GetInstance().GetUIDataCenter().ShopName[index];
+        string shopname = Hola_UIDataCenter.ShopName[index];
         if (index == 0 || index == 1 || index == 2)
         {
             shopname = "Weapon " + (index + 1);

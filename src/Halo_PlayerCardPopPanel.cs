@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class Halo_PlayerCardPopPanel : CommonModule_PopPanel
 {
     public PlayerUIShow m_PlayerUIShow;
-    public TUIMove     m_UIShowMove;
+    public Halo_TUIMove     m_UIShowMove;
 
     public TUILabel m_NameText;
     public TUILabel m_LevelText;

@@ -152,7 +152,7 @@ public class Halo_RevivePopPanel : CommonModule_PopPanel {
             // Unless the limit is TANK, only slots whose equipped profession equals the limited
             // one stay clickable and selected. This overrides the per-slot state set above.
             var lockedProfession = BrariVex.GameApp.GetInstance().GetGameData().GetDailyTaskLimitProfession();
-            if (lockedProfession != BrariVex.Profession.ProfessionType.TANK)
+            if (lockedProfession != BrariVex.Profession.ProfessionType.None)
             {
                 foreach (BrariVex.EquipSetSlot slot in Enum.GetValues(typeof(BrariVex.EquipSetSlot)))
                 {

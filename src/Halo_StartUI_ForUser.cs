@@ -191,7 +191,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bGettingServerDeviceID)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetDeviceIdStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bGettingServerDeviceID = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -222,7 +222,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByDeviceIDDirectly)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByDeviceIDDirectly = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -257,7 +257,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByDeviceID)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByDeviceID = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -393,7 +393,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingLoginGameCenter)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingLoginGameCenter = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -436,7 +436,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingBindGameCenterUserData)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingBindGameCenterUserData = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -476,7 +476,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByLocalLoginGameCenter)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByLocalLoginGameCenter = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -533,7 +533,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByLocalLoginGameCenter01)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByLocalLoginGameCenter01 = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -573,7 +573,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByLocalLoginGameCenter02)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByLocalLoginGameCenter02 = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -615,7 +615,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bLoadingUserDataByLocalLoginGameCenter03)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetUserDataStatus");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bLoadingUserDataByLocalLoginGameCenter03 = false;
 							if (status == GameClient.GetServerDataStatus.Done)
@@ -655,7 +655,7 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 					if (m_bGetGuild)
 					{
 						GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetGuild_Status");
-						if (status != GameClient.GetServerDataStatus.Default)
+						if (status != GameClient.GetServerDataStatus.Loading)
 						{
 							m_bGetGuild = false;
 							string code = GameClient.Instance().sProp.GetString("GetGuildCode");

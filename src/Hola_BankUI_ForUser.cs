@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BrariVex;
 using Prime31;
-using BrariVex.Avatar;
+using static BrariVex.Avatar;
 
 public class Hola_BankUI_ForUser : MonoBehaviour {
     public Hola_BankUI          m_bankUI;
@@ -421,7 +421,7 @@ public class Hola_BankUI_ForUser : MonoBehaviour {
             info.crystalCount = iapInfo.gameCrystal.Get();
 
             info.name = string.Empty;
-            if(info.type == (int)DataConfig.IAPCfg.Type.FREE)
+            if(info.type == (int)DataConfig.IAPCfg.enIAPType.TapjoyEntry)
             {
                 info.name = "Free tCrystal";
             }
@@ -436,7 +436,7 @@ public class Hola_BankUI_ForUser : MonoBehaviour {
     public void SelectButton(int index)
     {
         Hola_UIDataCenter.BankInfomation info = m_bankInfoList[index];
-        if (info.type == (int)DataConfig.IAPCfg.Type.FREE)
+        if (info.type == (int)DataConfig.IAPCfg.enIAPType.TapjoyEntry)
         {
             CoMI_Tapjoy.Show();
         }
@@ -444,7 +444,7 @@ public class Hola_BankUI_ForUser : MonoBehaviour {
 
     public void OnClickBuyButton(Hola_UIDataCenter.BankInfomation info)
     {
-        if (info.type == (int)DataConfig.IAPCfg.Type.NORMAL)
+        if (info.type == (int)DataConfig.IAPCfg.enIAPType.DollorToGoldOrCrystal)
         {
             m_CurBuyingIapId = info.id;
             if(IAPManager.Instance().IsCanPurchase() && ServerIAPVerify.Instance().IsCanVerify())
@@ -462,7 +462,7 @@ public class Hola_BankUI_ForUser : MonoBehaviour {
                 m_bankUI.m_commonPopPanel.SetDescription("You must wait until your last purchase is completed.");
             }
         }
-        else if (info.type == (int)DataConfig.IAPCfg.Type.LEVER)
+        else if (info.type == (int)DataConfig.IAPCfg.enIAPType.CrystalToGold)
         {
             int costCrystal = Mathf.FloorToInt(info.buyPrice);
             if (m_GameData.Crystal >= costCrystal)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using BrariVex;
-using BrariVex.DataConfig;
+using static BrariVex.DataConfig;
 using System.Collections.Generic;
 using System;
 

@@ -419,7 +419,7 @@ public  class Hola_MedalUI : MonoBehaviour
             // Extra caption for unowned gift items between ChristmasHat1 and ChristmasHat9, which
             // relies on those enum values being contiguous.
             if(m_medalDataList[m_iCurrentIndex].specialState == Hola_UIDataCenter.SpecialState.Gift_NotHave
-                && m_medalDataList[m_iCurrentIndex].type >= Props.enPropsType.Prop_ChristmasHat1 && m_medalDataList[m_iCurrentIndex].type <= Props.enPropsType.Prop_ChristmasHat9)
+                && m_medalDataList[m_iCurrentIndex].type >= Props.enPropsType.Prop_ChristmasHat1 && m_medalDataList[m_iCurrentIndex].type <= Props.enPropsType.Prop_ChristmasHat3)
             {
                 if (m_medalDataList[m_iCurrentIndex].type == Props.enPropsType.Prop_ChristmasHat1)
                 {

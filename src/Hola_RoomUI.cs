@@ -37,7 +37,7 @@ public class Hola_RoomUI : MonoBehaviour
         m_topGeneral.m_bankButton.Activate(false);
         m_topGeneral.m_optionButton.Activate(false);
 
-        m_loadUI.gameObject.ShowGameObjectRecursively(true);
+        CommonModule_TUIMisc.ShowGameObjectRecursively(m_loadUI.gameObject, true);
         // Only the image is hidden here. Hola_RoomUI_ForUser.Start shows it until the room is
         // joined.
         m_loadUI.ShowLoadImage(false);
@@ -93,7 +93,7 @@ public class Hola_RoomUI : MonoBehaviour
             for (int j = 0; j < Hola_UIDataCenter.COUNTPERROWINROOM; j++)
             {
 
-                m_roomDataGroup[i].m_dataGroup[j].gameObject.ShowGameObjectRecursively(show);
+                CommonModule_TUIMisc.ShowGameObjectRecursively(m_roomDataGroup[i].m_dataGroup[j].gameObject, show);
             }
         }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BrariVex;
-using BrariVex.Avatar;
+using static BrariVex.Avatar;
 
 /// <summary>
 /// Drives the room screen from network events. It connects, rebuilds the seat data on every user

@@ -203,7 +203,7 @@ public class Hola_TopGeneralUI : MonoBehaviour
 			// scene names.
 			if( Application.loadedLevelName == "ShopUI_NGUI" )
 			{
-				if( m_mainShopUI.CurrentShopType == Halo_MainShopUI.SHOP_TYPE.CHARACTER_SHOP )
+				if( m_mainShopUI.CurrentShopType == Halo_MainShopUI.ShopType.MainShop )
 				{
 					// Leaving the character shop pops the saved entry. It then returns to
 					// SceneSwitchManager's FromScene if one is valid; otherwise it clears the

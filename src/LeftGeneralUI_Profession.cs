@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BrariVex;
-using BrariVex.Avatar;
-using BrariVex.Skill;
+using static BrariVex.Avatar;
+using static BrariVex.Skill;
 using UnityEngine;
 
 public class LeftGeneralUI_Profession : LeftGeneralUI

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using BrariVex.DataConfig.LotteryCfg;
+using static BrariVex.DataConfig.LotteryCfg;
 
 /// <summary>
 /// Holds the lottery item's type and category, plus the sprites set up in the scene for its image,

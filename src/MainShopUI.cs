@@ -274,7 +274,7 @@ public class MainShopUI : MonoBehaviour
 				PropsTypes			=	Transaction.GetEquippedProps(CurEquipSlot),
 			};
 
-			if (Avatar.AvatarType.INVALID == uiShowData.AvatarType || Weapon.WeaponCategory.INVALID == uiShowData.WeaponCategory)
+			if (Avatar.AvatarType.INVALID == uiShowData.AvatarType || WeaponCategory.NoWeapon == uiShowData.WeaponCategory)
 			{
 				icon.gameObject.SetActive(false);
 			}
@@ -350,7 +350,7 @@ public class MainShopUI : MonoBehaviour
 				foreach (var equippedPropsType in equippedPropsList)
 				{
 					Props.PropsInfo equippedPropsInfo = Transaction.TDataConfig.GetPropsInfo(equippedPropsType);
-					if (Props.enPropsPartType.Other == equippedPropsInfo.m_PartType || (Props.enPropsPartType.Other != equippedPropsInfo.m_PartType && curPropsInfo.m_PartType != equippedPropsInfo.m_PartType))
+					if (Props.enPropsPartType.Body_Misc == equippedPropsInfo.m_PartType || (Props.enPropsPartType.Body_Misc != equippedPropsInfo.m_PartType && curPropsInfo.m_PartType != equippedPropsInfo.m_PartType))
 					{
 						uiShowData.PropsTypes.Add(equippedPropsType);
 					}
@@ -363,7 +363,7 @@ public class MainShopUI : MonoBehaviour
 				}
 			}
 
-			if (Avatar.AvatarType.INVALID == uiShowData.AvatarType || Weapon.WeaponCategory.INVALID == uiShowData.WeaponCategory)
+			if (Avatar.AvatarType.INVALID == uiShowData.AvatarType || WeaponCategory.NoWeapon == uiShowData.WeaponCategory)
 			{
 				icon.gameObject.SetActive(false);
 			}

@@ -761,7 +761,7 @@ public class NetworkLoginScript : MonoBehaviour
         Profession.ProfessionType limitProfession = gameData.GetDailyTaskLimitProfession();
         // A profession limit picks the first equip slot whose profession matches. If none matches,
         // the current set stays.
-        if( limitProfession != Profession.ProfessionType.ProfessionType_None )
+        if( limitProfession != Profession.ProfessionType.None )
         {
             foreach (EquipSetSlot slot in Enum.GetValues(typeof(EquipSetSlot)))
             {

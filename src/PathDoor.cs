@@ -66,7 +66,7 @@ public class PathDoor : MonoBehaviour
 			// reopen it until it is fully closed.
 			if(m_bClosed && !m_bOpening)
 			{
-				if(BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.GameData.PLAYMODE.PM_SINGLE)
+				if(BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.GamePlayMode.Local)
 				{
 					BrariVex.Player player = BrariVex.GameApp.GetInstance().GetGameScene().GetPlayer();
 					// Uses the collider's axis-aligned bounds, not its exact shape.
@@ -96,7 +96,7 @@ public class PathDoor : MonoBehaviour
 			}
 			else if(m_bOpened && !m_bClosing)
 			{
-				if(BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.GameData.PLAYMODE.PM_SINGLE)
+				if(BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.GamePlayMode.Local)
 				{
 					BrariVex.Player player = BrariVex.GameApp.GetInstance().GetGameScene().GetPlayer();
 					if(!m_colliderCheck.bounds.Contains(player.GetTransform().position))

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BrariVex;
-using BraneZa;
 
 /// <summary>
 /// Spy target driven by a small state machine; states are stateless except StateMove, and each
@@ -204,7 +203,7 @@ public class PilgrimsSpyScript : ItemScript
         }
     }
 
-    public override void OnHit(WeaponHitInfo hitInfo)
+    public override void OnHit(WeaponHitInfo hitInfo, Player playerCauseHit)
     {
         m_Hp -= hitInfo.damage;
         // Hp can go below zero; nothing here clamps it.

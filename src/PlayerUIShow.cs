@@ -44,7 +44,7 @@ public class PlayerUIShow : MonoBehaviour
 		}
 
 		if(uiShowData.AvatarType == Avatar.AvatarType.Invalid
-		|| uiShowData.WeaponCategory == WeaponCategory.Invalid)
+		|| uiShowData.WeaponCategory == WeaponCategory.NoWeapon)
 		{
 			return;
 		}

@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using BrariVex;
-using BrariVex.Avatar;
-using Hola_UIDataCenter;
+using static BrariVex.Avatar;
+using static Hola_UIDataCenter;
 
 /// <summary>
 /// Shop icon for one character class; Register must run before UpdateData or Select_Profession,

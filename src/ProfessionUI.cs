@@ -120,7 +120,7 @@ public class ProfessionUI : MonoBehaviour, IShopUI
         // Profession_0 means no profession is equipped in this slot, so the first valid profession
         // is selected instead. The list must not be empty, and an equipped profession must be in
         // it, or dataUI is null.
-        if (equipedType != BrariVex.Profession.ProfessionType.Profession_0) profType = equipedType;
+        if (equipedType != BrariVex.Profession.ProfessionType.None) profType = equipedType;
 
         ProfessionDataUI dataUI = GetProfessionDataUI(profType);
         dataUI.SetSelected();
@@ -278,8 +278,8 @@ public class ProfessionUI : MonoBehaviour, IShopUI
             weaponUpdate.value2 = "[65AEFD]AMMO: ";
             // This relies on enum order: every category at or after Energy_Gun_Meidum shows energy
             // capacity instead of ammo capacity.
-            weaponUpdate.value2 += "[FFFFFF]" + (category >= WeaponCategory.Energy_Gun_Meidum ? weaponInfo.ammoEnergyCapacity : weaponInfo.ammoCapacity);
-            weaponUpdate.value2 += "[00C561]" + plus + (category >= WeaponCategory.Energy_Gun_Meidum ? weaponInfoNext.ammoEnergyCapacity - weaponInfo.ammoEnergyCapacity : weaponInfoNext.ammoCapacity - weaponInfo.ammoCapacity) + "[-]";
+            weaponUpdate.value2 += "[FFFFFF]" + (category >= WeaponCategory.Weapon_050 ? weaponInfo.ammoEnergyCapacity : weaponInfo.ammoCapacity);
+            weaponUpdate.value2 += "[00C561]" + plus + (category >= WeaponCategory.Weapon_050 ? weaponInfoNext.ammoEnergyCapacity - weaponInfo.ammoEnergyCapacity : weaponInfoNext.ammoCapacity - weaponInfo.ammoCapacity) + "[-]";
             double cc = System.Math.Round(BrariVex.DataConfig.GetWeaponHandgunCritPercent(weaponInfo.m_WeaponLevel) * 100f, 1);
             double ccn = System.Math.Round(BrariVex.DataConfig.GetWeaponHandgunCritPercent(weaponInfoNext.m_WeaponLevel) * 100f, 1);
             weaponUpdate.value3 = "[65AEFD]Critical Hit Chance: ";
@@ -297,8 +297,8 @@ public class ProfessionUI : MonoBehaviour, IShopUI
             weaponUpdate.value1 += "[FFFFFF]" + weaponInfo.attrDMG;
             weaponUpdate.value1 += "[00C561]" + plus + (weaponInfoNext.attrDMG - weaponInfo.attrDMG) + "[-]";
             weaponUpdate.value2 = "[65AEFD]AMMO: ";
-            weaponUpdate.value2 += "[FFFFFF]" + (category >= WeaponCategory.Energy_Gun_Meidum ? weaponInfo.ammoEnergyCapacity : weaponInfo.ammoCapacity);
-            weaponUpdate.value2 += "[00C561]" + plus + (category >= WeaponCategory.Energy_Gun_Meidum ? weaponInfoNext.ammoEnergyCapacity - weaponInfo.ammoEnergyCapacity : weaponInfoNext.ammoCapacity - weaponInfo.ammoCapacity) + "[-]";
+            weaponUpdate.value2 += "[FFFFFF]" + (category >= WeaponCategory.Weapon_050 ? weaponInfo.ammoEnergyCapacity : weaponInfo.ammoCapacity);
+            weaponUpdate.value2 += "[00C561]" + plus + (category >= WeaponCategory.Weapon_050 ? weaponInfoNext.ammoEnergyCapacity - weaponInfo.ammoEnergyCapacity : weaponInfoNext.ammoCapacity - weaponInfo.ammoCapacity) + "[-]";
             if (weaponInfoNext.category == WeaponCategory.Weapon_012)
             {
                 weaponUpdate.value3 = "[65AEFD]TURRET DAMAGE: ";

@@ -96,7 +96,7 @@ public class RainstormCannonScript : ItemScript
 
     void OnTriggerEnter(Collider collider)
     {
-        if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.PlayMode.Story)
+        if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode == BrariVex.GamePlayMode.Local)
         {
             bool bCanBeDrived = CanBeDrived();
             if (bCanBeDrived && null == m_player)
@@ -121,7 +121,7 @@ public class RainstormCannonScript : ItemScript
         }
     }
 
-    public override void OnHit(WeaponHitInfo hitInfo)
+    public override void OnHit(WeaponHitInfo hitInfo, BrariVex.Player playerCauseHit)
     {
         float old_hp = m_Hp;
         m_Hp -= hitInfo.damage;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameClient;
+using static GameClient;
 
 /// <summary>
 /// One seat in a team room: it is either disabled, empty and claimable, or showing a seated player

@@ -1,8 +1,8 @@
 using System.Linq;
 using UnityEngine;
 using BrariVex;
-using BrariVex.Avatar;
-using Hola_UIDataCenter;
+using static BrariVex.Avatar;
+using static Hola_UIDataCenter;
 
 /// <summary>
 /// One loadout slot button in the main shop; m_Slot decides which part of the equipment the button
@@ -80,7 +80,7 @@ public class ShopDataUI : MonoBehaviour
 						WeaponCategory weaponType = tGameData.GetEquippedWeapon(slot, WeaponSlot.Second);
 						// Invalid means the slot is unlocked but holds nothing, so the empty
 						// placeholder is shown instead of the icon.
-						if (weaponType != WeaponCategory.Invalid)
+						if (weaponType != WeaponCategory.NoWeapon)
 						{
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_EmptyState, false);
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_IconImage.gameObject, true);
@@ -109,7 +109,7 @@ public class ShopDataUI : MonoBehaviour
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_LockState, false);
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_UnlockState, true);
 						WeaponCategory weaponType = tGameData.GetEquippedWeapon(slot, WeaponSlot.Third);
-						if (weaponType != WeaponCategory.Invalid)
+						if (weaponType != WeaponCategory.NoWeapon)
 						{
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_EmptyState, false);
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_IconImage.gameObject, true);
@@ -128,7 +128,7 @@ public class ShopDataUI : MonoBehaviour
 			case MainShopUI.ShopType.Profession:
 				{
 					BrariVex.Profession.ProfessionType proftype = tGameData.GetEquippedProfession(slot);
-					if (proftype != BrariVex.Profession.ProfessionType.Invalid)
+					if (proftype != BrariVex.Profession.ProfessionType.None)
 					{
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_EmptyState, false);
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_IconImage.gameObject, true);
@@ -146,7 +146,7 @@ public class ShopDataUI : MonoBehaviour
 			case MainShopUI.ShopType.Skill1:
 				{
 					BrariVex.Skill.enSkillType skilltype = tGameData.GetEquippedSkill(slot, SkillSlot.First);
-					if (skilltype != BrariVex.Skill.enSkillType.Invalid)
+					if (skilltype != BrariVex.Skill.enSkillType.None)
 					{
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_EmptyState, false);
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_IconImage.gameObject, true);
@@ -175,7 +175,7 @@ public class ShopDataUI : MonoBehaviour
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_LockState, false);
 						CommonModule_TUIMisc.ShowGameObjectRecursively(m_UnlockState, true);
 						BrariVex.Skill.enSkillType skilltype = tGameData.GetEquippedSkill(slot, SkillSlot.Second);
-						if (skilltype != BrariVex.Skill.enSkillType.Invalid)
+						if (skilltype != BrariVex.Skill.enSkillType.None)
 						{
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_EmptyState, false);
 							CommonModule_TUIMisc.ShowGameObjectRecursively(m_IconImage.gameObject, true);

@@ -250,7 +250,7 @@ public class SkillDataUI : MonoBehaviour, IDataUI
                 m_equipNumText.gameObject.SetActive(true);
                 // The slot number is only printed for the Embody set; other sets show the label
                 // empty.
-                m_equipNumText.text = ((int) slot_ == (int) EquipSetSlot.Embody
+                m_equipNumText.text = ((int) slot_ == (int) EquipSetSlot.Normal
                     ? this.SkillData.currentEquipNum.ToString()
                     : string.Empty);
 

@@ -142,7 +142,7 @@ public class SkillUI : MonoBehaviour, IShopUI
         // The slot index is the same shop type offset used for the label, without the plus one.
         SkillSlot skillSlots = (SkillSlot)((int)skillSlot - (int)MainShopUI.ShopType.Skill1);
         Skill.enSkillType equippedSkill = mTransaction.GetEquippedSkill(skillSlots, mEquipSlot);
-        if(equippedSkill != Skill.enSkillType.Skill_Invalid){
+        if(equippedSkill != Skill.enSkillType.None){
             skillType = equippedSkill;
         }
 
@@ -265,7 +265,7 @@ public class SkillUI : MonoBehaviour, IShopUI
         Skill.SkillInfo skillDataPre = mTransaction.TDataConfig.GetSkillInfo(curSkill, nextLevel - 1, false);
         Skill.SkillInfo skillData = mTransaction.TDataConfig.GetSkillInfo(curSkill, nextLevel, false);
 
-        Normetia_UIDataCenter.WeaponUpdate dataUpdate = new Normetia_UIDataCenter.WeaponUpdate();
+        Hola_UIDataCenter.WeaponUpdate dataUpdate = new Hola_UIDataCenter.WeaponUpdate();
         dataUpdate.icon = skillData.m_IconName + "-2";
         dataUpdate.level = skillData.m_Level;
         dataUpdate.iconAndBgColor = new Color(101f / 255, 174 / 255f, 253f / 255, 1f);

@@ -28,7 +28,7 @@ public class TPSInputController : InputController
         }
 
         // Single-player mode never sends input syncs.
-        if (GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.Table.SimpleDungeonTable.enPlayMode.Single)
+        if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
         {
             // A sync is sent only when fire toggles or horizontal movement starts or stops.
             // Turning while moving and changes in Y are not sent.

@@ -225,7 +225,7 @@ public class TalentUI : MonoBehaviour, IShopUI
     {
         foreach (TalentDataUI talentdataui in mTalentDataUIs)
         {
-            if (talentdataui.TalentData.currentState == Normetia_UIDataCenter.CommonState.STATE_LOCK
+            if (talentdataui.TalentData.currentState == Hola_UIDataCenter.CommonState.STATE_LOCK
                 && talentdataui.CheckUnlocked(mTransaction, mEquipSlot))
             {
                 talentdataui.UpdateData(mTransaction, mEquipSlot);
@@ -379,7 +379,7 @@ public class TalentUI : MonoBehaviour, IShopUI
                 {
                     // Locked cells keep their current display. The left panel is refreshed if it
                     // is showing the selected talent.
-                    if (talentdataui.TalentData.currentState != Normetia_UIDataCenter.CommonState.STATE_LOCK)
+                    if (talentdataui.TalentData.currentState != Hola_UIDataCenter.CommonState.STATE_LOCK)
                     {
                         talentdataui.UpdateData(mTransaction, mEquipSlot);
                     }

@@ -417,9 +417,9 @@ public class TeamBattleLoginScript : MonoBehaviour {
 
         // A temporary name from the room UI overrides the stored player name. A placeholder is
         // used when both are empty.
-        if (!string.IsNullOrEmpty(Normetia_RoomUI_ForUser.mTempName))
+        if (!string.IsNullOrEmpty(Hola_RoomUI_ForUser.mTempName))
         {
-            playerName = Normetia_RoomUI_ForUser.mTempName;
+            playerName = Hola_RoomUI_ForUser.mTempName;
         }
         if (string.IsNullOrEmpty(playerName))
         {
@@ -769,7 +769,7 @@ public class TeamBattleLoginScript : MonoBehaviour {
 		// With a profession restriction, the first equip set whose equipped profession matches is
 		// sent. If none matches, the current set is kept.
 		Profession.ProfessionType restrictedProfession = gamedata.GetDailyTaskLimitProfession ();
-		if (restrictedProfession != Profession.ProfessionType.PT_None) 
+		if (restrictedProfession != Profession.ProfessionType.None) 
 		{
 			foreach( EquipSetSlot slot in System.Enum.GetValues(typeof(EquipSetSlot)) )
 			{
@@ -802,14 +802,14 @@ public class TeamBattleLoginScript : MonoBehaviour {
 		}
 		
 		//没有找到上次出战的套装，就使用 普通套装
-        if (equipSet.Avatar.eType == AvatarData.Type.NULL)
+        if (equipSet.Avatar.eType == Avatar.AvatarType.Null)
         {
             equipSet = new EquipSet ( gamedata.GetEquipSet( EquipSetSlot.Normal ));
         }
 
         stUserInfo.PutUtfString("EquipSet", equipSet.DataToString());
 
-		BattlePoint.Level currentBPLevel = BattlePoint.GetCurrentLevelByBP(gamedata.bp);
+		BattlePointLevelData currentBPLevel = BattlePoint.GetCurrentLevelByBP(gamedata.bp);
         stUserInfo.PutInt("LadderLevel", currentBPLevel.level);
 
         TNetManager.Instance().SetUserVariable(TNetSdk.TNetUserVarType.E_PlayerInfo, stUserInfo);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameClient;
+using static GameClient;
 using BrariVex;
 
 public class TeamBattlePlayModeItem : MonoBehaviour {

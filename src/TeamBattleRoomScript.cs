@@ -563,7 +563,7 @@ public class TeamBattleRoomScript : MonoBehaviour {
         BrariVex.EquipSet usingEquipSet = new BrariVex.EquipSet(gameData.CurrentEquipSet);
         BrariVex.Profession.ProfessionType limitProfession = gameData.GetDailyTaskLimitProfession();
 
-        if (limitProfession != BrariVex.Profession.ProfessionType.UNDEFINED) {
+        if (limitProfession != BrariVex.Profession.ProfessionType.None) {
             foreach (BrariVex.EquipSetSlot slot in System.Enum.GetValues(typeof(BrariVex.EquipSetSlot))) {
                 BrariVex.Profession.ProfessionType equippedProfession = gameData.GetEquippedProfession(slot);
                 if (equippedProfession == limitProfession) {

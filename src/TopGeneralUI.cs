@@ -247,7 +247,7 @@ public class TopGeneralUI : MonoBehaviour
 
         if (Application.loadedLevelName == "ShopUI_NGUI")
         {
-            if (m_mainShopUI.CurShopType == MainShopUI.ShopType.MAIN)
+            if (m_mainShopUI.CurShopType == MainShopUI.ShopType.MainShop)
             {
                 // Drops the scene entry pushed on entering the shop before leaving it.
                 UISaveData.Instance().PopScene();

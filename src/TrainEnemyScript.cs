@@ -47,7 +47,7 @@ public class TrainEnemyScript : ItemScript {
 
     public override void GotHit(ItemOnHitInfo hitInfo)
     {
-		if (hitInfo.WeaponCategory != WeaponInfo.enWeaponCategory.No_Weapon)
+		if (hitInfo.WeaponCategory != WeaponCategory.NoWeapon)
 		{
 			WeaponInfo weaponInfo = ConfigManager.Instance().GetDataConfig().GetWeaponInfo(hitInfo.WeaponCategory, 0);
 			if (null != weaponInfo)

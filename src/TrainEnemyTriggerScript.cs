@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BrariVex;
+using static BrariVex.DataConfig;
 
 
 public class TrainEnemyTriggerScript : MonoBehaviour, ITrainEnemyCallback

@@ -1,7 +1,7 @@
 using UnityEngine;
 using BrariVex;
-using BrariVex.Avatar;
-using BrariVex.Props;
+using static BrariVex.Avatar;
+using static BrariVex.Props;
 
 public class UIReward : MonoBehaviour, IDataSetter<UIRewardData>
 {

@@ -1,9 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using BrariVex.DataBase;
 
 using UnityEngine;
-using GameClient;
+using static GameClient;
 
 /// <summary>
 /// A process-wide UI state singleton that is created lazily on first access. It is not thread-safe
@@ -16,7 +15,7 @@ public class UISaveData{
     /// A back-navigation stack: a scene is pushed on entry and popped to return to the last one.
     /// </summary>
     private Stack<string> m_lastSceneName = new Stack<string>();
-    private Queue<Normetia_UIDataCenter.AchievementData> m_achievementName = new Queue<Normetia_UIDataCenter.AchievementData>();
+    private Queue<Hola_UIDataCenter.AchievementData> m_achievementName = new Queue<Hola_UIDataCenter.AchievementData>();
 
     bool m_bIsSoundOn = true;
     bool m_bIsMusicOn = true;
@@ -64,7 +63,7 @@ public class UISaveData{
     }
 
     //Achievement functions
-    public void AddAchievement(Normetia_UIDataCenter.AchievementData data)
+    public void AddAchievement(Hola_UIDataCenter.AchievementData data)
     {
         m_achievementName.Enqueue(data);
     }
@@ -72,14 +71,14 @@ public class UISaveData{
     /// <summary>
     /// Removes and returns the oldest queued achievement, or null when none are left.
     /// </summary>
-    public Normetia_UIDataCenter.AchievementData DeleteAchievement()
+    public Hola_UIDataCenter.AchievementData DeleteAchievement()
     {
         if (m_achievementName.Count > 0)
             return m_achievementName.Dequeue();        
         return null;
     }
 
-    public Normetia_UIDataCenter.AchievementData GetFirstAchievement()
+    public Hola_UIDataCenter.AchievementData GetFirstAchievement()
     {
         // Returns the oldest achievement without removing it, or null when the queue is empty.
         if (m_achievementName.Count > 0)

@@ -243,7 +243,7 @@ public class Weapon012BulletScript : MonoBehaviour
         // Targets are only searched in networked modes other than PVE skirmish, so the turret
         // stays idle elsewhere.
         if (GameApp.GetInstance().GetGameData().CurPlayMode 
-            != GameData.enPlayMode.PVE_Skirmish 
+            != GamePlayMode.Local 
             && GameApp.GetInstance().GetGameData().IsNetPlayMode)
         {
             List<BrariVex.Player> player_list = new List<BrariVex.Player>();

@@ -23,14 +23,14 @@ public class WeaponBuilder
 	/// Weapon_level.
 	/// 武器等级.
 	/// </param>
-    public static Weapon CreateWeapon(WeaponCategory weapon_category, int weapon_level)
+    public static Weapon CreateWeapon(WeaponCategory weapon_category, int weapon_level = 0)
     {
         WeaponInfo weaponInfo = ConfigManager.Instance().GetDataConfig().GetWeaponInfo(weapon_category, weapon_level);
         Weapon weapon = null;
         
         // Categories at or beyond Weapon_NPC_Lightspeeder in enum order are NPC weapons; enum
         // order therefore matters.
-        if (weapon_category >= WeaponCategory.Weapon_NPC_Lightspeeder)
+        if (weapon_category >= WeaponCategory.Weapon_050)
         {
             weapon = CreateWeaponNPC(weaponInfo);
         }

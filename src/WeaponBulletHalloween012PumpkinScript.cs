@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrariVex;
-using BrariVex.DataConfig;
+using static BrariVex.DataConfig;
 
 /// <summary>
 /// Host-side projectile that waits hidden, then sits beside its owner, then flies (homing on
@@ -82,7 +82,7 @@ public class WeaponBulletHalloween012PumpkinScript : ItemScript
     {
         m_StartTime = Time.time;
         m_bExploded = false;
-        gameObject.layer = PhysicsLayer.DEFAULT;
+        gameObject.layer = PhysicsLayer.Default;
         // Parked far above the scene so it stays out of sight and out of reach of triggers for the
         // first m_TransparentTime seconds.
         gameObject.transform.position = new Vector3(0, 20000f, 0);
@@ -156,7 +156,7 @@ public class WeaponBulletHalloween012PumpkinScript : ItemScript
         m_bExploded = true;
          // Damage is applied only in net play outside editor test mode, and only on the host that
          // owns m_Player; every client still shows the effect.
-         if ( (GameApp.GetInstance().GetGameData().CurPlayMode != enGamePlayMode.PLAY_MODE_EDITOR_TEST) && GameApp.GetInstance().GetGameData().IsNetPlayMode)
+         if ( (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.PLAY_MODE_EDITOR_TEST) && GameApp.GetInstance().GetGameData().IsNetPlayMode)
          {
              if (m_Player != null && GameApp.GetInstance().GetGameScene().IsMaster(m_Player) )
              {

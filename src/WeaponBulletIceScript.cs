@@ -1,4 +1,5 @@
 using BrariVex;
+using static BrariVex.DataConfig;
 using UnityEngine;
 
 /// <summary>

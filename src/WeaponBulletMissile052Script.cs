@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrariVex;
-using BrariVex.DataConfig;
+using static BrariVex.DataConfig;
 
 /// <summary>
 /// Missile whose blast settings come from the Weapon052Bullet config; the host applies falloff

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrariVex;
-using BrariVex.DataConfig;
+using static BrariVex.DataConfig;
 
 /// <summary>
 /// Same blast flow as the 052 missile, but using the Missile explosion config. m_Damage and

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrariVex;
-using BrariVex.DataConfig;
+using static BrariVex.DataConfig;
 
 /// <summary>
 /// Homing shot that deals direct-hit damage scaled by the weapon's per-target damage buff.

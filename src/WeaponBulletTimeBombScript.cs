@@ -59,7 +59,7 @@ public class WeaponBulletTimeBombScript : WeaponBulletScript
 		m_Player = m_Weapon.GetWeaponOwner().GetOwnerPlayer();
 
 		// Only the master client in network play deals the explosion damage.
-		if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.GameData.enPlayMode.SinglePlayer
+		if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.GamePlayMode.Local
 		    && BrariVex.GameApp.GetInstance().GetGameData().IsNetPlayMode == true && m_Player != null
 		    && BrariVex.GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BrariVex;
-using Hola_UIDataCenter;
+using static Hola_UIDataCenter;
 using Hello.Base;
 
 /// <summary>
@@ -376,7 +376,7 @@ public class WeaponUI : MonoBehaviour, IShopUI
         data.icon = upInfo.m_IconName;
         data.level = upInfo.m_WeaponLevel;
 
-        if(upInfo.type == WeaponType.Melee)
+        if(upInfo.type == WeaponType.Knife)
         {
             data.value1 = "[65AEFD]DAMAGE: ";
             data.value1 = data.value1 + "[FFFFFF]" + curInfo.attrDMG;
@@ -407,9 +407,9 @@ public class WeaponUI : MonoBehaviour, IShopUI
 
             data.value2 = "[65AEFD]AMMO: ";
             // Weapons from Weapon_1000 on use energy capacity instead of ammo capacity.
-            data.value2 = data.value2 + "[FFFFFF]" + (curWeapon >= WeaponCategory.Weapon_1000 ? curInfo.ammoEnergyCapacity : curInfo.ammoCapacity);
+            data.value2 = data.value2 + "[FFFFFF]" + (curWeapon >= WeaponCategory.Weapon_050 ? curInfo.ammoEnergyCapacity : curInfo.ammoCapacity);
             data.value2 = data.value2 + "[00C561]" + upDelta;
-            data.value2 += (curWeapon >= WeaponCategory.Weapon_1000 ? upInfo.ammoEnergyCapacity - curInfo.ammoEnergyCapacity : upInfo.ammoCapacity - curInfo.ammoCapacity);
+            data.value2 += (curWeapon >= WeaponCategory.Weapon_050 ? upInfo.ammoEnergyCapacity - curInfo.ammoEnergyCapacity : upInfo.ammoCapacity - curInfo.ammoCapacity);
             data.value2 += "[-]";
 
             double value1 = System.Math.Round(DataConfig.GetWeaponHandgunCritPercent(curInfo.m_WeaponLevel) * 100, 1);
@@ -431,9 +431,9 @@ public class WeaponUI : MonoBehaviour, IShopUI
             data.value1 = data.value1 + "[00C561]" + upDelta + (upInfo.attrDMG - curInfo.attrDMG) + "[-]";
 
             data.value2 = "[65AEFD]AMMO: ";
-            data.value2 = data.value2 + "[FFFFFF]" + (curWeapon >= WeaponCategory.Weapon_1000 ? curInfo.ammoEnergyCapacity : curInfo.ammoCapacity);
+            data.value2 = data.value2 + "[FFFFFF]" + (curWeapon >= WeaponCategory.Weapon_050 ? curInfo.ammoEnergyCapacity : curInfo.ammoCapacity);
             data.value2 = data.value2 + "[00C561]" + upDelta;
-			data.value2 += (curWeapon >= WeaponCategory.Weapon_1000 ? upInfo.ammoEnergyCapacity - curInfo.ammoEnergyCapacity : upInfo.ammoCapacity - curInfo.ammoCapacity);
+			data.value2 += (curWeapon >= WeaponCategory.Weapon_050 ? upInfo.ammoEnergyCapacity - curInfo.ammoEnergyCapacity : upInfo.ammoCapacity - curInfo.ammoCapacity);
 			data.value2 += "[-]";
 
             if(upInfo.category == WeaponCategory.Weapon_052)

@@ -6,7 +6,7 @@ namespace BrariVex
     {
         private int m_FireContinuousCounter = 0;
 
-        protected override void OnStartFire()
+        protected override void OnStartFire(bool useScreenAimTarget = true)
         {
             m_FireContinuousCounter = 0;
         }
@@ -16,9 +16,9 @@ namespace BrariVex
             m_FireContinuousCounter = 0;
         }
 
-        protected override void OnDoFire()
+        protected override void OnDoFire(bool useScreenAimTarget = true)
         {
-            base.OnDoFire();
+            base.OnDoFire(useScreenAimTarget);
             m_FireContinuousCounter++;
         }
 

@@ -29,6 +29,7 @@ namespace BrariVex
 		DeathMatch_Team_DouNiu = 4,
 		DeathMatch_Team_KOH = 5,
 		DeathMatch_Team_BOMB = 6,
+		None = -1, ZombieMode = 100, Climb_Tower, SurvivalMode, PVE, GP_Campaign, PLAY_MODE_EDITOR_TEST,	// modes of other versions, never set here
 	}
 
 	//游戏关卡
@@ -174,6 +175,7 @@ public enum WeaponCategory
 	/// </summary>
 	Weapon_060 =1010,															// New weapon!0709
 	Weapon_068 =1018,															// NEW weapon!camouflage
+	Weapon_NPC_Lightspeeder =100000,										// NPC weapons of other versions start here; no category of this version reaches it
 
 	
 	

@@ -1794,19 +1794,19 @@ namespace BrariVex
         public int GetTalentLineNumInTree(Talent.enTalentType type)
         {
             int retLingNum = 1;
-            if (type >= Talent.enTalentType.TALENT_COMMANDER_TYPE && type < Talent.enTalentType.TALENT_ENGINEER_TYPE)
+            if (type >= Talent.enTalentType.enTalent_Start && type < Talent.enTalentType.enTalent_KuaiSuHuiFu)
             {
                 retLingNum = 1;
             }
-            else if (type >= Talent.enTalentType.TALENT_ENGINEER_TYPE && type < Talent.enTalentType.TALENT_CYBORG_TYPE)
+            else if (type >= Talent.enTalentType.enTalent_KuaiSuHuiFu && type < Talent.enTalentType.enTalent_BaoPoDaShi)
             {
                 retLingNum = 2;
             }
-            else if (type >= Talent.enTalentType.TALENT_CYBORG_TYPE && type < Talent.enTalentType.TALENT_GLOBAL_TYPE)
+            else if (type >= Talent.enTalentType.enTalent_BaoPoDaShi && type < Talent.enTalentType.enTalent_Separate)
             {
                 retLingNum = 3;
             }
-            else if (type >= Talent.enTalentType.TALENT_GLOBAL_TYPE && type <= Talent.enTalentType.TALENT_VOUCHER_TYPE)
+            else if (type >= Talent.enTalentType.enTalent_Separate && type <= Talent.enTalentType.enTalent_Last)
             {
                 retLingNum = 4;
             }
@@ -3099,7 +3099,8 @@ namespace BrariVex
                 Avatar = 1,
                 Weapon = 2,
                 Prop = 3,
-                Profession = 4
+                Profession = 4,
+                SpinTokenBox = 100	// prize kind of other versions; this version's data never has it
             }
             public enum LotteryItemType
             {

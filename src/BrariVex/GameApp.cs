@@ -33,7 +33,7 @@ namespace BrariVex
         {
             get
             {
-                if (scene != null && scene.PlayingState == (int)EGameState.EWantPlay)
+                if (scene != null && scene.PlayingState == PlayingState.GamePlaying)
                 {
                     // 打开游戏之后5分钟保存一次;
                     return (float)300;
@@ -69,6 +69,7 @@ namespace BrariVex
                 if (gameData != null)
                 {
                     gameData.Dirty = true;
+                    m_LastWantSaveTime = Time.time;
                 }
             }
         }
@@ -83,6 +84,7 @@ namespace BrariVex
 
         private void SaveData()
         {
+            gameData.Dirty = false;
             GameClient.Instance().SetUserData(0,
                 0,
                 0,

@@ -4,31 +4,8 @@ using UnityEngine;
 using ICSharpCode.SharpZipLib.Zip;
 using LitJson;
 
-using Region = GameClient.Region;
-using SearchPlayerType = GameClient.SearchPlayerType;
-using BattleConfig = GameClient.BattleConfig;
-using CursorState = CoMClient.HUD.CursorController.CursorState;
-
 namespace BrariVex
 {
-    /// <summary>
-    /// E_NONE is 0 and each later mode counts up by one, so reordering members changes the stored
-    /// and compared values.
-    /// </summary>
-    public enum GamePlayMode
-    {
-        E_NONE = 0,
-        E_SINGLEROOM,
-        E_MULTIROOM,
-        E_NEWBIE,
-        E_NEWBIE_1v3,
-        E_BUILD,
-        E_DAILYTASKCAMPAIN,
-        E_RAID,
-        E_CAMPAIN,
-        E_OPERATIONMOBA
-    }
-
     /// <summary>
     /// Per-match state for an online game: the player mode, per-player statistics, team gold and
     /// battle totals.

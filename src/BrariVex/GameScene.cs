@@ -337,7 +337,7 @@ namespace BrariVex
             Profession.ProfessionType DailyTaskLimitProfession = gameData.GetDailyTaskLimitProfession();
             // A profession limit takes precedence, and the weapon limit is then not applied. If no
             // slot carries that profession, the current set is kept.
-            if (DailyTaskLimitProfession != Profession.ProfessionType.TYPE_INVALID)
+            if (DailyTaskLimitProfession != Profession.ProfessionType.None)
             {
                 foreach(EquipSetSlot textSlot in System.Enum.GetValues(typeof(EquipSetSlot)))
                 {
@@ -385,7 +385,7 @@ namespace BrariVex
             camera.SetTarget(mMasterPlayer.PlayerObject.transform);
 
             // Both camera types get the same controller. Any other type gets none here.
-            if (camera.GetCameraType() == CameraType.DefatultCamera) 
+            if (camera.GetCameraType() == CameraType.TPSCamera) 
             {
                 TPSInputController tpsIC = new TPSInputController();
 

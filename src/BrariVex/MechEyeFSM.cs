@@ -38,7 +38,7 @@ namespace BrariVex
 			base.OnUpdate(deltaTime);
 			
 			//单机模式不做处理
-			if(GameApp.GetInstance().GetGameData().CurPlayMode == GameMode.CampaignSolo)
+			if(GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Local)
 			{
 				return;
 			}

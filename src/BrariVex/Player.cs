@@ -578,7 +578,7 @@ namespace BrariVex
         // only return common skills, excluding sprint, roll and 3 skills respectively used on L1, L2 button
         public int GetCommonSkillCount()
         {
-            return m_Skills.Count(skill => skill.SkillType > Skill.enSkillType.Skill_Roll && skill.SkillType < Skill.enSkillType.Skill_Last);
+            return m_Skills.Count(skill => skill.SkillType > Skill.enSkillType.Skill_Roll && skill.SkillType < Skill.enSkillType.IndividualSkillStart);
         }
 
         /// <summary>
@@ -983,7 +983,7 @@ namespace BrariVex
             if (!m_bIsNetControl)
             {
                 // A local player outside Normal mode sends its starting HP and shield once.
-                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
                 {
                     GameSetup.Instance.ReqSyncPlayerInfo2Value(GameSetup.NPlayerDataType.E_HP, this.HP, this.m_Shield);
                 }
@@ -1062,7 +1062,7 @@ namespace BrariVex
 
             UpdateUpBody(m_v3LookPos);
 
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
             {
                 NetworkTransformSender trans_sender = PlayerObject.GetComponent<NetworkTransformSender>();
                 // Marks network data dirty only when the aim target moved since the previous call.
@@ -1237,7 +1237,7 @@ namespace BrariVex
             if (this.HP > 0)
             {
                 bool bProceedShield = false;
-                if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Normal)
+                if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Local)
                 {
                     bProceedShield = true;
                 }
@@ -1521,7 +1521,7 @@ namespace BrariVex
             if (!GameApp.GetInstance().GetGameScene().IsMaster(this))
                 return;
 
-            if (weaponHitInfo.weaponCategory != WeaponCategory.None)
+            if (weaponHitInfo.weaponCategory != WeaponCategory.NoWeapon)
             {
                 /////火箭兽神装属性
                 if (Avatar.CheckAvatarSpecialProperty(Avatar.AvatarType.Avatar_014, 4, m_Avatar.AvtType, m_Avatar.AvtLevel))
@@ -1572,7 +1572,7 @@ namespace BrariVex
             playerHitProperty.m_bHitBeyondInvisible = false;
 
             PlayerDeadProperty killProperty = new PlayerDeadProperty();
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && TNetManager.Instance().Connection != null)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && TNetManager.Instance().Connection != null)
             {
                 killProperty.m_iNetID = TNetManager.Instance().Connection.Myself.Id;
                 killProperty.m_AttackerID = NAttackerID;
@@ -1723,7 +1723,7 @@ namespace BrariVex
 
                 // below are death match processing
                 // 【玩家可获得的属性奖励道具（Ghost-pvp）】
-                if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.GamePlayMode.Normal && HP > 0 && Get_bGhost)
+                if (BrariVex.GameApp.GetInstance().GetGameData().CurPlayMode != BrariVex.GamePlayMode.Local && HP > 0 && Get_bGhost)
                 {
                     if (!GameApp.GetInstance().GetGameScene().IsMaster(this))
                     {
@@ -1859,7 +1859,7 @@ namespace BrariVex
                             AddWalkSpeedBuff(0.4f, 3);
 
                         // Only the local player broadcasts the shield break.
-                        if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && GameApp.GetInstance().GetGameScene().IsMaster(this))
+                        if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && GameApp.GetInstance().GetGameScene().IsMaster(this))
                             GameSetup.Instance.ReqSyncPlayerInfo2Value(GameSetup.NPlayerDataType.E_ShieldBroken, 0, 0);
                     }
                 }
@@ -1876,7 +1876,7 @@ namespace BrariVex
                     HP = (int)HP;
                     HP = Mathf.Clamp(HP, 0, maxHp);
                     // below are death match processing
-                    if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && HP <= 0 && NAttackerID != -1)
+                    if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && HP <= 0 && NAttackerID != -1)
                     {
                         killProperty.m_bCrit = weaponHitInfo.crit;
                         killProperty.m_bHeadShot = weaponHitInfo.headShot;
@@ -1907,7 +1907,7 @@ namespace BrariVex
                 if (bHitted)
                 {
                     //  death match
-                    if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+                    if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
                     {
                         GameSetup.Instance.ReqSyncPlayerInfo2Value(GameSetup.NPlayerDataType.E_HP, this.HP, this.m_Shield);
                     }
@@ -1950,7 +1950,7 @@ namespace BrariVex
                         float killerKD = 0;
                         string killerCountry = "global";
                         int killerBP = 0;
-                        if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+                        if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
                         {
                             killProperty.hitBackType = weaponHitInfo.hitBackType;
                             killProperty.hitDir = weaponHitInfo.hitDir;
@@ -2267,7 +2267,7 @@ namespace BrariVex
         /// </summary>
         public void NPlayerOnHitted(WeaponHitInfo weaponHitInfo)
         {
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
             {
                 int recipientId = PlayerManager.Instance.GetRecipientId(this);
                 if (recipientId != -1)
@@ -2283,7 +2283,7 @@ namespace BrariVex
 
         public void SendMechEyeAttack(int id)
         {
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
             {
                 GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_MechEye_Attack, id);
             }
@@ -2291,7 +2291,7 @@ namespace BrariVex
 
         public void SendHalloweenPetAttack(int id)
         {
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
             {
                 GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_HalloweenPet_Attack, id);
             }
@@ -2530,7 +2530,7 @@ namespace BrariVex
             weaponNameEnd = m_Weapon.GetWeaponAnimSuffix();
             SetAnimationProperties(weaponNameEnd);
 
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && PlayerManager.Instance.GetPlayerClass() == this)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && PlayerManager.Instance.GetPlayerClass() == this)
             {
                 GameSetup.Instance.ReqChangeWeapon((int)m_Weapon.GetWeaponCategory());
 
@@ -2555,7 +2555,7 @@ namespace BrariVex
             // Normal mode uses the plain skin; otherwise group 1 is blue, group 2 red, and any
             // other group plain.
             Avatar.BattleTypeForAvatar battleType = Avatar.BattleTypeForAvatar.Normal;
-            if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Normal)
+            if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Local)
             {
                 battleType = Avatar.BattleTypeForAvatar.Normal;
             }
@@ -2615,7 +2615,7 @@ namespace BrariVex
                 m_Weapons = new List<Weapon>();
                 foreach (EquipElement<WeaponCategory> equipWeapon in equipSet.Weapons)
                 {
-                    if (equipWeapon.eType != WeaponCategory.None)
+                    if (equipWeapon.eType != WeaponCategory.NoWeapon)
                     {
                         Weapon weapon = WeaponBuilder.CreateWeapon(equipWeapon.eType, equipWeapon.eLevel);
                         m_Weapons.Add(weapon);
@@ -3344,7 +3344,7 @@ namespace BrariVex
                 GetWeapon().Reload();
 
                 // Only master client send the message to let other peers know
-                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && GameApp.GetInstance().GetGameScene().IsMaster(this))
+                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && GameApp.GetInstance().GetGameScene().IsMaster(this))
                 {
                     GameScene gameScene = GameApp.GetInstance().GetGameScene();
                     TPSSimpleCameraScript gameCamera = gameScene.GetCamera() as TPSSimpleCameraScript;
@@ -3375,7 +3375,7 @@ namespace BrariVex
             // reset layer
             if (playerObject.layer != (int)Layers.Player)
             {
-                if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Normal)
+                if (GameApp.GetInstance().GetGameData().CurPlayMode == GamePlayMode.Local)
                 {
                     playerObject.layer = (int)Layers.Player;
                 }
@@ -3502,7 +3502,7 @@ namespace BrariVex
                 }
 
                 skill.HandleSkillInput(true);
-                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && GameApp.GetInstance().GetGameScene().IsMaster(this))
+                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && GameApp.GetInstance().GetGameScene().IsMaster(this))
                     GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_SkillStart, (float)type);
                 return true;
             }
@@ -3515,7 +3515,7 @@ namespace BrariVex
             if (skill != null && skill.Started)
             {
                 skill.HandleSkillInput(false);
-                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && GameApp.GetInstance().GetGameScene().IsMaster(this))
+                if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && GameApp.GetInstance().GetGameScene().IsMaster(this))
                     GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_SkillStop, (float)type);
                 return true;
             }
@@ -4191,7 +4191,7 @@ namespace BrariVex
             if (playerState == DEAD_STATE)
                 yield break;
 
-            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal && GameApp.GetInstance().GetGameScene().IsMaster(this))
+            if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local && GameApp.GetInstance().GetGameScene().IsMaster(this))
             {
                 GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_DoPortal, (float)portal.ID);
             }

@@ -208,7 +208,7 @@ namespace BrariVex
                         this.SetFireAnim(true);
                         this.m_player.Fire(deltaTime);
                         string text4 = this.m_fireAnimation;
-                        if (this.m_player.GetWeapon().GetWeaponType() == Weapon.WeaponType.Weapon_Gun)
+                        if (this.m_player.GetWeapon().GetWeaponType() == WeaponType.Knife)
                         {
                             float secKillPercent = this.m_player.GetSecKillPercent();
                             // With a gun, a random roll below the player's percentage swaps in the

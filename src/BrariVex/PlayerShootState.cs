@@ -191,7 +191,7 @@ namespace BrariVex
                     {
                         this.m_player.Fire(deltaTime);
                         string text = this.m_fireAnimation;
-                        if (this.m_player.GetWeapon().GetWeaponType() == Weapon.WeaponType.Weapon_Gun)
+                        if (this.m_player.GetWeapon().GetWeaponType() == WeaponType.Knife)
                         {
                             float secKillPercent = this.m_player.GetSecKillPercent();
                             // With a gun, a random roll below the player's percentage plays the

@@ -95,7 +95,7 @@ namespace BrariVex
                 // If nothing is hit, the smoke uses the player's height.
                 Ray ray = new Ray(targetPosition, Vector3.down);
                 RaycastHit hitInfo;
-                if (Physics.Raycast(ray, out hitInfo, 20, 1 << (int)PhysicsLayer.STATIC_BODY | 1 << (int)PhysicsLayer.TERRAIN))
+                if (Physics.Raycast(ray, out hitInfo, 20, 1 << (int)PhysicsLayer.WALL | 1 << (int)PhysicsLayer.FLOOR))
                 {
                     y = hitInfo.point.y;
                 }

@@ -98,7 +98,7 @@ namespace BrariVex
 
                         // Only colliders on the player and item layers are gathered.
                         int lineCast = (1 << (int)PhysicsLayer.PLAYER)
-                                     | (1 << (int)PhysicsLayer.ITEM);
+                                     | (1 << (int)PhysicsLayer.ITEMS);
 
                         Collider[] cols = Physics.OverlapSphere(m_Player.GetTransform().position + Vector3.up, 4,
                                                                 lineCast);

@@ -190,7 +190,7 @@ namespace BrariVex
 		private Player FindTarget(out  Vector3 v3NoPlayerPos)
 		{
 			v3NoPlayerPos = Vector3.zero;
-			if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Normal)
+			if (GameApp.GetInstance().GetGameData().CurPlayMode != GamePlayMode.Local)
 			{
 				if (GameApp.GetInstance().GetGameData().CurPlayMode ==  GamePlayMode.DeathMatch_Team
 					|| GameApp.GetInstance().GetGameData().CurPlayMode ==  GamePlayMode.DeathMatch_Team_ShaLu

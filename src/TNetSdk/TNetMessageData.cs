@@ -9,6 +9,7 @@ namespace TNetSdk
     {
         E_PlayerInfo,
         E_StatisticsInfo,
+        E_ProtocolCmd,
     }
 
     public enum TNetRoomVarType

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Play
+{
+	// The host's side of the engine: registers the scene table, loads the first scene, runs frames at a
+	// fixed step and delivers clicks as the UI toolkits receive them.
+	public static class Host
+	{
+		public const float FrameStep = 1f / 30f;
+		public static readonly List<string> SceneLoads = new List<string>();
+
+		public static void Start(string firstScene = "PreStartUI")
+		{
+			EngineHost.Reset();
+			SceneLoads.Clear();
+			Scenes.Missing.Clear();
+			EngineHost.SceneBuilder = Scenes.Build;
+			EngineHost.SceneIndexOf = name => Array.IndexOf(BrariVex.SceneName.Values, name);
+			EngineHost.SceneNameAt = i => BrariVex.SceneName.GetSceneNameByIndex(i);
+			EngineHost.SceneLoaded = name => { SceneLoads.Add(name); Console.WriteLine("== scene " + name); };
+			EngineHost.LoadScene(firstScene);
+		}
+
+		public static string CurrentScene { get { return Application.loadedLevelName; } }
+
+		public static void Frames(int n)
+		{
+			for (int i = 0; i < n; i++)
+				EngineHost.Step(FrameStep);
+		}
+
+		// Runs frames until the condition holds; false if it did not within maxFrames.
+		public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (done())
+					return true;
+				EngineHost.Step(FrameStep);
+			}
+			return done();
+		}
+
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject root = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0]);
+			if (root == null || parts.Length == 1)
+				return root;
+			Transform t = root.transform.Find(parts[1]);
+			return t == null ? null : t.gameObject;
+		}
+
+		// Clicks the object at the path as a touch would. With a handler name, calls that method where the scene
+		// would have wired the button to it: on the first live script that has it.
+		public static string Click(string path, string handler = null)
+		{
+			GameObject go = path == "-" ? null : Find(path);
+			if (go == null && handler == null)
+				return "no object " + path;
+			if (handler != null)
+				return CallHandler(go, handler);
+			TUIControl tui = go.GetComponent<TUIControl>();
+			if (tui != null)
+				TUIControl.SimulateClick(go);
+			else
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			return "clicked " + path;
+		}
+
+		static string CallHandler(GameObject go, string handler)
+		{
+			foreach (GameObject obj in EngineHost.AllObjects)
+			{
+				foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
+				{
+					MethodInfo m = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (m == null)
+						continue;
+					ParameterInfo[] ps = m.GetParameters();
+					object[] args = new object[ps.Length];
+					for (int i = 0; i < ps.Length; i++)
+					{
+						Type pt = ps[i].ParameterType;
+						if (go != null && typeof(Component).IsAssignableFrom(pt))
+							args[i] = go.GetComponent(pt);
+						else if (go != null && pt == typeof(GameObject))
+							args[i] = go;
+						else if (pt == typeof(int) && i == 1)
+							args[i] = TUIButtonClick.CommandClick;
+						else
+							args[i] = pt.IsValueType ? Activator.CreateInstance(pt) : null;
+					}
+					m.Invoke(mb, args);
+					return "called " + mb.GetType().Name + "." + handler;
+				}
+			}
+			return "no script has " + handler;
+		}
+
+		// The active objects of the scene, with each label's text and each sprite's name.
+		public static string Screen()
+		{
+			StringBuilder sb = new StringBuilder();
+			sb.AppendLine("scene " + CurrentScene);
+			foreach (GameObject root in EngineHost.Roots)
+				Print(root.transform, 0, sb);
+			return sb.ToString();
+		}
+
+		static void Print(Transform t, int depth, StringBuilder sb)
+		{
+			if (!t.gameObject.activeSelf)
+				return;
+			sb.Append(' ', depth * 2).Append(t.name);
+			List<string> what = new List<string>();
+			UILabel label = t.GetComponent<UILabel>();
+			if (label != null && !string.IsNullOrEmpty(label.text)) what.Add("\"" + label.text + "\"");
+			UISprite sprite = t.GetComponent<UISprite>();
+			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) what.Add("[" + sprite.spriteName + "]");
+			TUILabel tl = t.GetComponent<TUILabel>();
+			if (tl != null && !string.IsNullOrEmpty(tl.Text)) what.Add("\"" + tl.Text + "\"");
+			if (what.Count > 0) sb.Append("  ").Append(string.Join(" ", what));
+			sb.AppendLine();
+			foreach (Transform child in t)
+				Print(child, depth + 1, sb);
+		}
+	}
+}
