@@ -17,6 +17,7 @@ namespace Play
 		public static void Start(string firstScene = "PreStartUI")
 		{
 			EngineHost.Reset();
+			Servers.Start();
 			SceneLoads.Clear();
 			Scenes.Missing.Clear();
 			EngineHost.SceneBuilder = Scenes.Build;

@@ -74,6 +74,7 @@ public class CheckVersionScript : MonoBehaviour
 			ret.IsServerMaintain = !string.IsNullOrEmpty(ret.ServerMaintainContent);
 			ret.ServerAnnouncementContent = json.GetString("announcement");
 			ret.IapVerifyServer = json.GetString("iapserver");
+			ServerIAPVerify.SetServer(ret.IapVerifyServer);
 			Boomlagoon.JSON.JSONArray servers = json.GetArray("servers");
 			for (int i = 0; servers != null && i < servers.Length; i++)
 			{
@@ -109,12 +110,22 @@ public class CheckVersionScript : MonoBehaviour
 			else if (info.Name == "chat") GameClient.Instance().SetChatServer(info.Url);
 			else if (info.Name == "bprank") GameClient.Instance().SetBPRankServer(info.Url);
 			else if (info.Name == "collection") GameClient.Instance().SetGameCollectionServer(info.Url);
+			else if (info.Name == "room") SetRoomServer(info.Url);
 			else if (System.Enum.TryParse(info.Name, out platform)) dataServers[platform] = info.Url;
 		}
 		if (dataServers.Count > 0)
 		{
 			GameClient.Instance().SetDataPlatforms(dataServers);
 		}
+	}
+
+	// "host:port[,port...]": where the room SDK connects (GameData's room server address and port list).
+	private static void SetRoomServer(string address)
+	{
+		BrariVex.GameData data = BrariVex.GameApp.GetInstance().GetGameData();
+		string[] hostPorts = address.Split(':');
+		data.m_GameServerAddress = hostPorts[0];
+		data.m_GameServerPortList = new List<int>(System.Array.ConvertAll(hostPorts[1].Split(','), int.Parse));
 	}
 
 	private static bool IsNewer(string serverVersion, string clientVersion)

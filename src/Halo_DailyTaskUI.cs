@@ -328,7 +328,7 @@ public class Halo_DailyTaskUI : MonoBehaviour {
 		
 		{
 			// Random mode has no config entry, so its icon and name are set directly here.
-			if (m_dailyTaskDataList[index].m_DailyTaskInfo.m_PlayMode == PlayModeCategory.PlayMode_Random)
+			if (m_dailyTaskDataList[index].m_DailyTaskInfo.m_PlayMode == GamePlayMode.Local)
 			{
 				CommonModule_TUIMisc.ShowGameObjectRecursively(m_PlayModeLimitGO, true);
 				CommonModule_TUIMisc.SetImage(m_PlayModeImage, "DUOREN-1");

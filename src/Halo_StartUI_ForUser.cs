@@ -175,8 +175,10 @@ public class Halo_StartUI_ForUser : MonoBehaviour
 						if (m_bPassCheckVersion)
 						{
 							m_bCheckingVersion = false;
-							m_bLoadingUserDataByDeviceIDDirectly = true;
-							GameClient.Instance().GetUserData();
+							// Without the server's device id yet, it is asked for first; its reply loads the data.
+							m_bGettingServerDeviceID = string.IsNullOrEmpty(GameApp.GetInstance().GetGameData().DeviceID);
+							m_bLoadingUserDataByDeviceIDDirectly = !m_bGettingServerDeviceID;
+							if (m_bGettingServerDeviceID) GameClient.Instance().GetDeviceId(); else GameClient.Instance().GetUserData();
 							m_startUI.SetLoginProcessMessage("Loading Data");
 						}
 						else

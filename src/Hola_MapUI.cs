@@ -719,7 +719,7 @@ public class Hola_MapUI : MonoBehaviour
     {
         if (eventType == BrariVex_InputDefine.CoMInputEvent_OnClickUp)
         {
-            m_topGeneral.FadeOut("ChristmasGiftUI", true);
+            m_topGeneral.FadeOut("ChristmasGiftUI_NGUI", true);
             lastMap = MainMap.activeInHierarchy ? "Main" : "Sub";
         }
     }    

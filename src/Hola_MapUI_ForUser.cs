@@ -33,6 +33,7 @@ public class Hola_MapUI_ForUser : MonoBehaviour
         // StartUI sets FromLogin; the announcement and review pop-ups are for the first visit after it.
         m_bFromLogin = PlayerPrefs.GetInt("FromLogin", 0) == 1;
         PlayerPrefs.SetInt("FromLogin", 0);
+        m_GameData.CheckNewbieGift();
 
         GameObject go = new GameObject("_CheckVersion");
         CheckVersionScript checkVersion = go.AddComponent<CheckVersionScript>();

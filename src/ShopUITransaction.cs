@@ -462,14 +462,14 @@ public class ShopUITransaction
 
     /// <summary>
     /// Buy at the (discounted) price once the player's level allows; Unlock gets it before that
-    /// level at the unlock price. Gift armour is not sold.
+    /// level at the unlock price, when it has one. Gift armour is not sold.
     /// </summary>
     private TransactionResult? BuyAvatar(Avatar.AvatarType type, bool early)
     {
         Avatar.AvatarInfo info = TDataConfig.GetAvatarInfo(type, 0);
         if (info == null) return null;
         bool locked = info.m_UnlockLevel > TGameData.Level;
-        if (info.m_bIsGift || TGameData.ContainsAvatar(type) || locked != early)
+        if (info.m_bIsGift || TGameData.ContainsAvatar(type) || locked != early || (early && info.m_UnlockGold <= 0 && info.m_UnlockCrystal <= 0))
         {
             return TransactionResult.Failed;
         }
@@ -651,14 +651,15 @@ public class ShopUITransaction
     }
 
     /// <summary>
-    /// Buy at its price once the player's level allows; Unlock gets it before at the unlock price.
+    /// Buy at its price once the player's level allows; Unlock gets it before at the unlock price,
+    /// when it has one.
     /// </summary>
     private TransactionResult? BuySkill(Skill.enSkillType type, bool early)
     {
         Skill.SkillInfo info = TDataConfig.GetSkillInfo(type, 0, false);
         if (info == null) return null;
         bool locked = info.m_UnlockLevel > TGameData.Level;
-        if (TGameData.ContainsSkill(type) || locked != early)
+        if (TGameData.ContainsSkill(type) || locked != early || (early && info.m_UnlockGold <= 0 && info.m_UnlockCrystal <= 0))
         {
             return TransactionResult.Failed;
         }
@@ -807,7 +808,7 @@ public class ShopUITransaction
     {
         Talent.TalentInfo info = TDataConfig.GetTalentInfo(type, 0);
         if (info == null || IsTreeTalent(type)) return null;
-        if (TGameData.GetTalent(EquipSetSlot.Normal, type) != null || TGameData.Level >= info.m_UnlockLevel)
+        if (TGameData.GetTalent(EquipSetSlot.Normal, type) != null || TGameData.Level >= info.m_UnlockLevel || info.m_UnlockCrystal <= 0)
         {
             return TransactionResult.Failed;
         }

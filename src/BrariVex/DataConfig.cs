@@ -769,7 +769,7 @@ namespace BrariVex
             }
         }
 
-        public WeaponInfo GetWeaponInfo(WeaponCategory category, int level)
+        public WeaponInfo GetWeaponInfo(WeaponCategory category, int level = 0)
         {
             for (int i = 0; i < m_listWeaponInfo.Count; ++i)
             { 

@@ -2608,7 +2608,7 @@ namespace BrariVex
         //decode data from server and save a equip set
         public void SetEquipSet(EquipSet equipSet)
         {
-            if (equipSet.Slot == EquipData.enEquipSlot.Fashion)
+            if (equipSet.Slot == EquipSetSlot.Normal)
             {
                 m_Avatar = new Avatar(equipSet.Avatar.eType, equipSet.Avatar.eLevel);
 

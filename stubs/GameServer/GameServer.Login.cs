@@ -83,6 +83,9 @@ public partial class GameServer
 
 	private static string NewId() { return Guid.NewGuid().ToString("N"); }
 
+	/// <summary>Where the version check sends the room SDK ("host:port"): the room server's stand-in.</summary>
+	public string RoomServer = "127.0.0.1:9933";
+
 	// {"version"} -> the version, maintenance and announcement texts, and every server at this one.
 	private JsonObject GetGameVersion(JsonObject req)
 	{
@@ -95,6 +98,7 @@ public partial class GameServer
 		reply["maintain"] = MaintainText;
 		reply["announcement"] = AnnouncementText;
 		reply["iapserver"] = Url;
+		servers.Add(new JsonObject { ["name"] = "room", ["url"] = RoomServer });
 		reply["servers"] = servers;
 		return reply;
 	}

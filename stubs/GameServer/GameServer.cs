@@ -68,7 +68,15 @@ public partial class GameServer
 			["GetGuild"] = GetGuild,
 			["GetGuildInfo"] = GetGuildInfo,
 		};
+		AddBankProtocols();
+		AddRankProtocols();
+		AddSocialProtocols();
 	}
+
+	// Each job's file adds its protocols to m_Handlers (and its data to Store).
+	partial void AddBankProtocols();
+	partial void AddRankProtocols();
+	partial void AddSocialProtocols();
 
 	/// <summary>Listens on 127.0.0.1:port (0 picks a free port) and returns the port.</summary>
 	public int Start(int port)

@@ -6,7 +6,8 @@
 //   LogReceived(type, message) gets each Debug line (also printed unless LogToConsole is false). AllObjects / Roots: the live
 //   scene objects. SetKey / SetMouseButton / MousePosition / Touches: what Input reports. SendToAll sends a message to every
 //   script; QuitRequested is set by Application.Quit; Reset empties the world (tests). Unset serialized fields of a loaded
-//   scene's scripts get blank content: BlankArrayLength blanks per array or list, BlankDepth levels deep.
+//   scene's scripts get blank content: BlankArrayLength blanks per array or list, BlankDepth levels deep; a field of
+//   a script type that the scene's table holds gets that script.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -417,10 +418,20 @@ namespace UnityEngine
 
 		static object BlankValue(Type type, string name, object cur, GameObject owner, int level)
 		{
+			// An array that the script's initializer made holds what the scene saved in it: its empty slots get blanks.
+			Array arr = cur as Array;
+			if (arr != null && arr.Rank == 1 && IsBlankable(type.GetElementType()))
+				for (int i = 0; i < arr.Length; i++)
+					if (!(arr.GetValue(i) is Object) || !Object.Alive((Object)arr.GetValue(i)))
+						arr.SetValue(BlankElement(type.GetElementType(), name + i, owner, level), i);
 			if (cur is Object ? Object.Alive((Object)cur) : cur != null)
 				return cur;
 			if (type == typeof(string))
 				return "";
+			// A field of a script type that the scene itself holds points at that script, as the scene would.
+			MonoBehaviour own = typeof(MonoBehaviour).IsAssignableFrom(type) ? s_pending.Find(mb => type.IsInstanceOfType(mb) && Object.Alive(mb) && !mb.m_gameObject.m_isBlank) : null;
+			if (own != null)
+				return own;
 			if (IsBlankable(type))
 				return BlankElement(type, name, owner, level);
 			if (type.IsArray && type.GetArrayRank() == 1)
