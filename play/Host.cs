@@ -12,6 +12,8 @@ namespace Play
 	public static class Host
 	{
 		public const float FrameStep = 1f / 30f;
+		// Real time given to each frame, so that the servers' answers (real sockets) arrive as frames go by.
+		public static int FrameSleepMs = 3;
 		public static readonly List<string> SceneLoads = new List<string>();
 
 		public static void Start(string firstScene = "PreStartUI")
@@ -32,7 +34,7 @@ namespace Play
 		public static void Frames(int n)
 		{
 			for (int i = 0; i < n; i++)
-				EngineHost.Step(FrameStep);
+				Step();
 		}
 
 		// Runs frames until the condition holds; false if it did not within maxFrames.
@@ -42,9 +44,15 @@ namespace Play
 			{
 				if (done())
 					return true;
-				EngineHost.Step(FrameStep);
+				Step();
 			}
 			return done();
+		}
+
+		static void Step()
+		{
+			EngineHost.Step(FrameStep);
+			System.Threading.Thread.Sleep(FrameSleepMs);
 		}
 
 		public static GameObject Find(string path)

@@ -21,6 +21,8 @@ namespace Play
 				if (string.IsNullOrEmpty(GameUrl))
 				{
 					Game = new GameServer(Path.Combine(UnityEngine.Application.persistentDataPath, "server-store.json"));
+					if (Environment.GetEnvironmentVariable("PLAY_SERVER_LOG") == "1")
+						Game.Log = line => Console.WriteLine("game server: " + line);
 					Game.Start(0);
 					GameUrl = Game.Url;
 				}
