@@ -74,7 +74,7 @@ namespace Play
 				return "no object " + path;
 			if (handler != null)
 				return CallHandler(go, handler);
-			TUIControl tui = go.GetComponent<TUIControl>();
+			TUIControl tui = go.GetComponents<TUIControl>().FirstOrDefault();
 			if (tui != null)
 				TUIControl.SimulateClick(go);
 			else
@@ -122,22 +122,29 @@ namespace Play
 			return sb.ToString();
 		}
 
-		static void Print(Transform t, int depth, StringBuilder sb)
+		// An object is shown when the scene's table made it, or when it or a child shows a text or a sprite.
+		static bool Print(Transform t, int depth, StringBuilder sb)
 		{
 			if (!t.gameObject.activeSelf)
-				return;
-			sb.Append(' ', depth * 2).Append(t.name);
+				return false;
 			List<string> what = new List<string>();
-			UILabel label = t.GetComponent<UILabel>();
+			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
 			if (label != null && !string.IsNullOrEmpty(label.text)) what.Add("\"" + label.text + "\"");
-			UISprite sprite = t.GetComponent<UISprite>();
+			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault();
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) what.Add("[" + sprite.spriteName + "]");
-			TUILabel tl = t.GetComponent<TUILabel>();
+			TUILabel tl = t.GetComponents<TUILabel>().FirstOrDefault();
 			if (tl != null && !string.IsNullOrEmpty(tl.Text)) what.Add("\"" + tl.Text + "\"");
-			if (what.Count > 0) sb.Append("  ").Append(string.Join(" ", what));
-			sb.AppendLine();
+			StringBuilder children = new StringBuilder();
+			bool shown = false;
 			foreach (Transform child in t)
-				Print(child, depth + 1, sb);
+				shown |= Print(child, depth + 1, children);
+			if (!shown && what.Count == 0 && EngineHost.IsBlank(t.gameObject))
+				return false;
+			sb.Append(' ', depth * 2).Append(t.name);
+			if (what.Count > 0) sb.Append("  ").Append(string.Join(" ", what));
+			sb.AppendLine().Append(children);
+			return true;
 		}
+
 	}
 }

@@ -39,5 +39,14 @@ namespace Play
 			}
 			GameClient.PlatformServerUrl = GameUrl;
 		}
+
+		public static void Stop()
+		{
+			if (Game != null) Game.Stop();
+			if (Room != null) Room.Stop();
+			Game = null;
+			Room = null;
+			GameUrl = null;
+		}
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class TUIControl : MonoBehaviour
 {
 	public bool invokeOnEvent;
-	public GameObject invokeObject;
+	[NonSerialized] public GameObject invokeObject;	// set by a scene's wiring only: never a blank
 	public string componentName;
 	public string invokeFunctionName;
 	public object data;

@@ -38,6 +38,8 @@ namespace UnityEngine
 		public static GameObject[] AllObjects { get { return s_objects.FindAll(go => Object.Alive(go)).ToArray(); } }
 		public static GameObject[] Roots { get { return s_objects.FindAll(go => Object.Alive(go) && go.m_transform.m_parent == null).ToArray(); } }
 		internal static bool IsLoadPending { get { return s_loads.Count > 0; } }
+		// A blank: scene content that nobody wrote, made for a script's unset field or on first ask.
+		public static bool IsBlank(GameObject go) { return go.m_isBlank; }
 
 		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
 		public static void SetMouseButton(int button, bool held) { Input.SetMouseButton(button, held); }

@@ -1,3 +1,4 @@
+using BrariVex;
 using Play;
 using Xunit;
 
@@ -10,10 +11,29 @@ namespace Game.Tests
 		[Fact]
 		public void FirstSceneLoadsStartUI()
 		{
-			Host.Start();
+			Run.Start();
 			Assert.Equal("PreStartUI", Host.CurrentScene);
-			Assert.True(Host.RunUntil(() => Host.CurrentScene == "StartUI", 300));
+			Assert.True(Run.Until("StartUI", 300));
 			Assert.Equal(new[] { "PreStartUI", "StartUI" }, Host.SceneLoads);
+		}
+
+		[Fact]
+		public void NewPlayerIsSavedAndComesBackOnTheNextRun()
+		{
+			string dir = Run.NewDataDir();
+			Run.Start(dir);
+			Assert.True(Run.Until("Loading_NGUI"));
+			GameData data = GameApp.GetInstance().GetGameData();
+			Assert.False(string.IsNullOrEmpty(data.DeviceID));
+			Assert.True(Run.Wait(() => Servers.Game.FindUser(data.DeviceID) != null && !string.IsNullOrEmpty(Servers.Game.FindUser(data.DeviceID).Data)));
+			string saved = data.GetDataToString();
+
+			Run.Start(dir);
+			Assert.True(Run.Until("MapUI_NGUI"));
+			GameData again = GameApp.GetInstance().GetGameData();
+			Assert.NotSame(data, again);
+			Assert.Equal(data.DeviceID, again.DeviceID);
+			Assert.Equal(saved, again.GetDataToString());
 		}
 	}
 }
