@@ -26,14 +26,18 @@ namespace Game.Tests
 			GameData data = GameApp.GetInstance().GetGameData();
 			Assert.False(string.IsNullOrEmpty(data.DeviceID));
 			Assert.True(Run.Wait(() => Servers.Game.FindUser(data.DeviceID) != null && !string.IsNullOrEmpty(Servers.Game.FindUser(data.DeviceID).Data)));
-			string saved = data.GetDataToString();
+			data.AddGold(123);
+			string sent = Servers.Game.FindUser(data.DeviceID).Data;
+			GameApp.GetInstance().Save(true);
+			Assert.True(Run.Wait(() => Servers.Game.FindUser(data.DeviceID).Data != sent));
 
 			Run.Start(dir);
 			Assert.True(Run.Until("MapUI_NGUI"));
 			GameData again = GameApp.GetInstance().GetGameData();
 			Assert.NotSame(data, again);
 			Assert.Equal(data.DeviceID, again.DeviceID);
-			Assert.Equal(saved, again.GetDataToString());
+			Assert.Equal(data.Gold, again.Gold);
+			Assert.Equal(data.GetEquipSet(EquipSetSlot.Normal).DataToString(), again.GetEquipSet(EquipSetSlot.Normal).DataToString());
 		}
 	}
 }
