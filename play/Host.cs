@@ -65,51 +65,65 @@ namespace Play
 			return t == null ? null : t.gameObject;
 		}
 
-		// Clicks the object at the path as a touch would. With a handler name, calls that method where the scene
-		// would have wired the button to it: on the first live script that has it.
+		// Clicks the object at the path as a touch would. With a handler name, first wires the object to that method
+		// of the scene script that has it, as the scene would have (a TUI control's invoke settings, an NGUI click
+		// listener); with the path "-", calls the handler alone.
 		public static string Click(string path, string handler = null)
 		{
 			GameObject go = path == "-" ? null : Find(path);
-			if (go == null && handler == null)
+			if (go == null && path != "-")
 				return "no object " + path;
+			MonoBehaviour owner = null;
+			MethodInfo method = null;
 			if (handler != null)
-				return CallHandler(go, handler);
+			{
+				foreach (GameObject obj in EngineHost.AllObjects)
+					foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
+						if (owner == null && (method = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null)
+							owner = mb;
+				if (owner == null)
+					return "no script has " + handler;
+				if (go == null)
+				{
+					method.Invoke(owner, Arguments(method, null));
+					return "called " + owner.GetType().Name + "." + handler;
+				}
+			}
 			TUIControl tui = go.GetComponents<TUIControl>().FirstOrDefault();
 			if (tui != null)
-				TUIControl.SimulateClick(go);
-			else
-				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			{
+				if (owner != null)
+				{
+					tui.invokeOnEvent = true;
+					tui.invokeObject = owner.gameObject;
+					tui.componentName = owner.GetType().Name;
+					tui.invokeFunctionName = handler;
+				}
+				return TUIControl.SimulateClick(go) ? "clicked " + path : "nothing took the click on " + path;
+			}
+			if (owner != null)
+				UIEventListener.Get(go).onClick = clicked => method.Invoke(owner, Arguments(method, clicked));
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return "clicked " + path;
 		}
 
-		static string CallHandler(GameObject go, string handler)
+		static object[] Arguments(MethodInfo m, GameObject go)
 		{
-			foreach (GameObject obj in EngineHost.AllObjects)
+			ParameterInfo[] ps = m.GetParameters();
+			object[] args = new object[ps.Length];
+			for (int i = 0; i < ps.Length; i++)
 			{
-				foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
-				{
-					MethodInfo m = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-					if (m == null)
-						continue;
-					ParameterInfo[] ps = m.GetParameters();
-					object[] args = new object[ps.Length];
-					for (int i = 0; i < ps.Length; i++)
-					{
-						Type pt = ps[i].ParameterType;
-						if (go != null && typeof(Component).IsAssignableFrom(pt))
-							args[i] = go.GetComponent(pt);
-						else if (go != null && pt == typeof(GameObject))
-							args[i] = go;
-						else if (pt == typeof(int) && i == 1)
-							args[i] = TUIButtonClick.CommandClick;
-						else
-							args[i] = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-					}
-					m.Invoke(mb, args);
-					return "called " + mb.GetType().Name + "." + handler;
-				}
+				Type pt = ps[i].ParameterType;
+				if (go != null && typeof(Component).IsAssignableFrom(pt))
+					args[i] = go.GetComponent(pt);
+				else if (pt == typeof(GameObject))
+					args[i] = go;
+				else if (pt == typeof(int) && i == 1)
+					args[i] = TUIButtonClick.CommandClick;
+				else
+					args[i] = pt.IsValueType ? Activator.CreateInstance(pt) : null;
 			}
-			return "no script has " + handler;
+			return args;
 		}
 
 		// The active objects of the scene, with each label's text and each sprite's name.
