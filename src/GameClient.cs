@@ -20,7 +20,7 @@ public class GameClient : MonoBehaviour
 	public string bpRankServerAddress = PlatformServerUrl;
 
 	//游戏大数据服务器地址
-	public string m_GameCollectionServer = "http://audit.gameserver.example:8081/gameapi/turboPlatform2.do";
+	public string m_GameCollectionServer = PlatformServerUrl;	// was http://audit.gameserver.example:8081/gameapi/turboPlatform2.do; the server list sets it
 
 	public PropUtils sProp = new PropUtils();
 	
