@@ -19,13 +19,17 @@ namespace Play
 		public static void Start(string firstScene = "PreStartUI")
 		{
 			EngineHost.Reset();
+			// before the prefabs are made: the ones made there are loaded with their listed scripts
+			EngineHost.PrefabScripts = Scenes.PrefabScripts;
+			Scenes.MakePrefabs();
 			Servers.Start();
 			SceneLoads.Clear();
 			Scenes.Missing.Clear();
 			EngineHost.SceneBuilder = Scenes.Build;
+			EngineHost.LeftEmpty = Scenes.LeftEmpty;
 			EngineHost.SceneIndexOf = name => Array.IndexOf(BrariVex.SceneName.Values, name);
 			EngineHost.SceneNameAt = i => BrariVex.SceneName.GetSceneNameByIndex(i);
-			EngineHost.SceneLoaded = name => { SceneLoads.Add(name); Console.WriteLine("== scene " + name); };
+			EngineHost.SceneLoaded = name => { Scenes.Loaded(name); SceneLoads.Add(name); Console.WriteLine("== scene " + name); };
 			EngineHost.LoadScene(firstScene);
 		}
 
@@ -77,7 +81,8 @@ namespace Play
 			MethodInfo method = null;
 			if (handler != null)
 			{
-				foreach (GameObject obj in EngineHost.AllObjects)
+				// A button calls the nearest script above it that has the handler, else a shown one (the open page's).
+				foreach (GameObject obj in EngineHost.AllObjects.OrderBy(o => Above(go, o)).ThenBy(o => !o.activeInHierarchy))
 					foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
 						if (owner == null && (method = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null)
 							owner = mb;
@@ -105,6 +110,61 @@ namespace Play
 				UIEventListener.Get(go).onClick = clicked => method.Invoke(owner, Arguments(method, clicked));
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return "clicked " + path;
+		}
+
+		// Presses (true) or releases (false) the object at the path as a touch would: NGUI's OnPress message. With a handler,
+		// calls that method with the state instead, as the scene would have wired the press to it.
+		public static string Press(string path, bool pressed, string handler = null)
+		{
+			GameObject go = path == "-" ? null : Find(path);
+			if (go == null && path != "-")
+				return "no object " + path;
+			if (handler == null)
+			{
+				go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
+				return (pressed ? "pressed " : "released ") + path;
+			}
+			foreach (GameObject obj in EngineHost.AllObjects.OrderBy(o => Above(go, o)))
+				foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
+				{
+					MethodInfo m = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(bool) }, null);
+					if (m == null)
+						continue;
+					m.Invoke(mb, new object[] { pressed });
+					return "called " + mb.GetType().Name + "." + handler + "(" + pressed + ")";
+				}
+			return "no script has " + handler;
+		}
+
+		// Types the text into the NGUI text field at the path, as the keyboard would (its change events run).
+		public static string Type(string path, string text)
+		{
+			GameObject go = Find(path);
+			UIInput input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
+			if (input == null)
+				return "no text field " + path;
+			input.value = text;
+			return "typed into " + path;
+		}
+
+		// Drags the (pressed) object at the path by delta screen pixels: the pointer moves and the object gets NGUI's OnDrag.
+		public static string Drag(string path, Vector2 delta)
+		{
+			GameObject go = Find(path);
+			if (go == null)
+				return "no object " + path;
+			EngineHost.MousePosition += new Vector3(delta.x, delta.y, 0f);
+			go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+			return "dragged " + path;
+		}
+
+		static int Above(GameObject go, GameObject o)
+		{
+			int n = 0;
+			for (Transform t = go == null ? null : go.transform; t != null; t = t.parent, n++)
+				if (t.gameObject == o)
+					return n;
+			return int.MaxValue;
 		}
 
 		static object[] Arguments(MethodInfo m, GameObject go)

@@ -4,7 +4,7 @@ using System.Linq;
 namespace Play
 {
 	// `dotnet run --project play [-- COMMANDS]`: starts at PreStartUI, then reads commands (from the arguments,
-	// separated by ';', else from standard input): frames N | until SCENE [N] | click PATH [HANDLER] | screen | scene | quit.
+	// separated by ';', else from standard input): frames N | until SCENE [N] | click PATH [HANDLER] | press PATH on|off [HANDLER] | drag PATH DX DY | type PATH TEXT | screen | scene | quit.
 	public static class Program
 	{
 		public static void Main(string[] args)
@@ -26,7 +26,9 @@ namespace Play
 
 		static bool Run(string line)
 		{
-			string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			// Words are split on spaces; a path with spaces goes in double quotes ("UI Root/m_btnBank").
+			string[] w = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Cast<System.Text.RegularExpressions.Match>()
+				.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
 			if (w.Length == 0)
 				return true;
 			switch (w[0])
@@ -37,10 +39,13 @@ namespace Play
 					Console.WriteLine(ok ? "in " + w[1] : "not in " + w[1] + " (scene " + Host.CurrentScene + ")");
 					break;
 				case "click": Console.WriteLine(Host.Click(w[1], w.Length > 2 ? w[2] : null)); break;
+				case "press": Console.WriteLine(Host.Press(w[1], w[2] == "on", w.Length > 3 ? w[3] : null)); break;
+				case "type": Console.WriteLine(Host.Type(w[1], string.Join(" ", w.Skip(2)))); break;
+				case "drag": Console.WriteLine(Host.Drag(w[1], new UnityEngine.Vector2(float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture)))); break;
 				case "screen": Console.Write(Host.Screen()); break;
 				case "scene": Console.WriteLine(Host.CurrentScene); break;
 				case "quit": return false;
-				default: Console.WriteLine("commands: frames N | until SCENE [N] | click PATH [HANDLER] | screen | scene | quit"); break;
+				default: Console.WriteLine("commands: frames N | until SCENE [N] | click PATH [HANDLER] | press PATH on|off [HANDLER] | drag PATH DX DY | type PATH TEXT | screen | scene | quit"); break;
 			}
 			return true;
 		}

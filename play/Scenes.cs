@@ -1,48 +1,149 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Play
 {
 	// The scene table: for each scene that the code loads, its root objects ("Name" or "Name#Tag") and the
 	// scripts that the code shows on them. Scene files are not written: unset serialized fields get blanks.
-	public static class Scenes
+	public static partial class Scenes
 	{
 		static readonly string[] Menu = { "GameApp: GameScript" };
-		// A battle map: the camera, the floor, two spawn points per team and the battle's network script.
-		static readonly string[] Map = { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
-			"Floor@0,-0.5,0*200,1,200: BoxCollider", "SpawnBlue1#PlayerRespawn@-20,0,0", "SpawnBlue2#PlayerRespawn@-20,0,4",
-			"SpawnRed1#PlayerRespawn@20,0,0", "SpawnRed2#PlayerRespawn@20,0,4", "GameSetup: GameSetup" };
+		// The chat panel of the menus, with the player and guild cards it opens.
+		static readonly string[] MenuChat = With(Menu, "Chat: UIChatRoom", "Chat/PlayerInfo: PlayerInfoPanel", "Chat/GuildInfo: GuildInfoPanel", "Chat/ChatPop: UIChatPopPanel");
+		// A map: the camera, the floor and two spawn points per team (just over a unit above the floor: the player's controller is
+		// centred on its position); a network battle's map has its GameSetup too. The training maps' target spawn points
+		// are TrainEnemySpawnScripts under their roots (the trigger collects them).
+		static readonly string[] MapBase = { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
+			"Floor@0,-0.5,0*200,1,200: BoxCollider", "SpawnBlue1#PlayerRespawn@-20,1.1,0", "SpawnBlue2#PlayerRespawn@-20,1.1,4",
+			"SpawnRed1#PlayerRespawn@20,1.1,0", "SpawnRed2#PlayerRespawn@20,1.1,4" };
+		static readonly string[] Map = With(MapBase, "GameSetup: GameSetup");
+		// The training maps are played alone: one spawn point, the targets' spawn points ahead of it (on the line of fire:
+		// the nearest target takes the shots first), the range's weapon pick-ups on its root, the tutorial's move marker.
+		static readonly string[] Solo = With(MapBase.Take(3).ToArray(), "Spawn#PlayerRespawn@0,1.1,0");
+		static readonly string[] Train = With(Solo, "Train@0,0,5: TrainEnemyTriggerScript", "Train/m_v3SpawnPositionNearDisRoot", "Train/m_v3SpawnPositionNearDisRoot/Near@0,0,9: TrainEnemySpawnScript",
+			"Train/m_v3SpawnPositionListMiddleDisRoot", "Train/m_v3SpawnPositionListMiddleDisRoot/Middle@0,0,11: TrainEnemySpawnScript",
+			"Train/m_v3SpawnPositionListFarDisRoot", "Train/m_v3SpawnPositionListFarDisRoot/Far@0,0,13: TrainEnemySpawnScript");
+		static readonly string[] Learn = With(Solo, "Learn: LearnTriggerScript", "Learn/m_transStage1MoveTarget@0,1.1,4", "Learn/m_transStage1MoveTarget/Arrow@0,2,4",
+			"Learn/m_v3SpawnPositionShootRoot", "Learn/m_v3SpawnPositionShootRoot/Shoot1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionShootRoot/Shoot2@0,0,11: TrainEnemySpawnScript",
+			"Learn/m_v3SpawnPositionShoot2Root", "Learn/m_v3SpawnPositionShoot2Root/Shoot1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionShoot2Root/Shoot2@0,0,11: TrainEnemySpawnScript",
+			"Learn/m_v3SpawnPositionShoot2Root/Shoot3@0,0,12: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot",
+			"Learn/m_v3SpawnPositionChangeWeaponRoot/Target1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot/Target2@0,0,11: TrainEnemySpawnScript");
 		static readonly string[] KOH = With(Map, "KOH: KOHRadius, KOHRandomPositions, KOHMode");
-		static readonly string[] BOMB = With(Map, "Bomb@0,0,0: Bomb", "StrongholdBlue@-10,0,0: Stronghold", "StrongholdRed@10,0,0: Stronghold");
+		static readonly string[] BOMB = With(Map, "Bomb@0,0,0: Bomb, SphereCollider", "StrongholdBlue@-10,0,0: Stronghold, BoxCollider", "StrongholdRed@10,0,0: Stronghold, BoxCollider");
 
 		public static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 		{
 			["PreStartUI"] = With(Menu, "TUI: Halo_PreStartUI"),
 			["StartUI"] = With(Menu, "TUI: Halo_StartUI, Halo_StartUI_ForUser"),
-			["MapUI_NGUI"] = With(Menu, "TUI: Hola_MapUI, Hola_MapUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
-			["Loading_NGUI"] = With(Menu, "TUI: LoadingUI"),
-			["RoomUI"] = With(Menu, "TUI: Hola_RoomUI, Hola_RoomUI_ForUser, NetworkLoginScript, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
-			["TeamBattleUI"] = With(Menu, "UI Root: TeamBattleUI, TeamBattleRoomScript, TopGeneralUI, TopGeneralUI_ForUser"),
+			["MapUI_NGUI"] = With(MenuChat, "TUI: Hola_MapUI, Hola_MapUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/mailModule: MailModule"),
+			["Loading_NGUI"] = new[] { "TUI: LoadingUI" },
+			["RoomUI"] = With(MenuChat, "TUI: Hola_RoomUI, Hola_RoomUI_ForUser, NetworkLoginScript, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
+			["TeamBattleUI"] = With(MenuChat, "UI Root: TeamBattleUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/Room: TeamBattleRoomScript"),
 			["Game"] = new[] { "Game: GameLoad" },
-			["GameUI_YM"] = new[] { "GameUI: Hola_GameUI, Hola_GameUI_ForUser" },
-			["EndUI"] = With(Menu, "TUI: Hola_EndUI, Hola_EndUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
-			["ShopUI_NGUI"] = With(Menu, "UI Root: MainShopUI, ShopMenuUI, TopGeneralUI, TopGeneralUI_ForUser"),
+			// The HUD's ammo counters of the Protoss and arrow weapons sit in their own groups (the HUD hides a group by the first counter's parent).
+			["GameUI_YM"] = new[] { "GameUI: Hola_GameUI, Hola_GameUI_ForUser", "GameUI/m_hudPopPanel: Halo_HudPopPanel", "GameUI/m_hudPopPanel/ProtossAmmo",
+				"GameUI/m_hudPopPanel/ProtossAmmo/m_bulletCountProtoss0", "GameUI/m_hudPopPanel/ArrowAmmo", "GameUI/m_hudPopPanel/ArrowAmmo/m_bulletCountArrow0" },
+			["EndUI"] = With(Menu, "TUI: Hola_EndUI, Hola_EndUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/NextButton: TUIButtonClick"),
+			["ShopUI_NGUI"] = With(Menu, "PrefabCache: PrefabCache", "UI Root: MainShopUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/ShopMenu: ShopMenuUI",
+				"UI Root/UpgradePopPanel: UpgradePopPanel"),
 			["BankUI"] = With(Menu, "TUI: Hola_BankUI, Hola_BankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["RankUI_NGUI"] = With(Menu, "TUI: Halo_RankUI, Halo_RankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
-			["DailyTaskUI"] = With(Menu, "UI Root: DailyTaskUI, TopGeneralUI, TopGeneralUI_ForUser"),
-			["GuildMainUI"] = With(Menu, "UI Root: GuildUI, TopGeneralUI, TopGeneralUI_ForUser"),
+			["DailyTaskUI"] = With(Menu, "UI Root: DailyTaskUI, DailyTaskUIMain, TopGeneralUI, TopGeneralUI_ForUser"),
+			["GuildMainUI"] = With(Menu, "UI Root: GuildUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/GuildTask: GuildTaskUI"),
 			["ChristmasGiftUI_NGUI"] = With(Menu, "TUI: Hola_ChristmasGiftUI, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["BrariVex_Map010_Net"] = Map, ["BrariVex_Map011_Net"] = Map, ["BrariVex_Map012_Net"] = Map, ["BrariVex_Map013_Net"] = Map,
 			["BrariVex_Map014_Net"] = Map, ["BrariVex_Map018_Net"] = Map,
 			["BrariVex_Map010_Net_ModeKOH"] = KOH, ["BrariVex_Map011_Net_ModeKOH"] = KOH, ["BrariVex_Map013_Net_ModeKOH"] = KOH,
 			["BrariVex_Map015_Net_ModeBOMB"] = BOMB, ["BrariVex_Map016_Net_ModeBOMB"] = BOMB, ["BrariVex_Map017_Net_ModeBOMB"] = BOMB,
-			["BrariVex_Map_Train"] = With(Map, "Train: TrainEnemyTriggerScript, TrainEnemySpawnScript, TrainWeaponSpawnScript"),
-			["BrariVex_Map_Learn"] = With(Map, "Learn: LearnTriggerScript"),
+			["BrariVex_Map_Train"] = Train, ["BrariVex_Map_Learn"] = Learn,
 		};
 
 		static string[] With(string[] common, params string[] own) { return common.Concat(own).ToArray(); }
+
+		// Prefabs (Resources paths) whose scripts matter: the ones the code uses on them without adding them (the code
+		// adds the others, e.g. buff managers, when missing). Other prefabs are blanks.
+		public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+		{
+			["Player/Player"] = "Animation, CharacterController, TAudioController, NetworkTransformSender, NetworkTransformReceiver, NetworkTransformInterpolation",
+			// fast bullets are only seen: no collider, the shot hits at once (WeaponPlayer.Fire)
+			["WeaponBullets/Bullet_Rifle"] = "WeaponBulletScript", ["WeaponBullets/Bullet_Pistol"] = "WeaponBulletScript", ["WeaponBullets/Bullet_Shotgun"] = "WeaponBulletScript",
+			["WeaponBullets/Bullet_Sniper"] = "WeaponBulletScript", ["WeaponBullets/Bullet_Heavy"] = "WeaponBulletScript",
+		};
+
+		public static Type[] PrefabScripts(string path)
+		{
+			string scripts;
+			return Prefabs.TryGetValue(path, out scripts) ? scripts.Split(',').Select(s => FindType(s.Trim())).Where(t => t != null).ToArray() : null;
+		}
+
+		// Serialized fields whose scene content the code reads by name or index: "Script.field" -> the array's objects (blanks
+		// under the script's object with these names; "" = a slot that gets a blank), or "-": the scenes leave the field empty.
+		public static readonly Dictionary<string, string> Fields = new Dictionary<string, string>
+		{
+			// the hub's equip set buttons (Select_EquipSet reads the slot from "EquipN"); its mode buttons and notices by GamePlayMode
+			["Hola_MapUI.m_SelectEquipSets"] = "Equip1, Equip2, Equip3", ["Hola_MapUI.m_Button_Modes"] = ",,,,,,", ["Hola_MapUI.m_PlayModeNoticeImages"] = ",,,,,,",
+			// the TUI top bar's shop, set only in a TUI shop scene (none in the table)
+			["Hola_TopGeneralUI.m_mainShopUI"] = "-",
+			// the shop's upgrade pop-up (one for its pages) shows up to six level stars
+			["UpgradePopPanel.m_starImage"] = ",,,,,",
+			// a skill's partner object (the other portal, the other ninja clone) is set when it is placed
+			["PortalScript.Partner"] = "-", ["NinjaFenshenScript.Partner"] = "-",
+			// the training range's two weapon pick-up points
+			["TrainEnemyTriggerScript.m_transWeaponSpawnPoint1"] = "WeaponLeft", ["TrainEnemyTriggerScript.m_transWeaponSpawnPoint2"] = "WeaponRight",
+		};
+
+		// Objects that a scene holds inactive until the code shows them (paths from a root; blanks made for fields too).
+		public static readonly Dictionary<string, string[]> Inactive = new Dictionary<string, string[]>
+		{
+			["MapUI_NGUI"] = new[] { "TUI/m_dailyPopPanel", "TUI/m_equipEmptyWarnPopPanel", "TUI/m_PromotionPanel", "TUI/mailModule" },
+			["ShopUI_NGUI"] = new[] { "UI Root/m_InsufficientGoldCrystalPopPanel", "UI Root/popPanel", "UI Root/ShopMenu/m_unlockPopPanel" },
+		};
+
+		// Toggle arrays whose changes the scenes wire to their script's handlers: "Script.field" -> a handler per toggle.
+		public static readonly Dictionary<string, string> ToggleHandlers = new Dictionary<string, string>
+		{
+			["ShopMenuUI.m_toggles"] = "Select_Normal, Select_Profession1, Select_Profession2",
+		};
+
+		// Once the scene is built, before its scripts wake.
+		public static void Loaded(string scene)
+		{
+			string[] paths;
+			if (Inactive.TryGetValue(scene, out paths))
+				foreach (string path in paths)
+					Host.Find(path).SetActive(false);
+			foreach (KeyValuePair<string, string> wired in ToggleHandlers)
+				foreach (Component script in EngineHost.AllObjects.Where(o => !EngineHost.IsBlank(o)).SelectMany(o => o.GetComponents(FindType(wired.Key.Split('.')[0]))))
+				{
+					UIToggle[] toggles = (UIToggle[])script.GetType().GetField(wired.Key.Split('.')[1]).GetValue(script);
+					string[] handlers = wired.Value.Split(',').Select(h => h.Trim()).ToArray();
+					for (int i = 0; toggles != null && i < toggles.Length && i < handlers.Length; i++)
+						EventDelegate.Add(toggles[i].onChange, new EventDelegate((MonoBehaviour)script, handlers[i]));
+				}
+		}
+
+		public static bool LeftEmpty(FieldInfo f)
+		{
+			string content;
+			return Fields.TryGetValue(f.DeclaringType.Name + "." + f.Name, out content) && content == "-";
+		}
+
+		static void SetFields(Component script)
+		{
+			foreach (KeyValuePair<string, string> field in Fields.Where(p => p.Key.StartsWith(script.GetType().Name + ".") && p.Value != "-"))
+			{
+				FieldInfo f = script.GetType().GetField(field.Key.Substring(field.Key.IndexOf('.') + 1));
+				string[] names = field.Value.Split(',').Select(n => n.Trim()).ToArray();
+				Array objects = Array.CreateInstance(f.FieldType.GetElementType(), names.Length);
+				for (int i = 0; i < names.Length; i++)
+					if (names[i].Length > 0)
+						objects.SetValue(EngineHost.MakeBlank(script.gameObject, names[i]).GetComponent(f.FieldType.GetElementType()), i);
+				f.SetValue(script, objects);
+			}
+		}
 
 		// Scripts named in the table that are not in the build yet, reported once per load.
 		public static readonly List<string> Missing = new List<string>();
@@ -54,12 +155,15 @@ namespace Play
 				return false;
 			foreach (string entry in roots)
 			{
-				// "Name[#Tag][@x,y,z][*sx,sy,sz]: Script, Script"
+				// "[Parent/]Name[#Tag][@x,y,z][*sx,sy,sz]: Script, Script" (a parent listed before its children)
 				string[] parts = entry.Split(':');
 				string[] scale = parts[0].Trim().Split('*');
 				string[] at = scale[0].Split('@');
 				string[] nameTag = at[0].Split('#');
-				GameObject go = new GameObject(nameTag[0]);
+				int slash = nameTag[0].LastIndexOf('/');
+				GameObject go = new GameObject(nameTag[0].Substring(slash + 1));
+				if (slash > 0)
+					go.transform.parent = Host.Find(nameTag[0].Substring(0, slash)).transform;
 				if (nameTag.Length > 1)
 					go.tag = nameTag[1];
 				if (at.Length > 1)
@@ -75,10 +179,56 @@ namespace Play
 						Debug.LogWarning("play: " + scene + ": script " + script + " is not in the build yet");
 						continue;
 					}
-					go.AddComponent(t);
+					SetFields(go.AddComponent(t));
 				}
 			}
 			return true;
+		}
+
+		// Prefabs that Resources.Load gives, "Path[*cells]: CellScript.Handler": a shop grid's row is a DataGroup of cells (3 unless
+		// said), each with its script, whose toggles (one radio group per grid) call the cell's handler. Made after each engine reset.
+		static readonly string[] DataGroups = { "DataGroup_Avatar: AvatarDataUI.Select_Avatar", "DataGroup_Weapon: WeaponDataUI.Select_Weapon",
+			"DataGroup_Item: ItemDataUI.Select_Item", "DataGroup_Skill: SkillDataUI.Select_Skill", "DataGroup_Profession: ProfessionDataUI.Select_Profession",
+			"DataGroup_Talent*4: TalentDataUI.Select_Talent" };
+
+		public static void MakePrefabs()
+		{
+			for (int g = 0; g < DataGroups.Length; g++)
+			{
+				string[] parts = DataGroups[g].Split(':'), path = parts[0].Split('*'), handler = parts[1].Trim().Split('.');
+				GameObject prefab = Resources.Load<GameObject>(path[0]);
+				GameObject[] cells = new GameObject[path.Length > 1 ? int.Parse(path[1]) : 3];
+				for (int i = 0; i < cells.Length; i++)
+				{
+					cells[i] = prefab.transform.Find("Cell" + i).gameObject;
+					MonoBehaviour cell = (MonoBehaviour)cells[i].GetComponent(FindType(handler[0]));
+					foreach (System.Reflection.FieldInfo f in cell.GetType().GetFields().Where(f => f.FieldType == typeof(UIToggle)))
+					{
+						UIToggle toggle = (UIToggle)f.GetValue(cell);
+						toggle.group = 100 + g;
+						EventDelegate.Add(toggle.onChange, new EventDelegate(cell, handler[1]));
+						if (cell is TalentDataUI)
+						{
+							// a talent cell's toggle shows two sprites while on, two others while off
+							UIToggledObjects shown = toggle.gameObject.AddComponent<UIToggledObjects>();
+							shown.activate = new List<GameObject> { toggle.transform.Find("On0").gameObject, toggle.transform.Find("On1").gameObject };
+							shown.deactivate = new List<GameObject> { toggle.transform.Find("Off0").gameObject, toggle.transform.Find("Off1").gameObject };
+						}
+					}
+				}
+				prefab.AddComponent<DataGroup>().m_dataGroup = cells;
+			}
+			// The training targets: boards standing on their spawn point, on the items layer (where shots hit items).
+			foreach (string target in new[] { "Enemy/TrainEnemy01", "Enemy/TrainEnemy02", "Enemy/TrainEnemy03" })
+			{
+				GameObject prefab = Resources.Load<GameObject>(target);
+				prefab.layer = BrariVex.PhysicsLayer.ITEMS;
+				prefab.AddComponent<TrainEnemyScript>();
+				BoxCollider board = prefab.AddComponent<BoxCollider>();
+				board.center = new Vector3(0f, 1f, 0f);
+				board.size = new Vector3(2f, 2f, 0.2f);
+			}
+			MakeSkillPrefabs();
 		}
 
 		static Vector3 Vector(string xyz)

@@ -9,7 +9,7 @@ using TNetSdk;
 /// cooldowns each frame, opens the revive panel on death, and leaves for the end screen when
 /// GameSetup reports the battle's end.
 /// </summary>
-public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface, IPlayerInterface
+public partial class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface, IPlayerInterface
 {
 	const float REVIVE_COUNTDOWN = 5.0f;		// seconds before the free respawn
 	const int REVIVE_COST_CRYSTAL = 1;			// paid revive on the spot
@@ -67,6 +67,12 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 		m_bPaused = false;
 		m_CallbackPlayer = null;
 		m_CallbackSetup = null;
+		// The tutorial map's guide drives this HUD.
+		LearnTriggerScript learn = FindObjectOfType<LearnTriggerScript>();
+		if (learn != null)
+		{
+			learn.SetGameUI(m_gameUI);
+		}
 		if (TNetManager.Instance().Connection != null && !m_bNetworkRegistered)
 		{
 			TNetManager.Instance().Connection.AddEventListener(TNetEventRoom.OBJECT_MESSAGE, OnNetworkMessage);
@@ -128,6 +134,7 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 		UpdateInput(player);
 		UpdateHud(player);
 		UpdateSkillCD(player);
+		UpdateTrain();
 	}
 
 	#region input
@@ -138,7 +145,8 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 
 	private void UpdateInput(Player player)
 	{
-		InputController ic = player.InputController;
+		// While a steered skill object (robot, aircraft) holds the controller, the player has none: the HUD feeds that one.
+		InputController ic = player.InputController != null ? player.InputController : m_InputController;
 		if (ic == null)
 		{
 			return;
@@ -693,6 +701,7 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 		{
 			m_TrainTrigger.DifficultyLevel = level;
 			m_TrainTrigger.SetGameUI(m_gameUI);
+			m_TrainTrigger.Init(TrainStages(level));
 			m_gameUI.StartCountDown();
 		}
 	}
@@ -752,6 +761,10 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 		{
 			st.m_bIsWinner = (st.m_iNGroup == myGroup) == bMyselfWin;
 			st.m_bIsBestKiller = false;
+			if (st.m_strDeviceId == m_GameData.DeviceID && !m_GameData.PrivateRoom)
+			{
+				GameClient.Instance().UpdateBattlePoint(m_GameData.DeviceID, st.bp);		// the battle's BP change
+			}
 			if (best == null || st.m_iKillCount > best.m_iKillCount)
 			{
 				best = st;
@@ -764,6 +777,10 @@ public class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface,
 		if (bMyselfWin)
 		{
 			m_GameData.TotalWinBattleCount.Set(m_GameData.TotalWinBattleCount.Get() + 1);
+		}
+		if (m_GameData.m_CurDailyTask != null)
+		{
+			m_GameData.m_CurDailyTask.HandleTaskMessage(DailyTask.enDailyTaskMessageType.DailyTaskMessage_CompleteOneMode);
 		}
 		m_GameData.FinishBattle = true;
 		GameApp.GetInstance().Save();

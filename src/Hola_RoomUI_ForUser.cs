@@ -421,8 +421,8 @@ public class Hola_RoomUI_ForUser : MonoBehaviour, NetworkEventCallBackInterface
     {
         TNetSdk.TNetUserVarType key = (TNetSdk.TNetUserVarType)(int)evt.data["key"];
 
-        // Only protocol-command variables trigger a rebuild. Other variable keys are ignored.
-        if (key == TNetSdk.TNetUserVarType.E_ProtocolCmd)
+        // Only player-info variables trigger a rebuild. Other variable keys are ignored.
+        if (key == TNetSdk.TNetUserVarType.E_PlayerInfo)
         {
             // Receive server's message
             UserVariableUpdate();

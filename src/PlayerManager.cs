@@ -548,6 +548,39 @@ public class PlayerManager : MonoBehaviour
 					}
 				}
 				break;
+			case GameSetup.NPlayerDataType.E_HandleSkillSlot:
+				// a stop button pressed on the owner's program
+				foreach (Skill skill in sender.GetAllSkills())
+				{
+					if (skill.Started)
+					{
+						skill.HandleItemSkill((Skill.ItemSkillSlot)(int)valueForOne);
+					}
+				}
+				break;
+			case GameSetup.NPlayerDataType.E_Halloween012GhostPumpkinTarget:
+			{
+				SpecialSkillHalloween012GhostPumpkin pumpkin = sender.GetSkill(Skill.enSkillType.Skill_Halloween012GhostPumpkin) as SpecialSkillHalloween012GhostPumpkin;
+				if (pumpkin != null)
+				{
+					pumpkin.DecideGhostPumpkinTarget((int)valueForOne, (int)valueForTwo);
+				}
+				break;
+			}
+			case GameSetup.NPlayerDataType.E_HunterMarkAimTarget:
+			case GameSetup.NPlayerDataType.E_HunterMarkTarget:
+			{
+				SpecialSkillHunterMark mark = sender.GetSkill(Skill.enSkillType.Hunter_Skill01) as SpecialSkillHunterMark;
+				if (mark != null && info == GameSetup.NPlayerDataType.E_HunterMarkAimTarget)
+				{
+					mark.SetAimTarget((int)valueForOne);
+				}
+				else if (mark != null)
+				{
+					mark.MarkTarget((int)valueForOne);
+				}
+				break;
+			}
 		}
 	}
 

@@ -300,6 +300,7 @@ public class TNetManager : MonoBehaviour
     m_Connection.AddEventListener(TNetEventSystem.REVERSE_HEART_WAITING, OnHeartWaiting);
     m_Connection.AddEventListener(TNetEventSystem.REVERSE_HEART_RENEW, OnHeartRenew);
     m_Connection.AddEventListener(TNetEventRoom.OBJECT_MESSAGE, OnBroadcastMsg);
+    m_Connection.AddEventListener(TNetEventRoom.ROOM_CREATION, OnCreateRoom);
 
     m_Connection.Connect(strIp, iPort);
   }
@@ -310,7 +311,7 @@ public class TNetManager : MonoBehaviour
   /// </summary>
   public void DisConnect()
   {
-    if (m_Connection == null || !m_Connection.IsContected())
+    if (m_Connection == null)
     {
       return;
     }

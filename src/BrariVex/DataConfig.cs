@@ -3100,7 +3100,7 @@ namespace BrariVex
                 Weapon = 2,
                 Prop = 3,
                 Profession = 4,
-                SpinTokenBox = 100	// prize kind of other versions; this version's data never has it
+                SpinTokenBox = 100	// gold: CrystalToCash or VoucherToCash by the currency spent
             }
             public enum LotteryItemType
             {

@@ -39,8 +39,9 @@ namespace BrariVex
 
     /// <summary>
     /// A loadout. The Normal set uses Avatar and the three Weapons; a profession set uses
-    /// Profession instead. Skills holds the two skill slots first, then the fixed Roll/Sprint
-    /// entries. DataToString/StringToData carry a set to other players and into the save.
+    /// Profession instead. Skills holds the fixed Roll/Sprint entries first, then the two skill slots
+    /// (the player's skill list keeps this order: its HUD slots are the 3rd and 4th). DataToString/StringToData
+    /// carry a set to other players and into the save.
     /// </summary>
     public class EquipSet
     {
@@ -52,10 +53,13 @@ namespace BrariVex
         public List<Props.enPropsType> Props = new List<Props.enPropsType>();
         public List<Talent> Talents = new List<Talent>();
         public bool isSelectedForBattle = false;
+        public const int SlotSkillStart = 2;
 
         public EquipSet(EquipSetSlot slot)
         {
             Slot = slot;
+            Skills.Add(new EquipElement<Skill.enSkillType>(Skill.enSkillType.Skill_Roll, 0));
+            Skills.Add(new EquipElement<Skill.enSkillType>(Skill.enSkillType.Skill_Sprint, 0));
             for (int i = 0; i < 3; ++i)
             {
                 Weapons.Add(new EquipElement<WeaponCategory>(WeaponCategory.NoWeapon, 0));
@@ -120,8 +124,8 @@ namespace BrariVex
         /// </summary>
         public void EquipSkill(SkillSlot slot, Skill.enSkillType type, int level)
         {
-            EquipElement<Skill.enSkillType> target = Skills[(int)slot];
-            EquipElement<Skill.enSkillType> other = Skills[1 - (int)slot];
+            EquipElement<Skill.enSkillType> target = Skills[SlotSkillStart + (int)slot];
+            EquipElement<Skill.enSkillType> other = Skills[SlotSkillStart + 1 - (int)slot];
             if (other.eType == type)
             {
                 other.eType = target.eType;
@@ -163,7 +167,7 @@ namespace BrariVex
         {
             for (int i = 0; i < 2; ++i)
             {
-                if (Skills[i].eType == type)
+                if (Skills[SlotSkillStart + i].eType == type)
                 {
                     slot = (SkillSlot)i;
                     return true;

@@ -129,7 +129,7 @@ namespace BrariVex
             TotalWinBattleCount.Set(0);
             m_BoughtTalentPoint = LotteryCount = mLearnMaxStage = mLearnStageRecordCount = m_IapBuyCount = 0;
             m_IapBuyTotalValue = 0;
-            m_WeaponSlot2Unlock = m_WeaponSlot3Unlock = m_SkillSlot2Unlock = false;
+            m_WeaponSlot2Unlock = m_WeaponSlot3Unlock = m_SkillSlot2Unlock = m_EquipSlot3Unlock = false;
             m_ChristPackIapBought = m_ProPackIapBought = m_bLocalCracked = false;
             m_Weapons.Clear();
             m_WeaponHires.Clear();
@@ -177,11 +177,8 @@ namespace BrariVex
                     && info.m_UnlockGold == 0 && info.m_UnlockCrystal == 0 && info.m_UnlockLevel <= 1 && !m_Skills.ContainsKey(info.m_Type))
                 {
                     m_Skills[info.m_Type] = 0;
-                    if (info.m_Type == Skill.enSkillType.Skill_Roll || info.m_Type == Skill.enSkillType.Skill_Sprint)
-                    {
-                        normal.Skills.Add(new EquipElement<Skill.enSkillType>(info.m_Type, 0));
-                    }
-                    else if (normal.Skills[0].eType == Skill.enSkillType.None)
+                    if (info.m_Type != Skill.enSkillType.Skill_Roll && info.m_Type != Skill.enSkillType.Skill_Sprint
+                        && normal.Skills[EquipSet.SlotSkillStart].eType == Skill.enSkillType.None)
                     {
                         normal.EquipSkill(SkillSlot.First, info.m_Type, 0);
                     }
@@ -677,11 +674,11 @@ namespace BrariVex
 
         public Skill.enSkillType GetEquippedSkill(EquipSetSlot setSlot, SkillSlot slot)
         {
-            return GetEquipSet(setSlot).Skills[(int)slot].eType;
+            return GetEquipSet(setSlot).Skills[EquipSet.SlotSkillStart + (int)slot].eType;
         }
 
         /// <summary>
-        /// The set's skills with their levels: the two slots, then Roll/Sprint; empty slots left out.
+        /// The set's skills with their levels: Roll/Sprint, then the two slots; empty slots left out.
         /// </summary>
         public SkillLevelDictionary GetEquippedSkills(EquipSetSlot setSlot)
         {
@@ -931,7 +928,7 @@ namespace BrariVex
         }
 
         /// <summary>
-        /// Passes the event to the unfinished tasks; a kill also counts in the statistics.
+        /// Passes the event to the tasks; a kill also counts in the statistics.
         /// </summary>
         public void HandleTaskMessage(Task.enTaskMessageType messageType)
         {
@@ -942,10 +939,38 @@ namespace BrariVex
             }
             foreach (Task task in m_Tasks)
             {
-                if (!task.IsComplete())
+                bool wasComplete = task.IsComplete();
+                // a loop task takes every message: one outside its list clears it for the next time
+                if (!wasComplete || task is LoopTask)
                 {
                     task.HandleTaskMessage(messageType);
                 }
+                if (!wasComplete && task.IsComplete())
+                {
+                    FinishTask(task);
+                }
+            }
+        }
+
+        // A finished achievement pays its table gold and exp and shows on the battle HUD: a counter
+        // task in the finish pop-up, a loop task as a line of text.
+        private void FinishTask(Task task)
+        {
+            DataConfig.TaskData data = Config.GetTaskData((int)task.m_TaskType);
+            if (data == null) return;
+            AddGold(data.m_Gold, true);
+            AddExp(data.m_Exp);
+            GameScene scene = GameApp.GetInstance().GetGameScene();
+            Hola_GameUI ui = scene != null && scene.GameUI != null ? scene.GameUI.GetComponent<Hola_GameUI>() : null;
+            if (ui == null) return;
+            if (task is LoopTask)
+            {
+                ui.SetAchievementText(data.m_Name + " +" + data.m_Gold);
+            }
+            else
+            {
+                ui.m_finishTaskPopPanel.SetParam(true, data.m_Desc);
+                ui.m_finishTaskPopPanel.Show();
             }
         }
         #endregion
@@ -1100,12 +1125,14 @@ namespace BrariVex
         public bool ProPackIapBought { get { return m_ProPackIapBought; } }
 
         /// <summary>
-        /// True for the two packs sold once (ids ending ".299cents" and ".1999centsv14"); the pack
-        /// is remembered for DoSomethingAfterIapPurchase.
+        /// True for the two packs sold once (ids ending ".299cents" and ".1999centsv14"): the pack is
+        /// marked bought (the bank's list drops it) and remembered for DoSomethingAfterIapPurchase.
         /// </summary>
         public bool CheckBuyOnlyOnceIap(string iapID)
         {
-            m_PendingOnceIap = iapID.EndsWith(".299cents") || iapID.EndsWith(".1999centsv14") ? iapID : string.Empty;
+            m_PendingOnceIap = iapID.EndsWith(".299cents") && !m_ProPackIapBought || iapID.EndsWith(".1999centsv14") && !m_ChristPackIapBought ? iapID : string.Empty;
+            m_ProPackIapBought |= iapID.EndsWith(".299cents");
+            m_ChristPackIapBought |= iapID.EndsWith(".1999centsv14");
             return m_PendingOnceIap.Length > 0;
         }
 
@@ -1120,15 +1147,13 @@ namespace BrariVex
                 m_IapBuyCount++;
                 m_IapBuyTotalValue += dollar;
             }
-            if (m_PendingOnceIap.EndsWith(".1999centsv14") && !m_ChristPackIapBought)
+            if (m_PendingOnceIap.EndsWith(".1999centsv14"))
             {
-                m_ChristPackIapBought = true;
                 BuyAvatar(Avatar.AvatarType.Avatar_007, true);
                 bChrisPackSuccess = true;
             }
-            else if (m_PendingOnceIap.EndsWith(".299cents") && !m_ProPackIapBought)
+            else if (m_PendingOnceIap.EndsWith(".299cents"))
             {
-                m_ProPackIapBought = true;
                 bProPackSuccess = true;
             }
             m_PendingOnceIap = string.Empty;
@@ -1170,8 +1195,9 @@ namespace BrariVex
             public string name, country, sign;
             public int level, gold, crystal, voucher, obsidian, cake, kills, wins;
             public double exp, iapTotal;
-            public int boughtTalentPoint, lotteryCount, learnMaxStage, learnStageCount, iapCount, equipSlot;
-            public bool weaponSlot2, weaponSlot3, skillSlot2, christPack, proPack, cracked;
+            public int boughtTalentPoint, lotteryCount, learnMaxStage, learnStageCount, iapCount, equipSlot, awardStreak, trainTimes;
+            public long awardDay = -1, trainDay = -1;
+            public bool weaponSlot2, weaponSlot3, skillSlot2, equipSlot3, christPack, proPack, cracked;
             public List<string> weapons, hires, specialWeapons, avatars, avatarDyn, skills, props, professions;
             public List<string> equipSets, battleStatistics, tasks, dailyTasks, guildChallenges;
             public List<IAPTransactionInfo> iaps;
@@ -1202,9 +1228,11 @@ namespace BrariVex
             r.iapCount = m_IapBuyCount;
             r.iapTotal = m_IapBuyTotalValue;
             r.equipSlot = (int)CurrentEquipSlot;
+            r.awardDay = DailyAwardDay; r.awardStreak = DailyAwardStreak; r.trainDay = DailyTrainDay; r.trainTimes = DailyTrainTimes;
             r.weaponSlot2 = m_WeaponSlot2Unlock;
             r.weaponSlot3 = m_WeaponSlot3Unlock;
             r.skillSlot2 = m_SkillSlot2Unlock;
+            r.equipSlot3 = m_EquipSlot3Unlock;
             r.christPack = m_ChristPackIapBought;
             r.proPack = m_ProPackIapBought;
             r.cracked = m_bLocalCracked;
@@ -1252,9 +1280,11 @@ namespace BrariVex
             m_IapBuyCount = r.iapCount;
             m_IapBuyTotalValue = (float)r.iapTotal;
             CurrentEquipSlot = (EquipSetSlot)r.equipSlot;
+            DailyAwardDay = r.awardDay; DailyAwardStreak = r.awardStreak; DailyTrainDay = r.trainDay; DailyTrainTimes = r.trainTimes;
             m_WeaponSlot2Unlock = r.weaponSlot2;
             m_WeaponSlot3Unlock = r.weaponSlot3;
             m_SkillSlot2Unlock = r.skillSlot2;
+            m_EquipSlot3Unlock = r.equipSlot3;
             m_ChristPackIapBought = r.christPack;
             m_ProPackIapBought = r.proPack;
             m_bLocalCracked = r.cracked || r.sign != Sign(r);

@@ -13,7 +13,7 @@ namespace BrariVex
     {
         private const string NewbieGiftPrefsKey = "NewbieGift";
         private const string NewbieGiftLoginDayKey = "NewbieGift_LoginDay";
-        private static bool s_NewbieGiftLoaded;
+        private bool m_NewbieGiftLoaded; // the quests read from PlayerPrefs by this player
 
         #region daily tasks
         /// <summary>
@@ -154,10 +154,10 @@ namespace BrariVex
         /// </summary>
         public List<NewbieGiftData> CheckNewbieGift()
         {
-            if (!s_NewbieGiftLoaded)
+            if (!m_NewbieGiftLoaded)
             {
                 NewbieGift.Load(PlayerPrefs.GetString(NewbieGiftPrefsKey, string.Empty));
-                s_NewbieGiftLoaded = true;
+                m_NewbieGiftLoaded = true;
             }
             string today = (Utils.getNowDateSeconds() / 86400).ToString();
             if (PlayerPrefs.GetString(NewbieGiftLoginDayKey, string.Empty) != today)

@@ -1,4 +1,4 @@
-// Stand-in for the game servers' login protocols: the version check with the server list, device ids, player data by device id and sign-in id, the sign-in binding, names and the guild lookups.
+// Stand-in for the game servers' login protocols: the version check with the server list, device ids, player data by device id and sign-in id, the sign-in binding, names, and the guild's shape in replies.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 
 /// <summary>
 /// Reply codes as GameClient reads them: 0 success, 1 a request without the id it needs,
-/// 2 no such player. The guild lookups answer "code" as text: "0", or "noGuild".
+/// 2 no such player. A guild reply's "code" is text: "0", or "noGuild".
 /// </summary>
 public partial class GameServer
 {
@@ -203,17 +203,7 @@ public partial class GameServer
 		return Reply(0, "success");
 	}
 
-	private JsonObject GetGuild(JsonObject req)
-	{
-		User user = FindUser(Str(req, "deviceid"));
-		return GuildReply(user != null ? FindGuild(user.GuildId) : null);
-	}
-
-	private JsonObject GetGuildInfo(JsonObject req)
-	{
-		return GuildReply(FindGuild(Str(req, "guild_uuid")));
-	}
-
+	// A guild as the guild protocols (GameServer.Social.cs) answer it.
 	private JsonObject GuildReply(Guild guild)
 	{
 		if (guild == null)

@@ -57,6 +57,18 @@ public partial class GameServer
 		m_Handlers["ListForceRanks"] = ListForceRanks;
 	}
 
+	/// <summary>Puts a player of another device on the boards with this many kills today and this week (and as glory).</summary>
+	public void AddRankedPlayer(string id, string nickname, int kills)
+	{
+		lock (m_Lock)
+		{
+			RollRanks();
+			GetOrAddUser(id).Nickname = nickname;
+			RankRecord r = Rank(id);
+			r.DayKills = r.WeekKills = r.WeekGlory = kills;
+		}
+	}
+
 	private RankRecord Rank(string id)
 	{
 		RankRecord r;

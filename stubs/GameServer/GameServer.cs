@@ -65,8 +65,6 @@ public partial class GameServer
 			["InfinitySetGamecenter"] = SetGamecenter,
 			["Login"] = Login,
 			["ChangeUserName"] = ChangeUserName,
-			["GetGuild"] = GetGuild,
-			["GetGuildInfo"] = GetGuildInfo,
 		};
 		AddBankProtocols();
 		AddRankProtocols();
@@ -104,6 +102,7 @@ public partial class GameServer
 			}
 			catch (SocketException) { }
 			catch (ObjectDisposedException) { }
+			catch (InvalidOperationException) { }	// stopped between two accepts
 		});
 		accept.IsBackground = true;
 		accept.Start();
@@ -174,6 +173,7 @@ public partial class GameServer
 		}
 		catch (IOException) { }
 		catch (ObjectDisposedException) { }
+		catch (NotSupportedException) { }
 		finally
 		{
 			lock (m_Clients)
@@ -277,7 +277,10 @@ public partial class GameServer
 		return new JsonObject { ["code"] = code, ["msg"] = msg };
 	}
 
-	protected static long NowMs() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
+	// The servers' clock runs this far from the real one (a test sets the date this way).
+	public static long ClockOffsetMs;
+
+	protected static long NowMs() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ClockOffsetMs; }
 
 	// ---- keys and the cipher (XXTEA on the UTF-8 bytes, the length in the last word, a 16-byte key; Base64 text)
 
@@ -428,10 +431,11 @@ public partial class GameServer
 		return bytes;
 	}
 
-	// `GameServer PORT [STORE_FILE] [ENCRYPT_KEYS_FILE]`: serves until killed.
+	// `GameServer PORT [STORE_FILE] [ENCRYPT_KEYS_FILE]`: serves until killed; ROOM_SERVER=host:port names the room server it hands out.
 	public static void Main(string[] args)
 	{
 		GameServer server = new GameServer(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
+		server.RoomServer = Environment.GetEnvironmentVariable("ROOM_SERVER") ?? server.RoomServer;
 		server.Log = Console.WriteLine;
 		server.Start(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
 		Console.WriteLine("GameServer: " + server.Url);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's legacy Animation, AnimationState and AnimationClip: play/stop state per clip; a state's time follows Time.time while it plays.
+// Stand-in for the Unity engine's legacy Animation, AnimationState, AnimationClip and AnimationEvent: play/stop state per clip; a state's time follows Time.time while it plays, and the clip's events are sent to its object as the time passes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,10 +27,20 @@ namespace UnityEngine
 		Additive = 1
 	}
 
-	// Clip data is not kept; a clip has a name, a length (1 s unless set) and a wrap mode.
+	// A clip's event key: the method that the clip calls by name on its object's scripts when its time is passed.
+	public class AnimationEvent
+	{
+		public string functionName { get; set; }
+		public float time { get; set; }
+	}
+
+	// Clip data is not kept; a clip has a name, a length (1 s unless set), a wrap mode and its events.
 	public class AnimationClip : Object
 	{
 		internal float m_length = 1f;
+		internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
 
 		public float length { get { return m_length; } }
 		public float frameRate { get; set; } = 30f;
@@ -105,9 +115,11 @@ namespace UnityEngine
 			m_anchor = now;
 			if (!m_enabled)
 				return;
+			float from = m_time;
 			m_time += dt * m_speed;
 			float l = length;
 			WrapMode w = EffectiveWrap();
+			Passed(from, m_time, l, w == WrapMode.Loop || w == WrapMode.PingPong);
 			if (w == WrapMode.Once && (m_speed >= 0f ? m_time >= l : m_time <= 0f))
 			{
 				m_enabled = false;
@@ -115,6 +127,16 @@ namespace UnityEngine
 			}
 			else if (w == WrapMode.ClampForever)
 				m_time = Mathf.Clamp(m_time, 0f, l);
+		}
+
+		// Queues the events whose time lies in (from, to] (each loop of a looping clip counts), for the owner to send.
+		void Passed(float from, float to, float l, bool loop)
+		{
+			if (m_owner == null || to <= from)
+				return;
+			foreach (AnimationEvent e in m_clip.m_events)
+				if (loop && l > 0f ? Mathf.Floor((to - e.time) / l) > Mathf.Floor((from - e.time) / l) : from < e.time && e.time <= to)
+					m_owner.m_passed.Add(e.functionName);
 		}
 
 		internal void Start(float targetWeight)
@@ -135,6 +157,7 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> m_states = new List<AnimationState>();
+		internal List<string> m_passed = new List<string>();
 
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
@@ -145,6 +168,7 @@ namespace UnityEngine
 		{
 			base.OnCloned();
 			m_states = m_states.ConvertAll(s => s.CopyFor(this));
+			m_passed = new List<string>();
 		}
 
 		AnimationState Find(string name)
@@ -228,5 +252,20 @@ namespace UnityEngine
 		public void Sample() {}
 
 		public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
+
+		// Each frame after the scripts' Update: the playing clips advance and the events they passed go to this object's scripts.
+		internal static void SendEvents()
+		{
+			foreach (Animation a in Object.FindObjectsOfType<Animation>())
+			{
+				foreach (AnimationState s in a.m_states)
+					s.Advance();
+				string[] passed = a.m_passed.ToArray();
+				a.m_passed.Clear();
+				foreach (string name in passed)
+					if (Object.Alive(a))
+						a.gameObject.SendMessage(name, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 	}
 }

@@ -7,7 +7,8 @@
 //   scene objects. SetKey / SetMouseButton / MousePosition / Touches: what Input reports. SendToAll sends a message to every
 //   script; QuitRequested is set by Application.Quit; Reset empties the world (tests). Unset serialized fields of a loaded
 //   scene's scripts get blank content: BlankArrayLength blanks per array or list, BlankDepth levels deep; a field of
-//   a script type that the scene's table holds gets that script.
+//   a script type that the scene's table holds gets that script (not a TUI control's), one whose name the table gave an
+//   object under the script's gets that object. PrefabScripts(path) lists a Resources prefab's scripts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,10 @@ namespace UnityEngine
 		public static Func<int, string> SceneNameAt;
 		public static Action<string> SceneLoaded;
 		public static Action<string, string> LogReceived;
+		// The scripts that the prefab at a Resources path holds (null: a blank prefab that makes them on first ask).
+		public static Func<string, Type[]> PrefabScripts;
+		// Serialized fields that the scenes leave empty (they get no blank).
+		public static Func<FieldInfo, bool> LeftEmpty;
 		public static bool LogToConsole = true;
 		public static int BlankArrayLength = 4;
 		public static int BlankDepth = 3;
@@ -61,10 +66,12 @@ namespace UnityEngine
 			while (Time.NextFixedStep())
 			{
 				ForEachStarted(st => st.FixedUpdate);
+				Physics.SendTriggers();
 				Coroutine.Resume(Coroutine.Wait.Fixed);
 			}
 			Time.EndFixedSteps();
 			ForEachStarted(st => st.Update);
+			Animation.SendEvents();
 			Coroutine.Resume(Coroutine.Wait.NextFrame);
 			Invocation.Run();
 			ForEachStarted(st => st.LateUpdate);
@@ -408,7 +415,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || (LeftEmpty != null && LeftEmpty(f)))
 						continue;
 					object cur = f.GetValue(target);
 					object v = BlankValue(f.FieldType, f.Name, cur, owner, level);
@@ -430,8 +437,9 @@ namespace UnityEngine
 				return cur;
 			if (type == typeof(string))
 				return "";
-			// A field of a script type that the scene itself holds points at that script, as the scene would.
-			MonoBehaviour own = typeof(MonoBehaviour).IsAssignableFrom(type) ? s_pending.Find(mb => type.IsInstanceOfType(mb) && Object.Alive(mb) && !mb.m_gameObject.m_isBlank) : null;
+			// A field of a script type that the scene itself holds points at that script, as the scene would (not a TUI
+			// control's: a screen has many buttons, each field its own).
+			MonoBehaviour own = typeof(MonoBehaviour).IsAssignableFrom(type) && !typeof(TUIControl).IsAssignableFrom(type) ? s_pending.Find(mb => type.IsInstanceOfType(mb) && Object.Alive(mb) && !mb.m_gameObject.m_isBlank) : null;
 			if (own != null)
 				return own;
 			if (IsBlankable(type))
@@ -464,13 +472,20 @@ namespace UnityEngine
 
 		static bool IsBlankable(Type t) { return t == typeof(GameObject) || t == typeof(Transform) || CanBlank(t); }
 
+		// An object that the scene's table placed under the owner with the field's name (deeper than a blank would be) is the
+		// field's object; otherwise a blank child is made.
 		static object BlankElement(Type type, string name, GameObject owner, int level)
 		{
-			GameObject child = MakeBlankChild(owner, name, level + 1);
+			List<GameObject> nodes = new List<GameObject>();
+			Subtree(owner.m_transform, nodes);
+			GameObject child = nodes.Find(n => n != owner && !n.m_isBlank && n.m_name == name) ?? MakeBlankChild(owner, name, level + 1);
 			if (type == typeof(GameObject))
 				return child;
-			return type == typeof(Transform) ? child.m_transform : child.GetComponent(type);
+			return type == typeof(Transform) ? child.m_transform : child.GetComponent(type) ?? child.AddComponentCore(type, true);
 		}
+
+		// A blank child that a scene builder names (scene content that the code finds by name).
+		public static GameObject MakeBlank(GameObject parent, string name) { return MakeBlankChild(parent, name, 1); }
 
 		internal static GameObject MakeBlankChild(GameObject parent, string name, int level)
 		{

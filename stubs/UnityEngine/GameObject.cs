@@ -15,6 +15,8 @@ namespace UnityEngine
 		// A blank stands for scene content nobody wrote: children and components asked of it are made on first ask.
 		internal bool m_isBlank;
 		internal int m_blankLevel;
+		// A listed prefab's own components are the ones listed: none is made on first ask (its children still are).
+		internal bool m_listed;
 
 		public int layer { get; set; }
 
@@ -124,7 +126,7 @@ namespace UnityEngine
 			foreach (Component c in m_components)
 				if (type.IsInstanceOfType(c))
 					return c;
-			return m_isBlank && EngineHost.CanBlank(type) ? AddComponentCore(type, true) : null;
+			return m_isBlank && !m_listed && EngineHost.CanBlank(type) ? AddComponentCore(type, true) : null;
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -148,7 +150,7 @@ namespace UnityEngine
 			Collect(m_transform, type, includeInactive, found, true);
 			if (found.Count > 0)
 				return found[0];
-			return m_isBlank && EngineHost.CanBlank(type) ? AddComponentCore(type, true) : null;
+			return m_isBlank && !m_listed && EngineHost.CanBlank(type) ? AddComponentCore(type, true) : null;
 		}
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }

@@ -155,6 +155,7 @@ namespace UnityEngine
 			go.layer = src.layer;
 			go.m_isBlank = src.m_isBlank;
 			go.m_blankLevel = src.m_blankLevel;
+			go.m_listed = src.m_listed;
 			Transform t = go.transform;
 			t.m_localPosition = src.transform.m_localPosition;
 			t.m_localRotation = src.transform.m_localRotation;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Physics queries, RaycastHit, LayerMask and Collision: ray, sphere and overlap tests computed against the colliders in the scene.
+// Stand-in for the Unity engine's Physics queries, RaycastHit, LayerMask and Collision: ray, sphere and overlap tests computed against the colliders in the scene, and trigger contacts after each fixed step.
 using System;
 using System.Collections.Generic;
 
@@ -213,6 +213,66 @@ namespace UnityEngine
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
 		{
 			return OverlapSphere(position, radius, layerMask).Length > 0;
+		}
+
+		static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// After each fixed step: a trigger and another collider that begin to overlap, one of them on a body (a Rigidbody or a
+		// CharacterController), send OnTriggerEnter(other collider) to each side's object (and its body's object).
+		internal static void SendTriggers()
+		{
+			List<Collider> all = Candidates(AllLayers);
+			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+			List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !(OnBody(a) || OnBody(b)) || !a.bounds.Intersects(b.bounds) || !Overlap(a, b))
+						continue;
+					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
+					touching.Add(pair);
+					if (!s_touching.Contains(pair))
+						entered.Add(pair);
+				}
+			s_touching = touching;
+			foreach (KeyValuePair<Collider, Collider> pair in entered)
+			{
+				TriggerEnter(pair.Key, pair.Value);
+				TriggerEnter(pair.Value, pair.Key);
+			}
+		}
+
+		static bool OnBody(Collider c) { return c is CharacterController || c.attachedRigidbody != null; }
+
+		static void TriggerEnter(Collider c, Collider other)
+		{
+			if (!Object.Alive(c) || !Object.Alive(other))
+				return;
+			c.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = c.attachedRigidbody;
+			if (body != null && body.gameObject != c.gameObject && Object.Alive(body))
+				body.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// Two shapes overlap when alternating projections onto each reach a point inside both.
+		static bool Overlap(Collider a, Collider b)
+		{
+			Vector3 p = a.bounds.center;
+			for (int i = 0; i < 16; i++)
+			{
+				float db = b.Distance(p);
+				if (float.IsInfinity(db))
+					return false;
+				if (db > 0f)
+					p -= Gradient(b, p) * db;
+				float da = a.Distance(p);
+				if (da <= 1E-03f && b.Distance(p) <= 1E-03f)
+					return true;
+				if (da > 0f)
+					p -= Gradient(a, p) * da;
+			}
+			return false;
 		}
 	}
 

@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		// A shipped file is a TextAsset. Without one, a TextAsset is missing (null), a GameObject is a blank prefab
-		// (not in the scene), and another asset type is a new instance named after the path.
+		// (not in the scene; with the scripts EngineHost.PrefabScripts lists for it), and another asset type is a new instance named after the path.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string file = FindFile(path);
@@ -31,6 +31,10 @@ namespace UnityEngine
 			{
 				GameObject prefab = new GameObject(path, false);
 				prefab.m_isBlank = true;
+				Type[] held = EngineHost.PrefabScripts != null ? EngineHost.PrefabScripts(path) : null;
+				prefab.m_listed = held != null;
+				foreach (Type t in held ?? Type.EmptyTypes)
+					prefab.AddComponentCore(t, true);
 				asset = prefab;
 			}
 			else if (!type.IsAbstract && !typeof(Component).IsAssignableFrom(type))

@@ -188,8 +188,11 @@ namespace UnityEngine
 
 		public int childCount { get { return m_children.Count; } }
 
+		// Under a blank object a missing child is made blank (as Find does).
 		public Transform GetChild(int index)
 		{
+			while (index >= m_children.Count && index < 16 && m_gameObject.m_isBlank)
+				EngineHost.MakeBlankChild(m_gameObject, "child" + m_children.Count, m_gameObject.m_blankLevel);
 			if (index < 0 || index >= m_children.Count)
 				throw new UnityException("Transform child out of bounds");
 			return m_children[index];

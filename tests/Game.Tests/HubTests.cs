@@ -1,0 +1,124 @@
+using System;
+using BrariVex;
+using Play;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The hub (MapUI_NGUI) after login: the daily award, the name, the play modes and the way to the other screens.
+	public class HubTests
+	{
+		static Hola_MapUI Hub() { return Host.Find("TUI").GetComponent<Hola_MapUI>(); }
+
+		[Fact]
+		public void DailyAwardIsClaimedOnceADayAndTheNextDayGivesTheNextAward()
+		{
+			// the servers' clock (the game's day) at noon UTC today
+			const long DayMs = 24L * 3600 * 1000;
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			GameServer.ClockOffsetMs = now / DayMs * DayMs + DayMs / 2 - now;
+			try
+			{
+				string dir = Run.Hub();
+				Host.Frames(5);
+				GameData data = GameApp.GetInstance().GetGameData();
+				int gold = data.Gold;
+				Assert.True(Hub().m_dailyPopPanel.gameObject.activeSelf);
+				Host.Click("TUI/m_dailyPopPanel/m_openButton");
+				Assert.Equal("clicked TUI/m_dailyPopPanel/m_getButton", Host.Click("TUI/m_dailyPopPanel/m_getButton"));
+				Assert.Equal(gold + Hola_MapUI_ForUser.DailyAwardGold[0], data.Gold);
+				Host.Click("-", "Click_GetButton");
+				Assert.Equal(gold + Hola_MapUI_ForUser.DailyAwardGold[0], data.Gold);
+				string sent = Servers.Game.FindUser(data.DeviceID).Data;
+				Assert.True(Host.RunUntil(() => Servers.Game.FindUser(data.DeviceID).Data != sent, 100));
+
+				// the claim is saved: after a restart the same day the award stays closed and a claim is refused
+				Run.Start(dir);
+				Assert.True(Run.Until("MapUI_NGUI"));
+				Host.Frames(5);
+				data = GameApp.GetInstance().GetGameData();
+				gold = data.Gold;
+				Assert.False(Hub().m_dailyPopPanel.gameObject.activeSelf);
+				Host.Click("-", "Click_GetButton");
+				Assert.Equal(gold, data.Gold);
+
+				// the next day it opens again with the second day's award
+				GameServer.ClockOffsetMs += DayMs;
+				Run.Start(dir);
+				Assert.True(Run.Until("MapUI_NGUI"));
+				Host.Frames(5);
+				data = GameApp.GetInstance().GetGameData();
+				Assert.True(Hub().m_dailyPopPanel.gameObject.activeSelf);
+				Host.Click("TUI/m_dailyPopPanel/m_openButton");
+				Host.Click("TUI/m_dailyPopPanel/m_getButton");
+				Assert.Equal(gold + Hola_MapUI_ForUser.DailyAwardGold[1], data.Gold);
+				Assert.Equal(2, data.DailyAwardStreak);
+			}
+			finally
+			{
+				GameServer.ClockOffsetMs = 0;
+			}
+		}
+
+		[Fact]
+		public void NameIsCheckedThenSentAndTheHubShowsThePlayer()
+		{
+			Run.Hub();
+			Host.Frames(5);
+			GameData data = GameApp.GetInstance().GetGameData();
+			Hola_NameChangePopPanel pop = Hub().m_namePopPanel;
+			Assert.True(pop.gameObject.activeSelf);
+			foreach (string name in new[] { " ", "Bad Name", "Shit99", " Ace77 " })
+			{
+				pop.Open();
+				pop.m_nameInput.value = name;
+				Host.Click("TUI/m_namePopPanel/m_okButton");
+				Assert.False(pop.gameObject.activeSelf);
+			}
+			Assert.Equal("Ace77", data.NetPlayerName);
+			Assert.True(Run.Wait(() => Servers.Game.FindUser(data.DeviceID).Nickname == "Ace77"));
+
+			Host.Click("-", "Click_BpButton");
+			string screen = Host.Screen();
+			foreach (string shown in new[] { "\"Ace77\"", "\"Lv 1\"", "m_goldText  \"" + data.Gold + "\"", "m_crystalText  \"" + data.Crystal + "\"" })
+				Assert.Contains(shown, screen);
+		}
+
+		[Fact]
+		public void PlayModeLeadsToItsRoomOnceUnlocked()
+		{
+			Run.Hub();
+			Host.Frames(5);
+			GameData data = GameApp.GetInstance().GetGameData();
+			Host.Click("-", "Click_ChooseModeButton");
+			// King of the hill opens at a higher level than a new player's
+			Host.Click("-", "Click_KOH");
+			Host.Frames(5);
+			Assert.Equal("MapUI_NGUI", Host.CurrentScene);
+			Assert.NotEqual(GamePlayMode.DeathMatch_Team_KOH, data.CurPlayMode);
+
+			Assert.Equal("clicked TUI/m_Button_Modes2", Host.Click("TUI/m_Button_Modes2", "Click_DeathMatch"));
+			Assert.True(Run.Until("RoomUI", 100));
+			Assert.Equal(GamePlayMode.DeathMatch_Team, data.CurPlayMode);
+		}
+
+		[Fact]
+		public void EachScreenButtonOpensItsScene()
+		{
+			string dir = Run.Hub();
+			foreach (string[] button in new[] { new[] { "-", "Click_ShopButton", "ShopUI_NGUI" }, new[] { "-", "Click_GloryRankButton", "RankUI_NGUI" },
+				new[] { "-", "Click_Event", "DailyTaskUI" }, new[] { "-", "Click_TeamBattle", "TeamBattleUI" },
+				new[] { "-", "Click_GuildButton", "GuildMainUI" }, new[] { "TUI/m_bankButton", "Click_BankButton", "BankUI" } })
+			{
+				if (Host.CurrentScene != "MapUI_NGUI")
+				{
+					Run.Start(dir);
+					Assert.True(Run.Until("MapUI_NGUI"));
+				}
+				Host.Frames(5);
+				Host.Click(button[0], button[1]);
+				Assert.True(Run.Until(button[2], 100), button[1]);
+			}
+		}
+	}
+}
