@@ -115,6 +115,7 @@ public partial class GameServer
 		if (m_Listener != null)
 			m_Listener.Stop();
 		m_Listener = null;
+		lock (m_Lock) { }	// a request being handled finishes (and saves) first
 		lock (m_Clients)
 		{
 			foreach (TcpClient c in m_Clients)
@@ -234,7 +235,11 @@ public partial class GameServer
 			{
 				reply = handler(request);
 				if (m_StorePath != null)
-					File.WriteAllText(m_StorePath, JsonSerializer.Serialize(m_Store, s_StoreJson));
+				{
+					// Written whole, then moved over the old file: a server starting on the same file never reads half of it.
+					File.WriteAllText(m_StorePath + ".new", JsonSerializer.Serialize(m_Store, s_StoreJson));
+					File.Move(m_StorePath + ".new", m_StorePath, true);
+				}
 			}
 			Say(action + " " + request.ToJsonString() + " -> code " + Str(reply, "code"));
 			status = 200;

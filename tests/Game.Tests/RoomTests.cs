@@ -128,8 +128,9 @@ namespace Game.Tests
 			Host.Click("-", "OnClickCreateButton");
 			Assert.True(rival.Until(() => rival.Net.CurRoom.GroupId != 5100 && rival.Net.CurRoom.MaxUsers == 8));
 			// The master moves to the empty red seat 3, the rival (red seat 1) to the blue seat 0.
+			string master = Team.mBlueTeamItems[0].mName.text;
 			Team.mRedTeamItems[1].OnSelected();
-			Assert.True(rival.Until(() => Team.mRedTeamItems[1].mName.text == "HACKER"));
+			Assert.True(rival.Until(() => Team.mRedTeamItems[1].mName.text == master));
 			rival.Net.Send(new SetUserIndexRequest(0));
 			Assert.True(rival.Until(() => Team.mBlueTeamItems[0].mName.text == "Rival"));
 			Host.Click("-", "OnClickStartButton");
