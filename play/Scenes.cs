@@ -12,7 +12,7 @@ namespace Play
 	{
 		static readonly string[] Menu = { "GameApp: GameScript" };
 		// The chat panel of the menus, with the player and guild cards it opens.
-		static readonly string[] MenuChat = With(Menu, "Chat: UIChatRoom", "Chat/PlayerInfo: PlayerInfoPanel", "Chat/GuildInfo: GuildInfoPanel", "Chat/ChatPop: UIChatPopPanel");
+		static readonly string[] MenuChat = With(Menu, "Chat: UIChatRoom", "Chat/tweener: TweenScale", "Chat/PlayerInfo: PlayerInfoPanel", "Chat/GuildInfo: GuildInfoPanel", "Chat/ChatPop: UIChatPopPanel");
 		// A map: the camera, the floor and two spawn points per team (just over a unit above the floor: the player's controller is
 		// centred on its position); a network battle's map has its GameSetup too. The training maps' target spawn points
 		// are TrainEnemySpawnScripts under their roots (the trigger collects them).
@@ -31,8 +31,12 @@ namespace Play
 			"Learn/m_v3SpawnPositionShoot2Root", "Learn/m_v3SpawnPositionShoot2Root/Shoot1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionShoot2Root/Shoot2@0,0,11: TrainEnemySpawnScript",
 			"Learn/m_v3SpawnPositionShoot2Root/Shoot3@0,0,12: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot",
 			"Learn/m_v3SpawnPositionChangeWeaponRoot/Target1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot/Target2@0,0,11: TrainEnemySpawnScript");
-		static readonly string[] KOH = With(Map, "KOH: KOHRadius, KOHRandomPositions, KOHMode");
-		static readonly string[] BOMB = With(Map, "Bomb@0,0,0: Bomb, SphereCollider", "StrongholdBlue@-10,0,0: Stronghold, BoxCollider", "StrongholdRed@10,0,0: Stronghold, BoxCollider");
+		// KOH: the hill (its radius) and the places it moves between. BOMB: the box (a trigger) at its born position, and each
+		// team's stronghold, a trigger on the project's "Stronghold" layer (24) around the team's spawn points.
+		static readonly string[] KOH = With(Map, "KOH: KOHRadius(radius=5), KOHRandomPositions, KOHMode", "KOH/Hill1@0,0,10", "KOH/Hill2@0,0,-10");
+		static readonly string[] BOMB = With(Map, "Bomb@0,1,0: Animation, Bomb, Rigidbody(isKinematic=True useGravity=False), SphereCollider(isTrigger=True radius=1)", "Bomb/bornPosition@0,1,0",
+			"StrongholdBlue@-20,1,2*8,4,12: Stronghold(groupId=1 layer=24), BoxCollider(isTrigger=True)", "StrongholdRed@20,1,2*8,4,12: Stronghold(groupId=2 layer=24), BoxCollider(isTrigger=True)");
+		static Scenes() { LayerMask.SetLayerName(24, "Stronghold"); }
 
 		public static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 		{
@@ -92,6 +96,7 @@ namespace Play
 			// a skill's partner object (the other portal, the other ninja clone) is set when it is placed
 			["PortalScript.Partner"] = "-", ["NinjaFenshenScript.Partner"] = "-",
 			// the training range's two weapon pick-up points
+			["KOHRandomPositions.positions"] = "Hill1, Hill2",
 			["TrainEnemyTriggerScript.m_transWeaponSpawnPoint1"] = "WeaponLeft", ["TrainEnemyTriggerScript.m_transWeaponSpawnPoint2"] = "WeaponRight",
 		};
 
@@ -137,11 +142,13 @@ namespace Play
 			{
 				FieldInfo f = script.GetType().GetField(field.Key.Substring(field.Key.IndexOf('.') + 1));
 				string[] names = field.Value.Split(',').Select(n => n.Trim()).ToArray();
-				Array objects = Array.CreateInstance(f.FieldType.GetElementType(), names.Length);
+				Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+				Array objects = Array.CreateInstance(et, names.Length);
+				// a child that the table placed under the script's object with that name, else a blank
 				for (int i = 0; i < names.Length; i++)
 					if (names[i].Length > 0)
-						objects.SetValue(EngineHost.MakeBlank(script.gameObject, names[i]).GetComponent(f.FieldType.GetElementType()), i);
-				f.SetValue(script, objects);
+						objects.SetValue((script.transform.Find(names[i]) != null ? script.transform.Find(names[i]).gameObject : EngineHost.MakeBlank(script.gameObject, names[i])).GetComponent(et), i);
+				f.SetValue(script, f.FieldType.IsArray ? objects : Activator.CreateInstance(f.FieldType, objects));
 			}
 		}
 
@@ -153,6 +160,7 @@ namespace Play
 			string[] roots;
 			if (!Table.TryGetValue(scene, out roots))
 				return false;
+			List<KeyValuePair<Component, string>> added = new List<KeyValuePair<Component, string>>();
 			foreach (string entry in roots)
 			{
 				// "[Parent/]Name[#Tag][@x,y,z][*sx,sy,sz]: Script, Script" (a parent listed before its children)
@@ -170,8 +178,10 @@ namespace Play
 					go.transform.position = Vector(at[1]);
 				if (scale.Length > 1)
 					go.transform.localScale = Vector(scale[1]);
-				foreach (string script in parts.Length < 2 ? new string[0] : parts[1].Split(',').Select(s => s.Trim()))
+				foreach (string spec in parts.Length < 2 ? new string[0] : parts[1].Split(',').Select(s => s.Trim()))
 				{
+					// "Script(member=value member=value)": a value the scene saved in the script (or collider)
+					string script = spec.Split('(')[0];
 					Type t = FindType(script);
 					if (t == null)
 					{
@@ -179,8 +189,15 @@ namespace Play
 						Debug.LogWarning("play: " + scene + ": script " + script + " is not in the build yet");
 						continue;
 					}
-					SetFields(go.AddComponent(t));
+					added.Add(new KeyValuePair<Component, string>(go.AddComponent(t), spec));
 				}
+			}
+			// once the children are placed
+			foreach (KeyValuePair<Component, string> script in added)
+			{
+				SetFields(script.Key);
+				foreach (string value in script.Value.Contains('(') ? script.Value.Split('(', ')')[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0])
+					SetValue(script.Key, value.Split('=')[0], value.Split('=')[1]);
 			}
 			return true;
 		}
@@ -229,6 +246,19 @@ namespace Play
 				board.size = new Vector3(2f, 2f, 0.2f);
 			}
 			MakeSkillPrefabs();
+		}
+
+		static void SetValue(Component script, string member, string value)
+		{
+			// the script's field or property, else its object's (e.g. layer)
+			object target = script.GetType().GetField(member) == null && script.GetType().GetProperty(member) == null ? script.gameObject : (object)script;
+			FieldInfo f = target.GetType().GetField(member);
+			PropertyInfo p = f == null ? target.GetType().GetProperty(member) : null;
+			object v = Convert.ChangeType(value, f != null ? f.FieldType : p.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+			if (f != null)
+				f.SetValue(target, v);
+			else
+				p.SetValue(target, v);
 		}
 
 		static Vector3 Vector(string xyz)

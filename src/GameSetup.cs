@@ -114,6 +114,9 @@ public class GameSetup : MonoBehaviour
 
 	public int BlueTeamBombScore { get; set; } = 0;
 
+	// A death costs its team one head (ShaLu, DouNiu: the dead player's program and each that gets its E_Statistics_Death).
+	public void LoseTeamHead(int groupId) { if (groupId == 1) BlueTeamHeadCount--; else if (groupId == 2) RedTeamHeadCount--; }
+
 	public int RedTeamBombScore { get; set; } = 0;
 
 	public string DebugMsg
@@ -506,6 +509,7 @@ public class GameSetup : MonoBehaviour
 			DebugMsg = "[Require UserVariables] -||Time:" + Time.time;
 
 			ReqSyncPlayerData(NPlayerDataType.E_Statistics_Death);
+			LoseTeamHead(GetGroupId(me.Id, true));
 			SendPlayerKilledToKiller(attacker.Id, deadProperty);
 			SendPlayerKilledInfo(attacker.Id);
 			string text = GameApp.GetInstance().GetGameData().GetNName(attacker.Name) + "[De!ath#Msg%]" + GameApp.GetInstance().GetGameData().GetNName(me.Name);

@@ -50,14 +50,18 @@ public partial class Hola_GameUI_ForUser
 		int score = (int)m_TrainTrigger.GetCurrentTotalScore();
 		hud.SetTime(Mathf.Max(0, Mathf.CeilToInt(m_TrainTrigger.GetTimeLeft())));
 		hud.SetScore4_Train(m_TrainTrigger.GetCurrentScoreLevel(), score, m_TrainTrigger.GetCurrentScorePercent());
-		if (m_TrainTrigger.IsComplete() && !m_bBattleEnd)
+		if (m_bBattleEnd)
+		{
+			// a frame after the end, when the input has stopped: the last shots are in the score
+			GameClient.Instance().SetUserData(0, 0, score);
+			m_gameUI.ShowBattleResultInfo("SCORE " + score);
+			m_fTrainLeaveTime = Time.time + END_SCENE_DELAY;
+		}
+		else if (m_TrainTrigger.IsComplete())
 		{
 			m_bBattleEnd = true;
 			m_bFireDown = false;
 			m_bMoveDown = false;
-			GameClient.Instance().SetUserData(0, 0, score);
-			m_gameUI.ShowBattleResultInfo("SCORE " + score);
-			m_fTrainLeaveTime = Time.time + END_SCENE_DELAY;
 		}
 	}
 }

@@ -495,6 +495,9 @@ public class PlayerManager : MonoBehaviour
 		}
 		switch (info)
 		{
+			case GameSetup.NPlayerDataType.E_Statistics_Death:
+				GameSetup.Instance.LoseTeamHead(sender.m_iNGroupID);
+				break;
 			case GameSetup.NPlayerDataType.E_HP:
 				sender.HP = valueForOne;
 				sender.SetShield(valueForTwo);

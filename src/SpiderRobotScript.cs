@@ -281,7 +281,7 @@ public class SpiderRobotScript : ItemScript
 		{
 			// Fall-out check in world units: below y = 9990.1 the robot is taken as dropped off
 			// the map. Only the master destroys it and reports it.
-			if (transform.position.y < 9990.1f)
+			if (transform.position.y < -9990.1f)
 			{
 				OnDead();
 				SendItemDestroy();

@@ -188,7 +188,7 @@ namespace UnityEngine
 		Below = 4
 	}
 
-	// A capsule standing along y; Move sweeps it against the other solid colliders and stops at the first contact.
+	// A capsule standing along y; Move sweeps it against the other solid colliders (not its own object's hit boxes) and stops at the first contact.
 	public class CharacterController : Collider
 	{
 		public Vector3 center = Vector3.zero;
@@ -253,7 +253,7 @@ namespace UnityEngine
 			float best = float.PositiveInfinity;
 			foreach (Collider c in Physics.Candidates(Physics.AllLayers))
 			{
-				if (c.gameObject == gameObject || c.isTrigger)
+				if (c.transform.IsChildOf(transform) || c.isTrigger)
 					continue;
 				float d = Physics.SweepSegment(c, a, b, r, dir, length + skinWidth);
 				if (d < best)

@@ -11,6 +11,16 @@ namespace Game.Tests
 	public class TrainLearnTests
 	{
 		const string Joystick = "GameUI/m_hudPopPanel/m_moveJoyStick";
+		const long DayMs = 24L * 3600 * 1000;
+
+		// The servers' clock (the game's day and the rank boards' day) at noon UTC today, plus some days.
+		static void AtNoon(int days, Action test)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			GameServer.ClockOffsetMs = now / DayMs * DayMs + DayMs / 2 - now + days * DayMs;
+			try { test(); }
+			finally { GameServer.ClockOffsetMs = 0; }
+		}
 
 		static void Fire(bool on) { Host.Press("GameUI/m_hudPopPanel/fireButton", on, "HandleFireButton"); }
 		static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
@@ -93,46 +103,47 @@ namespace Game.Tests
 		[Fact]
 		public void TrainingRoundSpawnsWavesCountsKillsAndRanksItsScoreThenReturnsToTheHub()
 		{
-			Run.Hub();
-			TrainEnemyTriggerScript range = EnterRange();
-			Hola_GameUI hud = Host.Find("GameUI").GetComponent<Hola_GameUI>();
-			Assert.True(hud.m_trainEnemyHardLevelSelectObj.activeSelf);
-			Host.Click("-", "Click_TrainEasyLevelButton");
-			Fire(true);
-			// after the count-down the first wave's target stands at the near point; shot down, it scores
-			Assert.True(Host.RunUntil(() => range.CurEnemyCount == 1, 900));
-			Assert.Equal(Host.Find("Train/m_v3SpawnPositionNearDisRoot/Near").transform.position, Find<TrainEnemyScript>().transform.position);
-			Assert.True(Host.RunUntil(() => range.GetCurrentTotalScore() > 0f, 300));
-			Assert.Equal(0, range.CurEnemyCount);
-			Assert.Equal(2f, range.GetCurrentTotalScore());
-			Host.Frames(1);
-			Assert.Equal("2", hud.m_hudPopPanel.m_trainTotalScoreText.text);
-			// walking onto the wave's weapon pick-up takes it and shows its card
-			Host.Press(Joystick, true);
-			Host.Drag(Joystick, new Vector2(0f, 60f));
-			Assert.True(Host.RunUntil(() => hud.m_trainWeaponPopPanel.gameObject.activeSelf, 60));
-			Host.Press(Joystick, false);
-			// at the end of its time the score shows, goes to the training board, and the hub follows
-			Assert.True(Host.RunUntil(() => hud.m_battleResultInfo.gameObject.activeSelf, 4500));
-			int score = (int)range.GetCurrentTotalScore();
-			Assert.True(score > 50);
-			Assert.Equal("SCORE " + score, hud.m_battleResultInfo.text);
-			Assert.True(Run.Until("MapUI_NGUI", 200));
-			GameClient client = GameClient.Instance();
-			client.GetTrainRankArray();
-			Assert.True(Host.RunUntil(() => client.sProp.GetInt("GetTrainRankArray_Status") == (int)GameClient.GetServerDataStatus.Done, 300));
-			Assert.Equal(score, client.TrainRankUserList_Result.myscore);
+			AtNoon(0, () =>
+			{
+				Run.Hub();
+				TrainEnemyTriggerScript range = EnterRange();
+				Hola_GameUI hud = Host.Find("GameUI").GetComponent<Hola_GameUI>();
+				Assert.True(hud.m_trainEnemyHardLevelSelectObj.activeSelf);
+				Host.Click("-", "Click_TrainEasyLevelButton");
+				Fire(true);
+				// after the count-down the first wave's target stands at the near point; shot down, it scores
+				Assert.True(Host.RunUntil(() => range.CurEnemyCount == 1, 900));
+				Assert.Equal(Host.Find("Train/m_v3SpawnPositionNearDisRoot/Near").transform.position, Find<TrainEnemyScript>().transform.position);
+				Assert.True(Host.RunUntil(() => range.GetCurrentTotalScore() > 0f, 300));
+				Assert.Equal(0, range.CurEnemyCount);
+				Assert.Equal(2f, range.GetCurrentTotalScore());
+				Host.Frames(1);
+				Assert.Equal("2", hud.m_hudPopPanel.m_trainTotalScoreText.text);
+				// walking onto the wave's weapon pick-up takes it and shows its card
+				Host.Press(Joystick, true);
+				Host.Drag(Joystick, new Vector2(0f, 60f));
+				Assert.True(Host.RunUntil(() => hud.m_trainWeaponPopPanel.gameObject.activeSelf, 60));
+				Host.Press(Joystick, false);
+				// at the end of its time the score shows, goes to the training board, and the hub follows
+				Assert.True(Host.RunUntil(() => hud.m_battleResultInfo.gameObject.activeSelf, 4500));
+				int score = (int)range.GetCurrentTotalScore();
+				Assert.True(score > 50);
+				Assert.Equal("SCORE " + score, hud.m_battleResultInfo.text);
+				Assert.True(Run.Until("MapUI_NGUI", 200));
+				GameClient client = GameClient.Instance();
+				client.GetTrainRankArray();
+				Assert.True(Host.RunUntil(() => client.sProp.GetInt("GetTrainRankArray_Status") == (int)GameClient.GetServerDataStatus.Done, 300));
+				Assert.Equal(score, client.TrainRankUserList_Result.myscore);
+			});
 		}
 
 		[Fact]
 		public void ThreeTrainingRunsADayAndTheFourthIsRefusedUntilTheNextDay()
 		{
-			const long DayMs = 24L * 3600 * 1000;
-			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-			GameServer.ClockOffsetMs = now / DayMs * DayMs + DayMs / 2 - now;	// noon
-			try
+			string dir = null;
+			AtNoon(0, () =>
 			{
-				string dir = Run.Hub();
+				dir = Run.Hub();
 				for (int run = 1; run <= 3; run++)
 				{
 					EnterRange();
@@ -143,29 +154,28 @@ namespace Game.Tests
 					Assert.True(Run.Until("MapUI_NGUI", 100));
 				}
 				// the fourth shows the reminder instead, also after a restart the same day
-				for (int restart = 0; ; restart++)
+				for (int restart = 0; restart < 2; restart++)
 				{
+					if (restart == 1)
+					{
+						Run.Start(dir);
+						Assert.True(Run.Until("MapUI_NGUI"));
+					}
 					Host.Frames(5);
 					int loads = Host.SceneLoads.Count;
 					Host.Click("-", "Click_TrainScene");
 					Host.Frames(60);
 					Assert.Equal(loads, Host.SceneLoads.Count);
 					Assert.True(Host.Find("TUI").GetComponent<Hola_MapUI>().m_dailyTrainTimesReminderPanel.gameObject.activeSelf);
-					if (restart == 1)
-						break;
-					Run.Start(dir);
-					Assert.True(Run.Until("MapUI_NGUI"));
 				}
-				GameServer.ClockOffsetMs += DayMs;
+			});
+			AtNoon(1, () =>
+			{
 				Run.Start(dir);
 				Assert.True(Run.Until("MapUI_NGUI"));
 				EnterRange();
 				Assert.Equal(2, Data.DailyTrainTimes);
-			}
-			finally
-			{
-				GameServer.ClockOffsetMs = 0;
-			}
+			});
 		}
 	}
 }

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BrariVex;
+using Play;
+using TNetSdk;
+using UnityEngine;
+using Xunit;
+using Cmd = NetWorkMessageInfo.E_NetCMD;
+using Data = GameSetup.NPlayerDataType;
+
+namespace Game.Tests
+{
+	// Battles against a second connection that plays the other program's messages; the modes' rules: heads in the duel,
+	// the hill in KOH, the box in BOMB, each ending the battle for both with the same winner.
+	public class ModeTests
+	{
+		sealed class Rival
+		{
+			public readonly TNetObject Net = new TNetObject();
+			readonly List<SFSObject> got = new List<SFSObject>();
+
+			public Rival(int roomId)
+			{
+				Net.AddEventListener(TNetEventRoom.OBJECT_MESSAGE, e => { if (((TNetUser)e.data["user"]).Id != Net.Myself.Id) got.Add((SFSObject)e.data["message"]); });
+				Net.Connect("127.0.0.1", Servers.RoomPort);
+				Assert.True(Until(() => Net.IsContected()));
+				Net.Send(new LoginRequest("Rival[Ma!cA@d#dres]1"));
+				Assert.True(Until(() => Net.Myself != null));
+				Net.Send(new JoinRoomRequest(roomId, string.Empty));
+				SFSObject info = new SFSObject();
+				info.PutInt("Level", 8);
+				info.PutInt("BP", 0);
+				info.PutUtfString("EquipSet", GameApp.GetInstance().GetGameData().GetEquipSet(EquipSetSlot.Normal).DataToString());
+				Net.Send(new SetUserVariableRequest(TNetUserVarType.E_PlayerInfo, info));
+			}
+
+			public Rival Begun() { Assert.True(Until(() => Setup != null && Setup.GetBattleTime() > 0f)); return this; }
+
+			// As GameSetup sends: to the room, or (to) to one player.
+			public void Send(Cmd cmd, int second, Action<SFSArray> values = null, Action<SFSObject> more = null, int to = -1)
+			{
+				SFSArray game = new SFSArray();
+				game.AddInt((int)cmd);
+				game.AddInt(second);
+				values?.Invoke(game);
+				SFSObject message = new SFSObject();
+				message.PutSFSArray("Game", game);
+				more?.Invoke(message);
+				Net.Send(to < 0 ? new BroadcastMessageRequest(message) : (TNetRequest)new ObjectMessageRequest(to, message));
+			}
+
+			public void Spawn() { SFSObject m = new SFSObject(); SFSArray a = new SFSArray(); a.AddInt((int)Cmd.CMD_SpawnPlayer); a.AddBool(true); m.PutSFSArray("Game", a); Net.Send(new BroadcastMessageRequest(m)); }
+
+			public void MoveTo(Vector3 p)
+			{
+				NetworkTransform nt = new NetworkTransform { Position = p, Rotation = Quaternion.identity, TimeStamp = Net.TimeManager.NetworkTime };
+				Send(Cmd.CMD_SyncTransform, -1, null, m => { m.PutSFSArray("trans", nt.ToSFSArray()); m.PutFloat("PlayerPitchAngle", 0f);
+					m.PutFloatArray("PlayerAimTargetPos", new float[3]); m.PutFloatArray("PlayerAimUpBodyLookPos", new float[3]); });
+			}
+
+			public void Kill() { Send(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Hitted, d => d.AddUtfString(new WeaponHitInfo { weaponCategory = WeaponCategory.Weapon_001, damage = 1e5f, shieldIgnore = true, hitRateAdd = 1f }.DataToString()), null, Me.Myself.Id); }
+
+			// The last message of mine with that command (and data type or target).
+			public ISFSArray Last(Cmd cmd, int second, string key = "Game")
+			{
+				return got.FindLast(o => o.ContainsKey("Game") && o.GetSFSArray("Game").Cast<object>().Take(2).SequenceEqual(new object[] { (int)cmd, second }))?.GetSFSArray(key);
+			}
+
+			public bool Until(Func<bool> done, int frames = 1500) { return Host.RunUntil(() => { Net.Update(0f); return done(); }, frames); }
+			public SFSObject Room(TNetRoomVarType v) { return Net.CurRoom.GetVariable(v); }
+		}
+
+		static TNetObject Me { get { return TNetManager.Instance().Connection; } }
+		static Player Self { get { return GameApp.GetInstance().GetGameScene().GetPlayer(); } }
+		static GameSetup Setup { get { return GameSetup.Instance; } }
+
+		// A private room of the team lobby in a mode (as its mode list sets it): I am blue, the rival red.
+		static Rival Team(GamePlayMode mode, GameMapType map)
+		{
+			Run.Hub();
+			Host.Frames(30);
+			Host.Click("-", "Click_TeamBattle");
+			Assert.True(Run.Until("TeamBattleUI") && Host.RunUntil(() => Me != null && Me.CurRoom != null));
+			Rival rival = new Rival(Me.CurRoom.Id);
+			TeamBattleRoomScript room = UnityEngine.Object.FindObjectOfType<TeamBattleRoomScript>();
+			room.mCurPlayMode = mode;
+			room.mCurMapType = map;
+			UnityEngine.Object.FindObjectOfType<TeamBattleUI>().mPrivateRoomToggle.value = true;
+			Host.Click("-", "OnClickPrivateRoomToggle");
+			Host.Click("-", "OnClickCreateButton");
+			Assert.True(rival.Until(() => rival.Net.CurRoom?.MaxUsers == 8));
+			Host.Click("-", "OnClickStartButton");
+			return rival.Begun();
+		}
+
+		// Mine shows the end; the rival got the master's E_BattleEnd with the same winning group.
+		static void EndsForBoth(Rival rival, int winner, string screen)
+		{
+			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_BattleEnd) != null && Host.Screen().Contains(screen)));
+			Assert.Equal(winner, (int)rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_BattleEnd).GetFloat(2));
+		}
+
+		[Fact]
+		public void DuelPlayersSeeEachOtherMoveAndHitAndTheLastHeadLostEndsTheBattle()
+		{
+			Run.Hub();
+			typeof(GameData).GetField("m_Level", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(GameApp.GetInstance().GetGameData(), 8u);
+			Host.Frames(30);
+			Host.Click("-", "Click_DouNiu");
+			Assert.True(Run.Until("RoomUI") && Host.RunUntil(() => Me != null && Me.CurRoom != null));
+			Rival rival = new Rival(Me.CurRoom.Id).Begun();
+
+			// I move: the rival gets it. It spawns in my line of fire: my program makes its player there.
+			Self.GetTransform().position += new Vector3(0f, 0f, 1f);
+			float z = Self.GetTransform().position.z;
+			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncTransform, -1, "trans")?.GetFloat(2) == z, 300));
+			rival.Spawn();
+			Vector3 ahead = new Vector3(Camera.main.transform.position.x, 1.1f, z + 8f);
+			Player other = null;
+			Assert.True(rival.Until(() => { rival.MoveTo(ahead); other = PlayerManager.Instance.GetRecipient(rival.Net.Myself.Id); return other != null && (other.GetTransform().position - ahead).magnitude < 0.1f; }, 300));
+
+			// My shot hits it (its program applies the hit); its HP comes back to mine.
+			Host.Press("GameUI/m_hudPopPanel/fireButton", true, "HandleFireButton");
+			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Hitted) != null, 60));
+			Host.Press("GameUI/m_hudPopPanel/fireButton", false, "HandleFireButton");
+			rival.Send(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_HP, d => { d.AddFloat(37f); d.AddFloat(0f); });
+			Assert.True(rival.Until(() => other.HP == 37f));
+
+			// Four deaths of the rival: red heads 5 to 1, no end yet; its shot kills me: a blue head, and the room hears HP 0.
+			for (int i = 0; i < 4; i++)
+				rival.Send(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death);
+			Assert.True(rival.Until(() => Setup.RedTeamHeadCount == 1));
+			Assert.False(Setup.m_bIsSendBattleEndMsg);
+			rival.Kill();
+			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death) != null && rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_HP) != null));
+			Assert.Equal(0f, rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_HP).GetFloat(2));
+			Assert.Equal(4, Setup.BlueTeamHeadCount);
+			// The last red head: blue wins on both sides.
+			rival.Send(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death);
+			EndsForBoth(rival, 1, "VICTORY");
+		}
+
+		[Fact]
+		public void HillHeldAloneScoresTwoASecondAHeadContestedNothingAndItsTeamWinsAtThreeHundred()
+		{
+			Rival rival = Team(GamePlayMode.DeathMatch_Team_KOH, GameMapType.MapType_001);
+			Vector3 hill = UnityEngine.Object.FindObjectOfType<KOHRadius>().transform.position;
+			Self.GetTransform().position = hill + new Vector3(1f, 1.1f, 0f);
+			Assert.True(rival.Until(() => rival.Room(TNetRoomVarType.R_KOHInfo)?.GetInt("blue") >= 4));
+			Assert.Equal(-1, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("state"));
+			Assert.Equal(0, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue") % 2);
+			Assert.Equal(0, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("red"));
+
+			// The red player comes onto the hill: nobody holds it, the score stands.
+			rival.Spawn();
+			Assert.True(rival.Until(() => { rival.MoveTo(hill + new Vector3(-1f, 1.1f, 0f)); return rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("state") == 0; }, 300));
+			int held = Setup.BlueTeamGold;
+			rival.Until(() => false, 90);
+			Assert.Equal(held, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue"));
+
+			// It leaves: blue holds it again, up to the victory score (set once the room's copy of the last score is back).
+			rival.MoveTo(new Vector3(20f, 1.1f, 0f));
+			Assert.True(rival.Until(() => Setup.BlueTeamGold > held && Me.CurRoom.GetVariable(TNetRoomVarType.R_KOHInfo).GetInt("blue") == Setup.BlueTeamGold));
+			Setup.BlueTeamGold = KOHMode.VICTORY_SCORE - 4;
+			EndsForBoth(rival, 1, "VICTORY");
+			Assert.Equal(KOHMode.VICTORY_SCORE, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue"));
+		}
+
+		[Fact]
+		public void BoxTakenOnTouchDroppedOnDeathExplodesOnlyInTheOtherStrongholdAndThreeWin()
+		{
+			Rival rival = Team(GamePlayMode.DeathMatch_Team_BOMB, GameMapType.MapType_006);
+			Bomb bomb = UnityEngine.Object.FindObjectOfType<Bomb>();
+			Func<string> state = () => rival.Room(TNetRoomVarType.R_BombInfo)?.GetUtfString("state");
+			Assert.True(rival.Until(() => state() == "BombStateIdle"));
+
+			// I walk onto the box: the room's lock makes me its owner, for the rival too.
+			Self.GetTransform().position = bomb.transform.position + new Vector3(0f, 0.1f, 0f);
+			Assert.True(rival.Until(() => state() == "BombStatePickup"));
+			Assert.Equal(Me.Myself.Id, rival.Room(TNetRoomVarType.R_BombInfo).GetInt("ownerNetId"));
+			Assert.Same(Self, bomb.Owner);
+
+			// Killed carrying it: it drops, without owner.
+			Self.GetTransform().position = new Vector3(5f, 1.1f, 5f);
+			rival.Kill();
+			Assert.True(rival.Until(() => state() == "BombStateDropOut"));
+			Assert.Null(bomb.Owner);
+			Assert.Equal(-1, rival.Room(TNetRoomVarType.R_BombInfo).GetInt("ownerNetId"));
+
+			// Alive again I take it up; in my own stronghold nothing, in the red one it explodes and blue's third point wins.
+			Assert.True(rival.Until(() => Self.GetState() != Self.DEAD_STATE, 400));
+			Self.GetTransform().position = bomb.transform.position + new Vector3(0f, -1f, 0f);
+			Assert.True(rival.Until(() => state() == "BombStatePickup"));
+			Setup.BlueTeamBombScore = BOMBMode.VICTORY_SCORE - 1;
+			Self.GetTransform().position = new Vector3(-20f, 1.1f, 2f);
+			rival.Until(() => false, 30);
+			Assert.Equal("BombStatePickup", state());
+			Self.GetTransform().position = new Vector3(20f, 1.1f, 2f);
+			Assert.True(rival.Until(() => state() == "BombStateExplode"));
+			Assert.Equal(BOMBMode.VICTORY_SCORE, rival.Room(TNetRoomVarType.R_BombModeTeamScore).GetInt("blue"));
+			EndsForBoth(rival, 1, "VICTORY");
+		}
+	}
+}
