@@ -12,45 +12,6 @@ namespace Game.Tests
 	// (its hits on me, its death by my shot), and the hub's local test battle for the HUD's stick, fire and reload.
 	public class BattleTests
 	{
-		// The other program's connection: it joins my room and sends its battle messages as GameSetup.ReqSyncPlayerInfo* would.
-		sealed class Rival
-		{
-			public readonly TNetObject Net = new TNetObject();
-
-			public Rival(int roomId)
-			{
-				Net.Connect("127.0.0.1", Servers.RoomPort);
-				Assert.True(Until(() => Net.IsContected()));
-				Net.Send(new LoginRequest("Rival[Ma!cA@d#dres]1"));
-				Assert.True(Until(() => Net.Myself != null));
-				Net.Send(new JoinRoomRequest(roomId, string.Empty));
-				SFSObject info = new SFSObject();
-				info.PutInt("Level", 8);
-				info.PutInt("BP", 0);
-				info.PutUtfString("EquipSet", GameApp.GetInstance().GetGameData().GetEquipSet(EquipSetSlot.Normal).DataToString());
-				Net.Send(new SetUserVariableRequest(TNetUserVarType.E_PlayerInfo, info));
-			}
-
-			public void Tell(GameSetup.NPlayerDataType type, Action<SFSArray> values)
-			{
-				SFSArray data = new SFSArray();
-				data.AddInt((int)NetWorkMessageInfo.E_NetCMD.CMD_SyncPlayerDataInfo);
-				data.AddInt((int)type);
-				values(data);
-				SFSObject message = new SFSObject();
-				message.PutSFSArray("Game", data);
-				Net.Send(new ObjectMessageRequest(Me.Myself.Id, message));
-			}
-
-			public void Hit(float damage, bool shieldIgnore = false)
-			{
-				WeaponHitInfo hit = new WeaponHitInfo { weaponCategory = WeaponCategory.Weapon_001, damage = damage, shieldIgnore = shieldIgnore, hitRateAdd = 1f };
-				Tell(GameSetup.NPlayerDataType.E_Hitted, d => d.AddUtfString(hit.DataToString()));
-			}
-
-			public bool Until(Func<bool> done, int frames = 1500) { return Host.RunUntil(() => { Net.Update(0f); return done(); }, frames); }
-		}
-
 		static TNetObject Me { get { return TNetManager.Instance().Connection; } }
 		static Player Self { get { return GameApp.GetInstance().GetGameScene().GetPlayer(); } }
 

@@ -15,62 +15,6 @@ namespace Game.Tests
 	// the hill in KOH, the box in BOMB, each ending the battle for both with the same winner.
 	public class ModeTests
 	{
-		sealed class Rival
-		{
-			public readonly TNetObject Net = new TNetObject();
-			readonly List<SFSObject> got = new List<SFSObject>();
-
-			public Rival(int roomId)
-			{
-				Net.AddEventListener(TNetEventRoom.OBJECT_MESSAGE, e => { if (((TNetUser)e.data["user"]).Id != Net.Myself.Id) got.Add((SFSObject)e.data["message"]); });
-				Net.Connect("127.0.0.1", Servers.RoomPort);
-				Assert.True(Until(() => Net.IsContected()));
-				Net.Send(new LoginRequest("Rival[Ma!cA@d#dres]1"));
-				Assert.True(Until(() => Net.Myself != null));
-				Net.Send(new JoinRoomRequest(roomId, string.Empty));
-				SFSObject info = new SFSObject();
-				info.PutInt("Level", 8);
-				info.PutInt("BP", 0);
-				info.PutUtfString("EquipSet", GameApp.GetInstance().GetGameData().GetEquipSet(EquipSetSlot.Normal).DataToString());
-				Net.Send(new SetUserVariableRequest(TNetUserVarType.E_PlayerInfo, info));
-			}
-
-			public Rival Begun() { Assert.True(Until(() => Setup != null && Setup.GetBattleTime() > 0f)); return this; }
-
-			// As GameSetup sends: to the room, or (to) to one player.
-			public void Send(Cmd cmd, int second, Action<SFSArray> values = null, Action<SFSObject> more = null, int to = -1)
-			{
-				SFSArray game = new SFSArray();
-				game.AddInt((int)cmd);
-				game.AddInt(second);
-				values?.Invoke(game);
-				SFSObject message = new SFSObject();
-				message.PutSFSArray("Game", game);
-				more?.Invoke(message);
-				Net.Send(to < 0 ? new BroadcastMessageRequest(message) : (TNetRequest)new ObjectMessageRequest(to, message));
-			}
-
-			public void Spawn() { SFSObject m = new SFSObject(); SFSArray a = new SFSArray(); a.AddInt((int)Cmd.CMD_SpawnPlayer); a.AddBool(true); m.PutSFSArray("Game", a); Net.Send(new BroadcastMessageRequest(m)); }
-
-			public void MoveTo(Vector3 p)
-			{
-				NetworkTransform nt = new NetworkTransform { Position = p, Rotation = Quaternion.identity, TimeStamp = Net.TimeManager.NetworkTime };
-				Send(Cmd.CMD_SyncTransform, -1, null, m => { m.PutSFSArray("trans", nt.ToSFSArray()); m.PutFloat("PlayerPitchAngle", 0f);
-					m.PutFloatArray("PlayerAimTargetPos", new float[3]); m.PutFloatArray("PlayerAimUpBodyLookPos", new float[3]); });
-			}
-
-			public void Kill() { Send(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Hitted, d => d.AddUtfString(new WeaponHitInfo { weaponCategory = WeaponCategory.Weapon_001, damage = 1e5f, shieldIgnore = true, hitRateAdd = 1f }.DataToString()), null, Me.Myself.Id); }
-
-			// The last message of mine with that command (and data type or target).
-			public ISFSArray Last(Cmd cmd, int second, string key = "Game")
-			{
-				return got.FindLast(o => o.ContainsKey("Game") && o.GetSFSArray("Game").Cast<object>().Take(2).SequenceEqual(new object[] { (int)cmd, second }))?.GetSFSArray(key);
-			}
-
-			public bool Until(Func<bool> done, int frames = 1500) { return Host.RunUntil(() => { Net.Update(0f); return done(); }, frames); }
-			public SFSObject Room(TNetRoomVarType v) { return Net.CurRoom.GetVariable(v); }
-		}
-
 		static TNetObject Me { get { return TNetManager.Instance().Connection; } }
 		static Player Self { get { return GameApp.GetInstance().GetGameScene().GetPlayer(); } }
 		static GameSetup Setup { get { return GameSetup.Instance; } }

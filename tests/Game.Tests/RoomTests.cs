@@ -14,35 +14,6 @@ namespace Game.Tests
 	// player is a second connection, as a second program's TNetManager would hold it.
 	public class RoomTests
 	{
-		sealed class Rival
-		{
-			public readonly TNetObject Net = new TNetObject();
-			public readonly List<int> Locks = new List<int>();
-			public readonly List<int> Created = new List<int>();
-
-			public Rival()
-			{
-				Net.AddEventListener(TNetEventRoom.LOCK_STH, e => Locks.Add((int)e.data["result"]));
-				Net.AddEventListener(TNetEventRoom.ROOM_CREATION, e => Created.Add((ushort)e.data["roomId"]));
-				Net.Connect("127.0.0.1", Servers.RoomPort);
-				Assert.True(Run.Wait(() => { Net.Update(0f); return Net.IsContected(); }));
-				Net.Send(new LoginRequest("Rival[Ma!cA@d#dres]1"));
-				Assert.True(Run.Wait(() => { Net.Update(0f); return Net.Myself != null; }));
-			}
-
-			// Joins the room and shows itself with the program's own player info.
-			public void Enter(int roomId)
-			{
-				Net.Send(new JoinRoomRequest(roomId, string.Empty));
-				SFSObject info = new SFSObject();
-				info.PutUtfString("DeviceID", "rival");
-				info.PutUtfString("EquipSet", GameApp.GetInstance().GetGameData().GetEquipSet(EquipSetSlot.Normal).DataToString());
-				Net.Send(new SetUserVariableRequest(TNetUserVarType.E_PlayerInfo, info));
-			}
-
-			public bool Until(Func<bool> done) { return Host.RunUntil(() => { Net.Update(0f); return done(); }, 1500); }
-		}
-
 		static TNetObject Me { get { return TNetManager.Instance().Connection; } }
 
 		static void QuickMatch(string click, string scene = "RoomUI")
