@@ -82,10 +82,7 @@ namespace Play
 			if (handler != null)
 			{
 				// A button calls the nearest script above it that has the handler, else a shown one (the open page's).
-				foreach (GameObject obj in EngineHost.AllObjects.OrderBy(o => Above(go, o)).ThenBy(o => !o.activeInHierarchy))
-					foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
-						if (owner == null && (method = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null)
-							owner = mb;
+				method = FindHandler(EngineHost.AllObjects.OrderBy(o => Above(go, o)).ThenBy(o => !o.activeInHierarchy), handler, null, out owner);
 				if (owner == null)
 					return "no script has " + handler;
 				if (go == null)
@@ -124,16 +121,30 @@ namespace Play
 				go.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
 				return (pressed ? "pressed " : "released ") + path;
 			}
-			foreach (GameObject obj in EngineHost.AllObjects.OrderBy(o => Above(go, o)))
+			MonoBehaviour owner;
+			MethodInfo m = FindHandler(EngineHost.AllObjects.OrderBy(o => Above(go, o)), handler, new[] { typeof(bool) }, out owner);
+			if (owner == null)
+				return "no script has " + handler;
+			m.Invoke(owner, new object[] { pressed });
+			return "called " + owner.GetType().Name + "." + handler + "(" + pressed + ")";
+		}
+
+		// The first script, in that order of objects, with the handler (taking those parameters, when given).
+		static MethodInfo FindHandler(IEnumerable<GameObject> order, string handler, Type[] parameters, out MonoBehaviour owner)
+		{
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			foreach (GameObject obj in order)
 				foreach (MonoBehaviour mb in obj.GetComponents<MonoBehaviour>())
 				{
-					MethodInfo m = mb.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(bool) }, null);
-					if (m == null)
-						continue;
-					m.Invoke(mb, new object[] { pressed });
-					return "called " + mb.GetType().Name + "." + handler + "(" + pressed + ")";
+					MethodInfo m = parameters == null ? mb.GetType().GetMethod(handler, any) : mb.GetType().GetMethod(handler, any, null, parameters, null);
+					if (m != null)
+					{
+						owner = mb;
+						return m;
+					}
 				}
-			return "no script has " + handler;
+			owner = null;
+			return null;
 		}
 
 		// Types the text into the NGUI text field at the path, as the keyboard would (its change events run).
