@@ -197,7 +197,7 @@ namespace Play
 			return args;
 		}
 
-		// The active objects of the scene, with each label's text and each sprite's name.
+		// The active objects of the scene, with each label's text, each sprite's name, each bar's value and where each player stands.
 		public static string Screen()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -207,7 +207,7 @@ namespace Play
 			return sb.ToString();
 		}
 
-		// An object is shown when the scene's table made it, or when it or a child shows a text or a sprite.
+		// An object is shown when the scene's table made it, or when it or a child shows a text, a sprite, a bar or a player.
 		static bool Print(Transform t, int depth, StringBuilder sb)
 		{
 			if (!t.gameObject.activeSelf)
@@ -219,6 +219,9 @@ namespace Play
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) what.Add("[" + sprite.spriteName + "]");
 			TUILabel tl = t.GetComponents<TUILabel>().FirstOrDefault();
 			if (tl != null && !string.IsNullOrEmpty(tl.Text)) what.Add("\"" + tl.Text + "\"");
+			UIProgressBar bar = t.GetComponents<UIProgressBar>().FirstOrDefault();
+			if (bar != null) what.Add(bar.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
+			if (t.GetComponents<CharacterController>().Any()) what.Add("@" + t.position);
 			StringBuilder children = new StringBuilder();
 			bool shown = false;
 			foreach (Transform child in t)

@@ -105,6 +105,8 @@ namespace Play
 		{
 			["MapUI_NGUI"] = new[] { "TUI/m_dailyPopPanel", "TUI/m_equipEmptyWarnPopPanel", "TUI/m_PromotionPanel", "TUI/mailModule" },
 			["ShopUI_NGUI"] = new[] { "UI Root/m_InsufficientGoldCrystalPopPanel", "UI Root/popPanel", "UI Root/ShopMenu/m_unlockPopPanel" },
+			// the NGUI top bar's shop: only the shop scene shows it
+			["GuildMainUI"] = new[] { "UI Root/m_mainShopUI" }, ["TeamBattleUI"] = new[] { "UI Root/m_mainShopUI" },
 		};
 
 		// Toggle arrays whose changes the scenes wire to their script's handlers: "Script.field" -> a handler per toggle.

@@ -114,8 +114,20 @@ public class GameSetup : MonoBehaviour
 
 	public int BlueTeamBombScore { get; set; } = 0;
 
-	// A death costs its team one head (ShaLu, DouNiu: the dead player's program and each that gets its E_Statistics_Death).
-	public void LoseTeamHead(int groupId) { if (groupId == 1) BlueTeamHeadCount--; else if (groupId == 2) RedTeamHeadCount--; }
+	// A death costs its team one head (ShaLu, DouNiu: the dead player's program and each that gets its E_Statistics_Death)
+	// and, in the team deathmatch, up to TEAM_GOLD_PER_DEATH of its gold, which the other team gets: both start at 600 and
+	// the room closes at 1000 (a chosen number: the code gives none).
+	public const int TEAM_GOLD_PER_DEATH = 20;
+	public void LoseTeamHead(int groupId)
+	{
+		if (groupId == 1) BlueTeamHeadCount--; else if (groupId == 2) RedTeamHeadCount--;
+		if (m_GameData.CurPlayMode == GamePlayMode.DeathMatch_Team && (groupId == 1 || groupId == 2))
+		{
+			int gold = Mathf.Min(TEAM_GOLD_PER_DEATH, groupId == 1 ? BlueTeamGold : RedTeamGold);
+			BlueTeamGold += groupId == 1 ? -gold : gold;
+			RedTeamGold += groupId == 2 ? -gold : gold;
+		}
+	}
 
 	public int RedTeamBombScore { get; set; } = 0;
 

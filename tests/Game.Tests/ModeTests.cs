@@ -86,6 +86,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TeamDeathmatchDeathGivesItsTeamGoldToTheOtherAndTheRicherTeamWinsWhenTimeIsUp()
+		{
+			Rival rival = Team(GamePlayMode.DeathMatch_Team, GameMapType.MapType_001);
+			rival.Kill();
+			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death) != null));
+			Assert.Equal(600 - GameSetup.TEAM_GOLD_PER_DEATH, Setup.BlueTeamGold);
+			Assert.Equal(600 + GameSetup.TEAM_GOLD_PER_DEATH, Setup.RedTeamGold);
+			Setup.m_fCountDownTime = 0f;
+			EndsForBoth(rival, 2, "DEFEAT");
+		}
+
+		[Fact]
 		public void HillHeldAloneScoresTwoASecondAHeadContestedNothingAndItsTeamWinsAtThreeHundred()
 		{
 			Rival rival = Team(GamePlayMode.DeathMatch_Team_KOH, GameMapType.MapType_001);
