@@ -36,6 +36,10 @@ namespace Play
 		static readonly string[] KOH = With(Map, "KOH: KOHRadius(radius=5), KOHRandomPositions, KOHMode", "KOH/Hill1@0,0,10", "KOH/Hill2@0,0,-10");
 		static readonly string[] BOMB = With(Map, "Bomb@0,1,0: Animation, Bomb, Rigidbody(isKinematic=True useGravity=False), SphereCollider(isTrigger=True radius=1)", "Bomb/bornPosition@0,1,0",
 			"StrongholdBlue@-20,1,2*8,4,12: Stronghold(groupId=1 layer=24), BoxCollider(isTrigger=True)", "StrongholdRed@20,1,2*8,4,12: Stronghold(groupId=2 layer=24), BoxCollider(isTrigger=True)");
+		// The shop's page per equip set (ShopMenuUI.m_contentTrans, by EquipSetSlot), each with a cell per kind that ShopDataUI shows:
+		// the weapons and the avatar on the normal set's, the profession on the professions'.
+		static readonly string[] ShopCells = Enumerable.Range(0, 3).SelectMany(i => new[] { "UI Root/ShopMenu/Page" + i }.Concat(((i == 0 ? "Weapon1 Weapon2 Weapon3 Avatar" : "Profession") + " Item Skill1 Skill2 Talent Evolve")
+			.Split(' ').Select(kind => "UI Root/ShopMenu/Page" + i + "/" + kind + ": ShopDataUI(m_Slot=" + kind + ")"))).ToArray();
 		static Scenes() { LayerMask.SetLayerName(24, "Stronghold"); }
 
 		public static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
@@ -52,7 +56,7 @@ namespace Play
 				"GameUI/m_hudPopPanel/ProtossAmmo/m_bulletCountProtoss0", "GameUI/m_hudPopPanel/ArrowAmmo", "GameUI/m_hudPopPanel/ArrowAmmo/m_bulletCountArrow0" },
 			["EndUI"] = With(Menu, "TUI: Hola_EndUI, Hola_EndUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/NextButton: TUIButtonClick"),
 			["ShopUI_NGUI"] = With(Menu, "PrefabCache: PrefabCache", "UI Root: MainShopUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/ShopMenu: ShopMenuUI",
-				"UI Root/UpgradePopPanel: UpgradePopPanel"),
+				"UI Root/UpgradePopPanel: UpgradePopPanel").Concat(ShopCells).ToArray(),
 			["BankUI"] = With(Menu, "TUI: Hola_BankUI, Hola_BankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["RankUI_NGUI"] = With(Menu, "TUI: Halo_RankUI, Halo_RankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["DailyTaskUI"] = With(Menu, "UI Root: DailyTaskUI, DailyTaskUIMain, TopGeneralUI, TopGeneralUI_ForUser"),
@@ -91,6 +95,7 @@ namespace Play
 			["Hola_MapUI.m_SelectEquipSets"] = "Equip1, Equip2, Equip3", ["Hola_MapUI.m_Button_Modes"] = ",,,,,,", ["Hola_MapUI.m_PlayModeNoticeImages"] = ",,,,,,",
 			// the TUI top bar's shop, set only in a TUI shop scene (none in the table)
 			["Hola_TopGeneralUI.m_mainShopUI"] = "-",
+			["ShopMenuUI.m_contentTrans"] = "Page0, Page1, Page2",
 			// the shop's upgrade pop-up (one for its pages) shows up to six level stars
 			["UpgradePopPanel.m_starImage"] = ",,,,,",
 			// a skill's partner object (the other portal, the other ninja clone) is set when it is placed
@@ -106,7 +111,7 @@ namespace Play
 			["MapUI_NGUI"] = new[] { "TUI/m_dailyPopPanel", "TUI/m_equipEmptyWarnPopPanel", "TUI/m_PromotionPanel", "TUI/mailModule" },
 			["ShopUI_NGUI"] = new[] { "UI Root/m_InsufficientGoldCrystalPopPanel", "UI Root/popPanel", "UI Root/ShopMenu/m_unlockPopPanel" },
 			// the NGUI top bar's shop: only the shop scene shows it
-			["GuildMainUI"] = new[] { "UI Root/m_mainShopUI" }, ["TeamBattleUI"] = new[] { "UI Root/m_mainShopUI" },
+			["GuildMainUI"] = new[] { "UI Root/m_mainShopUI" }, ["TeamBattleUI"] = new[] { "UI Root/m_mainShopUI" }, ["DailyTaskUI"] = new[] { "UI Root/m_mainShopUI" },
 		};
 
 		// Toggle arrays whose changes the scenes wire to their script's handlers: "Script.field" -> a handler per toggle.
@@ -256,7 +261,8 @@ namespace Play
 			object target = script.GetType().GetField(member) == null && script.GetType().GetProperty(member) == null ? script.gameObject : (object)script;
 			FieldInfo f = target.GetType().GetField(member);
 			PropertyInfo p = f == null ? target.GetType().GetProperty(member) : null;
-			object v = Convert.ChangeType(value, f != null ? f.FieldType : p.PropertyType, System.Globalization.CultureInfo.InvariantCulture);
+			Type type = f != null ? f.FieldType : p.PropertyType;
+			object v = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 			if (f != null)
 				f.SetValue(target, v);
 			else

@@ -622,6 +622,9 @@ public class ShopUITransaction
         set.Profession.eType = type;
         set.Profession.eLevel1 = owned.AvatarLevel;
         set.Profession.eLevel2 = owned.WeaponLevel;
+        // Other players' screens take the set's icon from its avatar (the profession's own), and the team room's
+        // login reads a set without one as no set.
+        set.EquipAvatar(TDataConfig.GetProfessionInfo(type).AvatarType, owned.AvatarLevel);
         return TransactionResult.Success;
     }
     #endregion

@@ -447,9 +447,10 @@ namespace UnityEngine
 			if (type.IsArray && type.GetArrayRank() == 1)
 			{
 				Type et = type.GetElementType();
-				Array a = Array.CreateInstance(et, IsBlankable(et) ? BlankArrayLength : 0);
+				// (texts beside a blank array of objects, e.g. a label per panel, are blank texts)
+				Array a = Array.CreateInstance(et, IsBlankable(et) || et == typeof(string) ? BlankArrayLength : 0);
 				for (int i = 0; i < a.Length; i++)
-					a.SetValue(BlankElement(et, name + i, owner, level), i);
+					a.SetValue(et == typeof(string) ? "" : BlankElement(et, name + i, owner, level), i);
 				return a;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))

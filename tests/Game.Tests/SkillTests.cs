@@ -71,6 +71,7 @@ namespace Game.Tests
 			data.BuyProfession(type, 3, 0);
 			data.CurrentEquipSlot = EquipSetSlot.Profession_First;
 			data.CurrentEquipSet.Profession = new EquipElement2<Profession.ProfessionType>(type, 3, 0);
+			data.CurrentEquipSet.EquipAvatar(ConfigManager.Instance().GetDataConfig().GetProfessionInfo(type).AvatarType, 3);
 			return data.CurrentEquipSet;
 		}
 
