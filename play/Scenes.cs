@@ -34,7 +34,7 @@ namespace Play
 		// KOH: the hill (its radius) and the places it moves between. BOMB: the box (a trigger) at its born position, and each
 		// team's stronghold, a trigger on the project's "Stronghold" layer (24) around the team's spawn points.
 		static readonly string[] KOH = With(Map, "KOH: KOHRadius(radius=5), KOHRandomPositions, KOHMode", "KOH/Hill1@0,0,10", "KOH/Hill2@0,0,-10");
-		static readonly string[] BOMB = With(Map, "Bomb@0,1,0: Animation, Bomb, Rigidbody(isKinematic=True useGravity=False), SphereCollider(isTrigger=True radius=1)", "Bomb/bornPosition@0,1,0",
+		static readonly string[] BOMB = With(Map, "BombHome@0,1,0", "Bomb@0,1,0: Animation, Bomb(bornPosition=BombHome), Rigidbody(isKinematic=True useGravity=False), SphereCollider(isTrigger=True radius=1)",
 			"StrongholdBlue@-20,1,2*8,4,12: Stronghold(groupId=1 layer=24), BoxCollider(isTrigger=True)", "StrongholdRed@20,1,2*8,4,12: Stronghold(groupId=2 layer=24), BoxCollider(isTrigger=True)");
 		// The shop's page per equip set (ShopMenuUI.m_contentTrans, by EquipSetSlot), each with a cell per kind that ShopDataUI shows:
 		// the weapons and the avatar on the normal set's, the profession on the professions'.
@@ -262,7 +262,9 @@ namespace Play
 			FieldInfo f = target.GetType().GetField(member);
 			PropertyInfo p = f == null ? target.GetType().GetProperty(member) : null;
 			Type type = f != null ? f.FieldType : p.PropertyType;
-			object v = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+			// (an object of the scene by its path, for a field that the scene points at another object)
+			object v = type.IsEnum ? Enum.Parse(type, value) : typeof(Component).IsAssignableFrom(type) ? Host.Find(value).GetComponent(type)
+				: Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 			if (f != null)
 				f.SetValue(target, v);
 			else

@@ -494,6 +494,16 @@ public partial class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackIn
 		if (mode == GamePlayMode.DeathMatch_Team_BOMB)
 		{
 			hud.SetScore_Bomb(setup.BlueTeamBombScore, setup.RedTeamBombScore, 3);
+			// the carrier's team icon
+			Bomb bomb = Object.FindObjectOfType<Bomb>();
+			hud.SetScore_BombState(bomb != null && bomb.Owner != null ? bomb.Owner.m_iNGroupID : 0);
+		}
+		else if (mode == GamePlayMode.DeathMatch_Team_KOH)
+		{
+			// the hill's holder (R_KOHInfo's state: -1 blue, 1 red, 0 nobody or both) lights its team's icon
+			TNetRoom room = TNetManager.Instance().Connection != null ? TNetManager.Instance().Connection.CurRoom : null;
+			SFSObject koh = room != null && room.ContainsVariable(TNetRoomVarType.R_KOHInfo) ? room.GetVariable(TNetRoomVarType.R_KOHInfo) : null;
+			hud.SetScore_KOH(koh != null ? koh.GetInt("state") : 0, setup.BlueTeamGold, setup.RedTeamGold, KOHMode.VICTORY_SCORE);
 		}
 		else if (mode == GamePlayMode.DeathMatch_Team_ShaLu || mode == GamePlayMode.DeathMatch_Team_DouNiu)
 		{

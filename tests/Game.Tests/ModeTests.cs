@@ -118,6 +118,10 @@ namespace Game.Tests
 			// It leaves: blue holds it again, up to the victory score (set once the room's copy of the last score is back).
 			rival.MoveTo(new Vector3(20f, 1.1f, 0f));
 			Assert.True(rival.Until(() => Setup.BlueTeamGold > held && Me.CurRoom.GetVariable(TNetRoomVarType.R_KOHInfo).GetInt("blue") == Setup.BlueTeamGold));
+			// The HUD's KOH widgets show blue's score, and blue's icon lit as the holder.
+			Halo_HudPopPanel hud = UnityEngine.Object.FindObjectOfType<Halo_HudPopPanel>();
+			Assert.True(Host.RunUntil(() => hud.m_blueScoreKOHText.text == Setup.BlueTeamGold.ToString(), 5));
+			Assert.True(hud.m_blueGoldIconImage.enabled && !hud.m_redGoldIconImage.enabled);
 			Setup.BlueTeamGold = KOHMode.VICTORY_SCORE - 4;
 			EndsForBoth(rival, 1, "VICTORY");
 			Assert.Equal(KOHMode.VICTORY_SCORE, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue"));
