@@ -23,6 +23,7 @@ public partial class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackIn
 	private InputController m_InputController;
 	private Player m_CallbackPlayer;
 	private GameSetup m_CallbackSetup;
+	private Bomb m_Bomb;
 	private TrainEnemyTriggerScript m_TrainTrigger;
 
 	private bool m_bMoveDown;
@@ -494,9 +495,12 @@ public partial class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackIn
 		if (mode == GamePlayMode.DeathMatch_Team_BOMB)
 		{
 			hud.SetScore_Bomb(setup.BlueTeamBombScore, setup.RedTeamBombScore, 3);
-			// the carrier's team icon
-			Bomb bomb = Object.FindObjectOfType<Bomb>();
-			hud.SetScore_BombState(bomb != null && bomb.Owner != null ? bomb.Owner.m_iNGroupID : 0);
+			// the carrier's team icon (the map's bomb, looked up once)
+			if (m_Bomb == null)
+			{
+				m_Bomb = Object.FindObjectOfType<Bomb>();
+			}
+			hud.SetScore_BombState(m_Bomb != null && m_Bomb.Owner != null ? m_Bomb.Owner.m_iNGroupID : 0);
 		}
 		else if (mode == GamePlayMode.DeathMatch_Team_KOH)
 		{
