@@ -38,6 +38,8 @@ namespace Play
 					Game.RoomServer = "127.0.0.1:" + RoomPort;
 			}
 			GameClient.PlatformServerUrl = GameUrl;
+			// the sign-in service's account on this device (none when unset)
+			GameCenterPlugin.SetAccount(Environment.GetEnvironmentVariable("GAMECENTER_ACCOUNT"));
 		}
 
 		public static void Stop()

@@ -100,6 +100,7 @@ public partial class GameServer
 		reply["iapserver"] = Url;
 		servers.Add(new JsonObject { ["name"] = "room", ["url"] = RoomServer });
 		reply["servers"] = servers;
+		AddConfigs(reply);
 		return reply;
 	}
 
@@ -135,17 +136,21 @@ public partial class GameServer
 		return reply;
 	}
 
+	// A device id, or a sign-in id that the game reads the account's save by.
 	private JsonObject GetUserData(JsonObject req)
 	{
-		return UserReply(FindUser(Str(req, "deviceid")));
+		return UserReply(FindAccount(Str(req, "deviceid")));
 	}
 
-	// The player stored under the sign-in id, else the device bound to it.
 	private JsonObject GetUserDataByGamecenter(JsonObject req)
 	{
-		string id = Str(req, "gamecenterid");
-		User user = FindUser(id) ?? m_Store.Users.Values.FirstOrDefault(u => id.Length > 0 && u.GameCenterId == id);
-		return UserReply(user);
+		return UserReply(FindAccount(Str(req, "gamecenterid")));
+	}
+
+	// The player stored under the id, else (a sign-in id with no save of its own yet) the device bound to it.
+	private User FindAccount(string id)
+	{
+		return FindUser(id) ?? m_Store.Users.Values.FirstOrDefault(u => id.Length > 0 && u.GameCenterId == id);
 	}
 
 	// Stores the player (made on the first save); "score" adds to the total.

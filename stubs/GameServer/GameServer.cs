@@ -12,17 +12,18 @@ using System.Xml;
 
 /// <summary>
 /// Each request body is Base64(XXTEA(UTF-8 {"action": name, "data": "json text"})) with one of the
-/// keys of Config/EncryptKeys (ProtocolEncryptKey, CheckVersionEncryptKey); the answer is the reply
+/// keys of Config/EncryptKeys (ProtocolEncryptKey, CheckVersionEncryptKey) or GameCollectionInfo's; the answer is the reply
 /// JSON encrypted the same way with the same key. A body no key opens gets 400, an unknown action
-/// 404. Protocols are the entries of m_Handlers; each file GameServer.JOB.cs adds its own.
+/// 404. Protocols are the entries of m_Handlers; each file GameServer.JOB.cs adds its own. A GET
+/// fetches a changed table (GameServer.Settings.cs).
 /// </summary>
 public partial class GameServer
 {
 	public const int DefaultPort = 8080;
 
-	/// <summary>The game version the version check answers; a higher one than the client's asks for an update.</summary>
+	/// <summary>The game version the version check answers (GAME_SERVER_VERSION); a higher one than the client's asks for an update.</summary>
 	public string Version = "2.6";
-	/// <summary>Non-empty: the version check answers "server maintenance" with this text.</summary>
+	/// <summary>Non-empty (GAME_SERVER_MAINTAIN): the version check answers "server maintenance" with this text.</summary>
 	public string MaintainText = string.Empty;
 	public string AnnouncementText = string.Empty;
 	/// <summary>Gets one line per request (action and reply code) when set.</summary>
@@ -65,7 +66,10 @@ public partial class GameServer
 			["InfinitySetGamecenter"] = SetGamecenter,
 			["Login"] = Login,
 			["ChangeUserName"] = ChangeUserName,
+			// analytics (GameServer.Settings.cs)
+			["logAllInfo"] = LogAllInfo,
 		};
+		ReadSettings();
 		AddBankProtocols();
 		AddRankProtocols();
 		AddSocialProtocols();
@@ -79,7 +83,10 @@ public partial class GameServer
 	/// <summary>Listens on 127.0.0.1:port (0 picks a free port) and returns the port.</summary>
 	public int Start(int port)
 	{
-		m_Keys = ReadKeys(m_KeysPath ?? FindKeysFile());
+		string keysPath = m_KeysPath ?? FindKeysFile();
+		m_Keys = ReadKeys(keysPath, "ProtocolEncryptKey", "CheckVersionEncryptKey");
+		m_Keys.Add(CollectionKey);
+		m_DataKey = ReadKeys(keysPath, "GameDataEncryptKey")[0];
 		if (m_StorePath != null && File.Exists(m_StorePath))
 			m_Store = JsonSerializer.Deserialize<Store>(File.ReadAllText(m_StorePath), s_StoreJson);
 		m_Listener = new TcpListener(IPAddress.Loopback, port);
@@ -159,7 +166,7 @@ public partial class GameServer
 						read += n;
 					}
 					int status;
-					string text = Handle(Encoding.UTF8.GetString(body), out status);
+					string text = head.StartsWith("GET ") ? GetConfigFile(head.Split(' ')[1], out status) : Handle(Encoding.UTF8.GetString(body), out status);
 					byte[] answer = Encoding.UTF8.GetBytes(text);
 					string reason = status == 200 ? "OK" : status == 404 ? "Not Found" : "Bad Request";
 					byte[] answerHead = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + reason + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
@@ -282,7 +289,7 @@ public partial class GameServer
 		return new JsonObject { ["code"] = code, ["msg"] = msg };
 	}
 
-	// The servers' clock runs this far from the real one (a test sets the date this way).
+	// The servers' clock runs this far from the real one (GAME_SERVER_CLOCK_OFFSET_MS or a test sets the date this way).
 	public static long ClockOffsetMs;
 
 	protected static long NowMs() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ClockOffsetMs; }
@@ -308,13 +315,13 @@ public partial class GameServer
 		throw new FileNotFoundException("GameServer: no Config/EncryptKeys found; pass its path");
 	}
 
-	private static List<string> ReadKeys(string path)
+	private static List<string> ReadKeys(string path, params string[] tags)
 	{
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
 		doc.LoadXml(File.ReadAllText(path));
 		List<string> keys = new List<string>();
-		foreach (string tag in new[] { "ProtocolEncryptKey", "CheckVersionEncryptKey" })
+		foreach (string tag in tags)
 		{
 			XmlNode node = doc.DocumentElement.GetElementsByTagName(tag).Item(0);
 			if (node != null && !keys.Contains(node.InnerText.Trim()))

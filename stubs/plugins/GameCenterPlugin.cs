@@ -1,4 +1,4 @@
-// Stand-in for the Game Center sign-in plugin: a device with no signed-in account unless a test names one with SetAccount; Login answers at once.
+// Stand-in for the Game Center sign-in plugin: a device with no signed-in account unless the host names one with SetAccount (play: GAMECENTER_ACCOUNT); Login answers at once.
 using UnityEngine;
 
 public static class GameCenterPlugin

@@ -102,6 +102,41 @@ namespace Game.Tests
 			Assert.Equal(GamePlayMode.DeathMatch_Team, data.CurPlayMode);
 		}
 
+		// A changed table that the version check offers is downloaded and used; the next start uses the saved copy without a download.
+		[Fact]
+		public void ChangedTableIsDownloadedOnceThenUsedFromItsSavedCopy()
+		{
+			DataConfig config = ConfigManager.Instance().GetDataConfig();
+			string bundled = ((UnityEngine.TextAsset)UnityEngine.Resources.Load("Config/PlayModeConfig", typeof(UnityEngine.TextAsset))).text;
+			string tables = Run.NewDataDir(), dir = Run.NewDataDir(), saved = System.IO.Path.Combine(dir, "C6.txt");
+			System.IO.File.WriteAllText(System.IO.Path.Combine(tables, "PlayModeConfig.xml"), bundled.Replace("UnlockLevel=\"10\"", "UnlockLevel=\"1\""));
+			Environment.SetEnvironmentVariable("GAME_SERVER_CONFIG_DIR", tables);
+			try
+			{
+				Run.Start(dir);
+				Assert.True(Host.RunUntil(() => config.GetPlayModeData((int)GamePlayMode.DeathMatch_Team_KOH).m_UnlockLevel == 1, 600));
+				DateTime downloaded = System.IO.File.GetLastWriteTimeUtc(saved);
+				Assert.True(Run.Until("Loading_NGUI"));
+				string id = GameApp.GetInstance().GetGameData().DeviceID;
+				Run.Wait(() => Servers.Game.FindUser(id) != null && Servers.Game.FindUser(id).Data.Length > 0);
+
+				config.LoadPlayModeConfigData(bundled);
+				Run.Start(dir);
+				Assert.True(Run.Until("MapUI_NGUI"));
+				Host.Frames(5);
+				Host.Click("-", "Click_ChooseModeButton");
+				Host.Click("-", "Click_KOH");
+				Assert.True(Run.Until("RoomUI", 100));
+				Assert.Equal(GamePlayMode.DeathMatch_Team_KOH, GameApp.GetInstance().GetGameData().CurPlayMode);
+				Assert.Equal(downloaded, System.IO.File.GetLastWriteTimeUtc(saved));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_CONFIG_DIR", null);
+				config.LoadPlayModeConfigData(bundled);
+			}
+		}
+
 		[Fact]
 		public void EachScreenButtonOpensItsScene()
 		{
