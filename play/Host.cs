@@ -26,6 +26,7 @@ namespace Play
 			SceneLoads.Clear();
 			Scenes.Missing.Clear();
 			EngineHost.SceneBuilder = Scenes.Build;
+			EngineHost.SceneInBuild = Scenes.Table.ContainsKey;
 			EngineHost.LeftEmpty = Scenes.LeftEmpty;
 			EngineHost.SceneIndexOf = name => Array.IndexOf(BrariVex.SceneName.Values, name);
 			EngineHost.SceneNameAt = i => BrariVex.SceneName.GetSceneNameByIndex(i);
@@ -59,14 +60,22 @@ namespace Play
 			System.Threading.Thread.Sleep(FrameSleepMs);
 		}
 
+		// The object at a path from a root, "Root/Child/..."; a part "Name[n]" is the n-th (from 0) of the children of that
+		// name (e.g. rows made from one prefab). Nothing is made for a path that is not there.
 		public static GameObject Find(string path)
 		{
-			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject root = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0]);
-			if (root == null || parts.Length == 1)
-				return root;
-			Transform t = root.transform.Find(parts[1]);
-			return t == null ? null : t.gameObject;
+			IEnumerable<Transform> level = EngineHost.Roots.Select(r => r.transform);
+			Transform t = null;
+			foreach (string part in path.Split('/'))
+			{
+				System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(part, @"^(.*)\[(\d+)\]$");
+				string name = m.Success ? m.Groups[1].Value : part;
+				t = level.Where(c => c.name == name).ElementAtOrDefault(m.Success ? int.Parse(m.Groups[2].Value) : 0);
+				if (t == null)
+					return null;
+				level = t.Cast<Transform>();
+			}
+			return t.gameObject;
 		}
 
 		// Clicks the object at the path as a touch would. With a handler name, first wires the object to that method
@@ -87,7 +96,7 @@ namespace Play
 					return "no script has " + handler;
 				if (go == null)
 				{
-					method.Invoke(owner, Arguments(method, null));
+					Call(() => method.Invoke(owner, Arguments(method, null)));
 					return "called " + owner.GetType().Name + "." + handler;
 				}
 			}
@@ -101,10 +110,12 @@ namespace Play
 					tui.componentName = owner.GetType().Name;
 					tui.invokeFunctionName = handler;
 				}
-				return TUIControl.SimulateClick(go) ? "clicked " + path : "nothing took the click on " + path;
+				bool took = true;
+				Call(() => took = TUIControl.SimulateClick(go));
+				return took ? "clicked " + path : "nothing took the click on " + path;
 			}
 			if (owner != null)
-				UIEventListener.Get(go).onClick = clicked => method.Invoke(owner, Arguments(method, clicked));
+				UIEventListener.Get(go).onClick = clicked => method.Invoke(owner, BindingFlags.DoNotWrapExceptions, null, Arguments(method, clicked), null);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return "clicked " + path;
 		}
@@ -125,8 +136,21 @@ namespace Play
 			MethodInfo m = FindHandler(EngineHost.AllObjects.OrderBy(o => Above(go, o)), handler, new[] { typeof(bool) }, out owner);
 			if (owner == null)
 				return "no script has " + handler;
-			m.Invoke(owner, new object[] { pressed });
+			Call(() => m.Invoke(owner, new object[] { pressed }));
 			return "called " + owner.GetType().Name + "." + handler + "(" + pressed + ")";
+		}
+
+		// Runs a handler as the engine runs a script's: an exception is logged (Debug.LogException) and the run goes on.
+		static void Call(Action handler)
+		{
+			try
+			{
+				handler();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+			}
 		}
 
 		// The first script, in that order of objects, with the handler (taking those parameters, when given).
@@ -151,7 +175,9 @@ namespace Play
 		public static string Type(string path, string text)
 		{
 			GameObject go = Find(path);
-			UIInput input = go == null ? null : go.GetComponents<UIInput>().FirstOrDefault();
+			if (go == null)
+				return "no object " + path;
+			UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
 			if (input == null)
 				return "no text field " + path;
 			input.value = text;
@@ -207,19 +233,20 @@ namespace Play
 			return sb.ToString();
 		}
 
-		// An object is shown when the scene's table made it, or when it or a child shows a text, a sprite, a bar or a player.
+		// An object is shown when the scene's table made it, or when it or a child shows a text, a sprite, a bar or a player
+		// (a widget that the code disabled shows nothing).
 		static bool Print(Transform t, int depth, StringBuilder sb)
 		{
 			if (!t.gameObject.activeSelf)
 				return false;
 			List<string> what = new List<string>();
-			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
+			UILabel label = t.GetComponents<UILabel>().FirstOrDefault(w => w.enabled);
 			if (label != null && !string.IsNullOrEmpty(label.text)) what.Add("\"" + label.text + "\"");
-			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault();
+			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault(w => w.enabled);
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) what.Add("[" + sprite.spriteName + "]");
-			TUILabel tl = t.GetComponents<TUILabel>().FirstOrDefault();
+			TUILabel tl = t.GetComponents<TUILabel>().FirstOrDefault(w => w.enabled);
 			if (tl != null && !string.IsNullOrEmpty(tl.Text)) what.Add("\"" + tl.Text + "\"");
-			UIProgressBar bar = t.GetComponents<UIProgressBar>().FirstOrDefault();
+			UIProgressBar bar = t.GetComponents<UIProgressBar>().FirstOrDefault(w => w.enabled);
 			if (bar != null) what.Add(bar.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 			if (t.GetComponents<CharacterController>().Any()) what.Add("@" + t.position);
 			StringBuilder children = new StringBuilder();

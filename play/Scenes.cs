@@ -51,9 +51,12 @@ namespace Play
 			["RoomUI"] = With(MenuChat, "TUI: Hola_RoomUI, Hola_RoomUI_ForUser, NetworkLoginScript, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["TeamBattleUI"] = With(MenuChat, "UI Root: TeamBattleUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/Room: TeamBattleRoomScript"),
 			["Game"] = new[] { "Game: GameLoad" },
-			// The HUD's ammo counters of the Protoss and arrow weapons sit in their own groups (the HUD hides a group by the first counter's parent).
+			// The HUD's ammo counters of the Protoss and arrow weapons sit in their own groups (the HUD hides a group by the first counter's parent);
+			// the KOH score group holds each team's holder icon.
 			["GameUI_YM"] = new[] { "GameUI: Hola_GameUI, Hola_GameUI_ForUser", "GameUI/m_hudPopPanel: Halo_HudPopPanel", "GameUI/m_hudPopPanel/ProtossAmmo",
-				"GameUI/m_hudPopPanel/ProtossAmmo/m_bulletCountProtoss0", "GameUI/m_hudPopPanel/ArrowAmmo", "GameUI/m_hudPopPanel/ArrowAmmo/m_bulletCountArrow0" },
+				"GameUI/m_hudPopPanel/ProtossAmmo/m_bulletCountProtoss0", "GameUI/m_hudPopPanel/ArrowAmmo", "GameUI/m_hudPopPanel/ArrowAmmo/m_bulletCountArrow0",
+				"GameUI/m_hudPopPanel/m_TopCenterInfo_KOH", "GameUI/m_hudPopPanel/m_TopCenterInfo_KOH/m_blueGoldIconImage: UISprite(spriteName=koh_icon)",
+				"GameUI/m_hudPopPanel/m_TopCenterInfo_KOH/m_redGoldIconImage: UISprite(spriteName=koh_icon)" },
 			["EndUI"] = With(Menu, "TUI: Hola_EndUI, Hola_EndUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/NextButton: TUIButtonClick"),
 			["ShopUI_NGUI"] = With(Menu, "PrefabCache: PrefabCache", "UI Root: MainShopUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/ShopMenu: ShopMenuUI",
 				"UI Root/UpgradePopPanel: UpgradePopPanel").Concat(ShopCells).ToArray(),

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's value controls (UIProgressBar, UISlider, UIInput, UIPopupList): values are kept and their change / submit lists run.
+// Stand-in for NGUI's value controls (UIProgressBar, UISlider, UIInput, UIPopupList): values are kept and their change / submit lists run;
+// a slider takes drags.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,7 +34,16 @@ public class UIProgressBar : MonoBehaviour
 	}
 }
 
-public class UISlider : UIProgressBar {}
+// A slider follows the pressed pointer along its length, left to right: a drag of DX pixels moves the value by DX over
+// its width (its widget's, else NGUI's default of 100).
+public class UISlider : UIProgressBar
+{
+	void OnDrag(Vector2 delta)
+	{
+		UIWidget[] widget = GetComponents<UIWidget>();
+		value += delta.x / (widget.Length > 0 ? widget[0].width : 100);
+	}
+}
 
 // A text field. The host types by setting value (runs onChange) and presses return with Submit() (runs onSubmit).
 public class UIInput : MonoBehaviour

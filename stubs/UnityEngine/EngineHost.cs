@@ -1,5 +1,6 @@
 // Stand-in only (no engine API): the host's handle on the engine stand-in, and the frame loop it drives.
-//   SceneBuilder(name) builds a scene's root objects and scripts (false = unknown scene); SceneIndexOf / SceneNameAt map scene
+//   SceneBuilder(name) builds a scene's root objects and scripts (false = unknown scene); SceneInBuild(name) says whether the build
+//   holds it (a load of one that it lacks keeps the current scene); SceneIndexOf / SceneNameAt map scene
 //   names and build indexes; SceneLoaded(name) is raised once a scene is built, before its scripts' Awake. LoadScene(name) loads
 //   at once (the first scene); Application.LoadLevel* loads at the end of the frame. Step(dt) runs one frame: Start, FixedUpdate
 //   (per Time.fixedDeltaTime), Update, coroutines, Invoke timers, LateUpdate, end-of-frame coroutines, due Destroys, scene loads.
@@ -19,6 +20,8 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		public static Func<string, bool> SceneBuilder;
+		// Whether the build holds a scene: a load of one that it lacks logs an error and keeps the current scene.
+		public static Func<string, bool> SceneInBuild;
 		public static Func<string, int> SceneIndexOf;
 		public static Func<int, string> SceneNameAt;
 		public static Action<string> SceneLoaded;
@@ -366,6 +369,13 @@ namespace UnityEngine
 
 		static void DoLoad(string name, bool additive, AsyncOperation op)
 		{
+			if (SceneInBuild != null && !SceneInBuild(name))
+			{
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				op.progress = 1f;
+				op.isDone = true;
+				return;
+			}
 			if (!additive)
 				foreach (GameObject root in Roots)
 					if (!root.m_dontDestroy)
@@ -438,8 +448,8 @@ namespace UnityEngine
 			if (type == typeof(string))
 				return "";
 			// A field of a script type that the scene itself holds points at that script, as the scene would (not a TUI
-			// control's: a screen has many buttons, each field its own).
-			MonoBehaviour own = typeof(MonoBehaviour).IsAssignableFrom(type) && !typeof(TUIControl).IsAssignableFrom(type) ? s_pending.Find(mb => type.IsInstanceOfType(mb) && Object.Alive(mb) && !mb.m_gameObject.m_isBlank) : null;
+			// control's or an NGUI widget's: a screen has many buttons and sprites, each field its own).
+			MonoBehaviour own = typeof(MonoBehaviour).IsAssignableFrom(type) && !typeof(TUIControl).IsAssignableFrom(type) && !typeof(UIWidget).IsAssignableFrom(type) ? s_pending.Find(mb => type.IsInstanceOfType(mb) && Object.Alive(mb) && !mb.m_gameObject.m_isBlank) : null;
 			if (own != null)
 				return own;
 			if (IsBlankable(type))

@@ -114,14 +114,16 @@ namespace Game.Tests
 			int held = Setup.BlueTeamGold;
 			rival.Until(() => false, 90);
 			Assert.Equal(held, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue"));
+			Assert.DoesNotContain("koh_icon", Host.Screen());
 
 			// It leaves: blue holds it again, up to the victory score (set once the room's copy of the last score is back).
 			rival.MoveTo(new Vector3(20f, 1.1f, 0f));
 			Assert.True(rival.Until(() => Setup.BlueTeamGold > held && Me.CurRoom.GetVariable(TNetRoomVarType.R_KOHInfo).GetInt("blue") == Setup.BlueTeamGold));
-			// The HUD's KOH widgets show blue's score, and blue's icon lit as the holder.
+			// The HUD's KOH widgets show blue's score, and blue's icon alone as the holder.
 			Halo_HudPopPanel hud = UnityEngine.Object.FindObjectOfType<Halo_HudPopPanel>();
 			Assert.True(Host.RunUntil(() => hud.m_blueScoreKOHText.text == Setup.BlueTeamGold.ToString(), 5));
-			Assert.True(hud.m_blueGoldIconImage.enabled && !hud.m_redGoldIconImage.enabled);
+			Assert.Contains("m_blueGoldIconImage  [koh_icon]", Host.Screen());
+			Assert.DoesNotContain("m_redGoldIconImage  [koh_icon]", Host.Screen());
 			Setup.BlueTeamGold = KOHMode.VICTORY_SCORE - 4;
 			EndsForBoth(rival, 1, "VICTORY");
 			Assert.Equal(KOHMode.VICTORY_SCORE, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("blue"));

@@ -11,6 +11,7 @@ namespace Game.Tests
 	public class TrainLearnTests
 	{
 		const string Joystick = "GameUI/m_hudPopPanel/m_moveJoyStick";
+		const string Slider = "GameUI/m_pausePopPanel/m_SensitivitySlider";
 		const long DayMs = 24L * 3600 * 1000;
 
 		// The servers' clock (the game's day and the rank boards' day) at noon UTC today, plus some days.
@@ -145,12 +146,21 @@ namespace Game.Tests
 			AtNoon(0, () =>
 			{
 				dir = Run.Hub();
+				float sensitivity = 1f;
 				for (int run = 1; run <= 3; run++)
 				{
 					EnterRange();
 					Assert.Equal(3 - run, Data.DailyTrainTimes);
 					Host.Click("-", "Click_PauseButton");
+					// the pause pop-up's slider (set from the saved sensitivity once shown), dragged to the right, raises the
+					// sensitivity that leaving saves
+					Host.Frames(3);
+					Host.Press(Slider, true);
+					Host.Drag(Slider, new Vector2(10f, 0f));
+					Host.Frames(1);
 					Host.Click("-", "Click_QuitButton");
+					Assert.True(PlayerPrefs.GetFloat("BattleSensitivity", 1f) > sensitivity);
+					sensitivity = PlayerPrefs.GetFloat("BattleSensitivity", 1f);
 					Host.Click("GameUI/m_commonPopPanel/m_yesButton");
 					Assert.True(Run.Until("MapUI_NGUI", 100));
 				}
