@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The hub's mail panel. The unread count comes from MailRefresh, which polls the game server.
-/// While open it lists the mails (reward mails with MailReward, the others with MailSystem),
+/// While open it lists the mails (reward mails with MailReward, a guild's join request with
+/// MailJoinRequest, the others with MailSystem),
 /// rebuilt whenever the polled list changes; listing marks them read.
 /// </summary>
 public class MailModule : MonoBehaviour
@@ -14,6 +15,8 @@ public class MailModule : MonoBehaviour
     private MailReward rewardPrefab;
     [SerializeField]
     private MailSystem systemPrefab;
+    [SerializeField]
+    private MailJoinRequest requestPrefab;
 
     private List<MailTemplate> items = new List<MailTemplate>();
     private List<string> shownIds = new List<string>();
@@ -23,6 +26,7 @@ public class MailModule : MonoBehaviour
     {
         rewardPrefab.gameObject.SetActive(false);
         systemPrefab.gameObject.SetActive(false);
+        requestPrefab.gameObject.SetActive(false);
     }
 
     public void Open()
@@ -88,7 +92,8 @@ public class MailModule : MonoBehaviour
             {
                 continue;
             }
-            MailTemplate prefab = mail.type == Mail.Type.Reward ? (MailTemplate)rewardPrefab : systemPrefab;
+            MailTemplate prefab = mail.type == Mail.Type.Reward ? (MailTemplate)rewardPrefab
+                : Boomlagoon.JSON.JSONObject.Parse(mail.data).ContainsKey("applicant") ? requestPrefab : systemPrefab;
             items.Add(BrariVexTools.CreateObject<MailTemplate, Mail>(mail, prefab.gameObject,
                 (items.Count + 1).ToString("D" + BrariVexTools.AUTO_NUMBER_LENGTH), grid.transform));
             shownIds.Add(mail.id);

@@ -55,7 +55,7 @@ namespace Game.Tests
 			Host.Frames(30);
 		}
 
-		static void Guild(string create = null)
+		static void Guild(string create = null, bool approval = false)
 		{
 			Host.Click("-", "Click_GuildButton");
 			Assert.True(Run.Until("GuildMainUI", 300));
@@ -63,6 +63,8 @@ namespace Game.Tests
 			if (create == null)
 				return;
 			Host.Click("-", "OnClickCreateGuildButton");
+			if (approval)
+				Host.Click("-", "OnClickGuildPreTypeButton");
 			Get<UIInput>("UI Root/mGuildInfoEditUI/mGuildNameInput").value = create;
 			Host.Click("UI Root/mGuildInfoEditUI/mBtnCreateOK");
 			Idle();
@@ -146,6 +148,36 @@ namespace Game.Tests
 				Assert.Equal(i < 10 ? "0" : "acceptInviteJoin_noCapacity", GameClient.Instance().sProp.GetString("JoinGuildCode"));
 			}
 			Data.DeviceID = me;
+		}
+
+		// Two players ask to join a guild that requires approval; its commander's mail box takes one in and turns the other down.
+		[Fact]
+		public void JoinRequestsAreAcceptedOrRefusedFromTheOfficersMailBox()
+		{
+			Player();
+			Guild("Owls", true);
+			string me = Data.DeviceID, guildId = Data.Guild.ID;
+			foreach (string id in new[] { "taken", "refused" })
+			{
+				Data.DeviceID = id;
+				GameClient.Instance().SetUserData();
+				Run.Wait(() => server.FindUser(id) != null);
+				GameClient.Instance().JoinGuild(guildId);
+				Host.RunUntil(() => GameClient.Instance().sProp.GetInt("JoinGuild_Status", 0) != (int)GameClient.GetServerDataStatus.Loading);
+				Assert.Equal("apply", GameClient.Instance().sProp.GetString("JoinGuildCode"));
+			}
+			Data.DeviceID = me;
+			Host.Click("-", "Click_BackButton");
+			Assert.True(Run.Until("MapUI_NGUI"));
+			Host.Click("-", "Click_MailButton");
+			Func<MailJoinRequest[]> requests = () => Host.Find("TUI/mailModule/grid").GetComponentsInChildren<MailJoinRequest>();
+			Assert.True(Host.RunUntil(() => requests().Length == 2));
+			requests().Single(r => r.Data.data.Contains("refused")).Refuse();
+			requests().Single(r => r.Data.data.Contains("taken")).Accept();
+			Assert.True(Host.RunUntil(() => requests().Length == 0 && server.FindUser("taken").GuildId == guildId));
+			Assert.Equal(string.Empty, server.FindUser("refused").GuildId);
+			// the server's list has them no more
+			Assert.True(Host.RunUntil(() => { MailRefresh.Instance.Refresh(); Host.Frames(10); return MailRefresh.Instance.GetMails(false).Count == 0; }, 30));
 		}
 
 		[Fact]
