@@ -13,12 +13,12 @@ namespace Play
 		static readonly string[] Menu = { "GameApp: GameScript" };
 		// The chat panel of the menus, with the player and guild cards it opens.
 		static readonly string[] MenuChat = With(Menu, "Chat: UIChatRoom", "Chat/tweener: TweenScale", "Chat/PlayerInfo: PlayerInfoPanel", "Chat/GuildInfo: GuildInfoPanel", "Chat/ChatPop: UIChatPopPanel");
-		// A map: the camera, the floor and two spawn points per team (just over a unit above the floor: the player's controller is
-		// centred on its position); a network battle's map has its GameSetup too. The training maps' target spawn points
-		// are TrainEnemySpawnScripts under their roots (the trigger collects them).
-		static readonly string[] MapBase = { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
-			"Floor@0,-0.5,0*200,1,200: BoxCollider", "SpawnBlue1#PlayerRespawn@-20,1.1,0", "SpawnBlue2#PlayerRespawn@-20,1.1,4",
-			"SpawnRed1#PlayerRespawn@20,1.1,0", "SpawnRed2#PlayerRespawn@20,1.1,4" };
+		// A map: the camera, the floor and a spawn point per team for each of a room's eight seats, 4 apart in a row (just over a
+		// unit above the floor: the player's controller is centred on its position); a network battle's map has its GameSetup too.
+		// The training maps' target spawn points are TrainEnemySpawnScripts under their roots (the trigger collects them).
+		static readonly string[] MapBase = new[] { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
+			"Floor@0,-0.5,0*200,1,200: BoxCollider" }.Concat(Enumerable.Range(0, 8).SelectMany(i => new[] { "SpawnBlue" + (i + 1) + "#PlayerRespawn@-20,1.1," + 4 * i,
+			"SpawnRed" + (i + 1) + "#PlayerRespawn@20,1.1," + 4 * i })).ToArray();
 		static readonly string[] Map = With(MapBase, "GameSetup: GameSetup");
 		// The training maps are played alone: one spawn point, the targets' spawn points ahead of it (on the line of fire:
 		// the nearest target takes the shots first), the range's weapon pick-ups on its root, the tutorial's move marker.

@@ -796,6 +796,22 @@ public partial class Hola_GameUI_ForUser : MonoBehaviour, NetworkEventCallBackIn
 		{
 			m_GameData.m_CurDailyTask.HandleTaskMessage(DailyTask.enDailyTaskMessageType.DailyTaskMessage_CompleteOneMode);
 		}
+		Guild.Task task = m_GameData.CurGuildTask;
+		if (task != null)
+		{
+			// A battle of a guild challenge (entered from its Go): one of the player's battles, and his score to his guild's
+			// side: his kills, for the kills rule and the glory one (a battle's glory is one a kill, as the end screen shows;
+			// the battle keeps no KOH or bomb score per player, so those rules take the kills too).
+			m_GameData.AddGuildChallengeCount(task.mTargetId, task.mEndTime);
+			foreach (NetworkGameData.NetworkPlayerStatistics st in m_GameData.m_NetworkGameData.m_PlayersStatistics.Values)
+			{
+				if (st.m_strDeviceId == m_GameData.DeviceID)
+				{
+					GameClient.Instance().AddChallengeScore(task.mTargetId, st.m_iKillCount);
+				}
+			}
+			m_GameData.CurGuildTask = null;
+		}
 		m_GameData.FinishBattle = true;
 		GameApp.GetInstance().Save();
 

@@ -1097,6 +1097,16 @@ namespace BrariVex
             record[2] = endTime;
         }
 
+        /// <summary>
+        /// Counts one of the player's battles in the challenge against targetId (ending at endTime).
+        /// </summary>
+        public void AddGuildChallengeCount(string targetId, long endTime)
+        {
+            long[] record = GuildChallenge(targetId);
+            record[0]++;
+            record[2] = endTime;
+        }
+
         public int GetGuildChallengeCount(string targetId)
         {
             return m_GuildChallenges.ContainsKey(targetId) ? (int)m_GuildChallenges[targetId][0] : 0;

@@ -17,13 +17,16 @@ namespace Game.Tests
 		public SocialTests()
 		{
 			server.Start(0);
-			server.RoomServer = "127.0.0.1:" + room.Start(0);
+			int port = room.Start(0);
+			server.RoomServer = "127.0.0.1:" + port;
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			Environment.SetEnvironmentVariable("ROOM_SERVER_PORT", port.ToString());		// the rivals' room server too
 		}
 
 		public void Dispose()
 		{
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			Environment.SetEnvironmentVariable("ROOM_SERVER_PORT", null);
 			Environment.SetEnvironmentVariable("DEVICE_MAC", null);
 			Servers.Stop();
 			server.Stop();
@@ -118,6 +121,38 @@ namespace Game.Tests
 			Host.Click("-", "OnClickCreateChallengeOKButton");
 			Idle();
 			Assert.StartsWith("Ravens", Get<UILabel>("UI Root/GuildTask/mCurGuildTaskInfo/mOtherGuildNameLevel").text);
+
+			// Battles of the challenge: its Go takes A into a team room, which starts full; the red team leaves. A kills one in the first.
+			Action<bool> battle = kill =>
+			{
+				Host.Click("-", "OnClickGoButton");
+				Assert.True(Run.Until("RoomUI") && Host.RunUntil(() => Room() != null));
+				Rival[] rivals = Enumerable.Range(0, 7).Select(i => new Rival(Room().Id)).ToArray();
+				rivals[0].Begun();
+				if (kill)
+				{
+					rivals[0].Tell(GameSetup.NPlayerDataType.E_Statistics_Killed, d => { d.AddInt(rivals[0].Net.Myself.Id); d.AddInt((int)WeaponCategory.Weapon_001); for (int i = 0; i < 4; i++) d.AddBool(false); });
+					Assert.True(rivals[0].Until(() => Data.GetPlayerStatistics(TNetManager.Instance().Connection.Myself.Id).m_iKillCount == 1));
+				}
+				for (int i = 0; i < 7; i += 2)
+					rivals[i].Net.Send(new TNetSdk.LeaveRoomRequest());
+				Assert.True(Run.Until("EndUI"));
+				Assert.Null(Data.CurGuildTask);
+				for (int i = 1; i < 7; i += 2)
+					rivals[i].Net.Send(new TNetSdk.LeaveRoomRequest());
+				Host.Frames(5);
+				Host.Click("TUI/NextButton", "Click_NextButton");
+				Assert.True(Run.Until("MapUI_NGUI"));
+				Host.Frames(30);
+				Guild();
+			};
+			Func<string, string> task = label => Get<UILabel>("UI Root/GuildTask/mCurGuildTaskInfo/" + label).text;
+			battle(true);
+			Assert.Equal(new[] { "1/2", "1", "0" }, new[] { task("mChallengeCountInfo"), task("mOurGuildScore"), task("mOtherGuildScore") });
+			battle(false);
+			Assert.Equal("2/2", task("mChallengeCountInfo"));
+			Host.Click("-", "OnClickGoButton");
+			Assert.StartsWith("Battles run out.", Get<UILabel>("UI Root/GuildTask/mCommonPopPanel_BuyMyChallengeCount/m_titleText").text);
 
 			Start(ab[1]);
 			Assert.Contains(MailRefresh.Instance.GetMails(false), m => m.data.Contains("Train at nine"));
