@@ -17,13 +17,16 @@ namespace Game.Tests
 		public SocialTests()
 		{
 			server.Start(0);
-			server.RoomServer = "127.0.0.1:" + room.Start(0);
+			int port = room.Start(0);
+			server.RoomServer = "127.0.0.1:" + port;
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			Environment.SetEnvironmentVariable("ROOM_SERVER_PORT", port.ToString());		// the rivals' room server too
 		}
 
 		public void Dispose()
 		{
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			Environment.SetEnvironmentVariable("ROOM_SERVER_PORT", null);
 			Environment.SetEnvironmentVariable("DEVICE_MAC", null);
 			Servers.Stop();
 			server.Stop();
@@ -55,7 +58,7 @@ namespace Game.Tests
 			Host.Frames(30);
 		}
 
-		static void Guild(string create = null)
+		static void Guild(string create = null, bool approval = false)
 		{
 			Host.Click("-", "Click_GuildButton");
 			Assert.True(Run.Until("GuildMainUI", 300));
@@ -63,6 +66,8 @@ namespace Game.Tests
 			if (create == null)
 				return;
 			Host.Click("-", "OnClickCreateGuildButton");
+			if (approval)
+				Host.Click("-", "OnClickGuildPreTypeButton");
 			Get<UIInput>("UI Root/mGuildInfoEditUI/mGuildNameInput").value = create;
 			Host.Click("UI Root/mGuildInfoEditUI/mBtnCreateOK");
 			Idle();
@@ -117,6 +122,38 @@ namespace Game.Tests
 			Idle();
 			Assert.StartsWith("Ravens", Get<UILabel>("UI Root/GuildTask/mCurGuildTaskInfo/mOtherGuildNameLevel").text);
 
+			// Battles of the challenge: its Go takes A into a team room, which starts full; the red team leaves. A kills one in the first.
+			Action<bool> battle = kill =>
+			{
+				Host.Click("-", "OnClickGoButton");
+				Assert.True(Run.Until("RoomUI") && Host.RunUntil(() => Room() != null));
+				Rival[] rivals = Enumerable.Range(0, 7).Select(i => new Rival(Room().Id)).ToArray();
+				rivals[0].Begun();
+				if (kill)
+				{
+					rivals[0].Tell(GameSetup.NPlayerDataType.E_Statistics_Killed, d => { d.AddInt(rivals[0].Net.Myself.Id); d.AddInt((int)WeaponCategory.Weapon_001); for (int i = 0; i < 4; i++) d.AddBool(false); });
+					Assert.True(rivals[0].Until(() => Data.GetPlayerStatistics(TNetManager.Instance().Connection.Myself.Id).m_iKillCount == 1));
+				}
+				for (int i = 0; i < 7; i += 2)
+					rivals[i].Net.Send(new TNetSdk.LeaveRoomRequest());
+				Assert.True(Run.Until("EndUI"));
+				Assert.Null(Data.CurGuildTask);
+				for (int i = 1; i < 7; i += 2)
+					rivals[i].Net.Send(new TNetSdk.LeaveRoomRequest());
+				Host.Frames(5);
+				Host.Click("TUI/NextButton", "Click_NextButton");
+				Assert.True(Run.Until("MapUI_NGUI"));
+				Host.Frames(30);
+				Guild();
+			};
+			Func<string, string> task = label => Get<UILabel>("UI Root/GuildTask/mCurGuildTaskInfo/" + label).text;
+			battle(true);
+			Assert.Equal(new[] { "1/2", "1", "0" }, new[] { task("mChallengeCountInfo"), task("mOurGuildScore"), task("mOtherGuildScore") });
+			battle(false);
+			Assert.Equal("2/2", task("mChallengeCountInfo"));
+			Host.Click("-", "OnClickGoButton");
+			Assert.StartsWith("Battles run out.", Get<UILabel>("UI Root/GuildTask/mCommonPopPanel_BuyMyChallengeCount/m_titleText").text);
+
 			Start(ab[1]);
 			Assert.Contains(MailRefresh.Instance.GetMails(false), m => m.data.Contains("Train at nine"));
 		}
@@ -146,6 +183,36 @@ namespace Game.Tests
 				Assert.Equal(i < 10 ? "0" : "acceptInviteJoin_noCapacity", GameClient.Instance().sProp.GetString("JoinGuildCode"));
 			}
 			Data.DeviceID = me;
+		}
+
+		// Two players ask to join a guild that requires approval; its commander's mail box takes one in and turns the other down.
+		[Fact]
+		public void JoinRequestsAreAcceptedOrRefusedFromTheOfficersMailBox()
+		{
+			Player();
+			Guild("Owls", true);
+			string me = Data.DeviceID, guildId = Data.Guild.ID;
+			foreach (string id in new[] { "taken", "refused" })
+			{
+				Data.DeviceID = id;
+				GameClient.Instance().SetUserData();
+				Run.Wait(() => server.FindUser(id) != null);
+				GameClient.Instance().JoinGuild(guildId);
+				Host.RunUntil(() => GameClient.Instance().sProp.GetInt("JoinGuild_Status", 0) != (int)GameClient.GetServerDataStatus.Loading);
+				Assert.Equal("apply", GameClient.Instance().sProp.GetString("JoinGuildCode"));
+			}
+			Data.DeviceID = me;
+			Host.Click("-", "Click_BackButton");
+			Assert.True(Run.Until("MapUI_NGUI"));
+			Host.Click("-", "Click_MailButton");
+			Func<MailJoinRequest[]> requests = () => Host.Find("TUI/mailModule/grid").GetComponentsInChildren<MailJoinRequest>();
+			Assert.True(Host.RunUntil(() => requests().Length == 2));
+			requests().Single(r => r.Data.data.Contains("refused")).Refuse();
+			requests().Single(r => r.Data.data.Contains("taken")).Accept();
+			Assert.True(Host.RunUntil(() => requests().Length == 0 && server.FindUser("taken").GuildId == guildId));
+			Assert.Equal(string.Empty, server.FindUser("refused").GuildId);
+			// the server's list has them no more
+			Assert.True(Host.RunUntil(() => { MailRefresh.Instance.Refresh(); Host.Frames(10); return MailRefresh.Instance.GetMails(false).Count == 0; }, 30));
 		}
 
 		[Fact]
