@@ -371,7 +371,7 @@ public class DailyTaskUI : MonoBehaviour
 			else
 			{
 				reward_item_2_.gameObject.SetActive( true );
-				reward_item_2_.SetParam( m_dailyTaskDataList[index] );
+				reward_item_2_.SetParam( m_dailyTaskDataList[index], 2 );
 			}
 			// A type-1 task with both stages complete cannot be started again.
 			if( m_dailyTaskDataList[index].m_DailyTaskInfo.m_DailyTaskType == DailyTask.enDailyTaskType.DailyTaskType_1

@@ -83,9 +83,9 @@ public class GingerManGrenadeItem : MonoBehaviour
                     // from being counted once per client.
                     if (GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
                     {
-                        // The overlap queries layer 16 and layer 12. PhysicsLayer then decides
+                        // The overlap queries the items, enemy and player layers. PhysicsLayer then decides
                         // whether each hit is a player or an item.
-                        int layerMask = 0x10000 | (1 << 12);
+                        int layerMask = 0x10000 | (1 << 12) | (1 << PhysicsLayer.PLAYER) | (1 << PhysicsLayer.PLAYER_HEAD) | (1 << PhysicsLayer.PLAYER_BODY);
                         DataConfig.ExplosionConfigData configData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.GingerManGrenade);
                         Collider[] attackCollides = Physics.OverlapSphere(transform.position, configData.m_MaxAttackRange, layerMask);
                         for (int a = 0; a < attackCollides.Length; a++)

@@ -70,9 +70,9 @@ public class GrenadeItem : MonoBehaviour
                         // avoids counting damage more than once.
                         if (GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
                         {
-                            // The overlap covers layer 16 and layer 12. Each collider is then
+                            // The overlap covers the items, enemy and player layers. Each collider is then
                             // routed to the player path or the item path.
-                            int layerMask = 0x10000 | (1 << 12);
+                            int layerMask = 0x10000 | (1 << 12) | (1 << PhysicsLayer.PLAYER) | (1 << PhysicsLayer.PLAYER_HEAD) | (1 << PhysicsLayer.PLAYER_BODY);
                             DataConfig.ExplosionConfigData configData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.Grenade);
                             Collider[] attackCollides = Physics.OverlapSphere(transform.position, configData.m_MaxAttackRange, layerMask);
                             for (int a = 0; a < attackCollides.Length; a++)

@@ -552,19 +552,15 @@ public class Hola_MapUI : MonoBehaviour
         if (eventType == BrariVex_InputDefine.CoMInputEvent_OnClickUp)
         {
             m_reviewPopPanel.Close();
+            m_mapForUser.OnClickReviewYesButton();
         }
     }
 
-    /// <summary>
-    /// The "no" button is the one that calls OnClickReviewYesButton. The "yes" button only closes
-    /// the pop-up.
-    /// </summary>
     void Click_ReviewNoButton(TUIControl control, int eventType, float wparam, float lparam, System.Object data)
     {
         if (eventType == BrariVex_InputDefine.CoMInputEvent_OnClickUp)
         {
             m_reviewPopPanel.Close();
-            m_mapForUser.OnClickReviewYesButton();
         }
     }
 

@@ -355,7 +355,8 @@ public class Hola_MapUI_ForUser : MonoBehaviour
 
     #region equip sets
     /// <summary>
-    /// Normal is always open; the profession sets open at the levels of PlayModeConfig's EquipSlot.
+    /// Normal is always open; the first profession set opens at its level of PlayModeConfig's EquipSlot,
+    /// the second once unlocked for crystals (as ShopUITransaction.CheckEquipSlotState).
     /// </summary>
     public bool CheckEquipSlotLocked(int index)
     {
@@ -369,7 +370,7 @@ public class Hola_MapUI_ForUser : MonoBehaviour
         }
         if (index == (int)EquipSetSlot.Profession_Second)
         {
-            return m_GameData.Level < MiscData.EquipSlot3UnlockLevel;
+            return !m_GameData.EquipSlot3Unlock;
         }
         return true;
     }

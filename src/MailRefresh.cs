@@ -143,8 +143,9 @@ public class MailRefresh : MonoBehaviour
         foreach (var mail in intersection)
         {
             Mail m = this.mails.Find((Mail o) => { return o.id.Equals(mail.id); });
-            // A local Deleted state must not be revived by a stale server copy.
-            if (m.state != Mail.State.Deleted)
+            // A state only moves on (New, Read, Deleted): a stale server copy, asked for before
+            // the mails were marked read here, revives neither a local Read nor a local Deleted.
+            if (mail.state > m.state)
             {
                 m.state = mail.state;
             }

@@ -15,8 +15,7 @@ public class MailSystem : MailTemplate
     {
         base.Set(data);
         JSONObject obj = JSONObject.Parse(data.data);
-        // ToString on the JSON value is used here, not Str as in MailReward.
-        title.text = obj["title"].ToString();
-        content.text = obj["content"].ToString();
+        title.text = obj["title"].Str;
+        content.text = obj["content"].Str;
     }
 }

@@ -122,8 +122,6 @@ public class ProfessionDataUI : MonoBehaviour, IDataUI
 			ProfData.specialState = SpecialState.Gift_NotHave;
 		}
 
-		// STATE_LOCK is never assigned below, so the locked branch of UpdateIconShow is not
-		// reached from this method.
 		ProfData.currentState = CommonState.STATE_NONE;
 
 		if (stateValue == 2)
@@ -136,7 +134,8 @@ public class ProfessionDataUI : MonoBehaviour, IDataUI
 		}
 		else
 		{
-			ProfData.currentState = CommonState.STATE_UNLOCK;
+			// A class above the player's level stays locked until that level.
+			ProfData.currentState = profInfo.UnlockLevel > tGameData.Level ? CommonState.STATE_LOCK : CommonState.STATE_UNLOCK;
 		}
 
 		ProfDataInfo.realName = avatarInfo.m_AvtTextName;

@@ -513,6 +513,7 @@ public class TeamBattleRoomScript : MonoBehaviour {
         if (iPlayMode != (int)GameApp.GetInstance().GetGameData().CurPlayMode){
             GameApp.GetInstance().GetGameData().CurPlayMode = (BrariVex.GamePlayMode)iPlayMode;
         }
+        GameApp.GetInstance().GetGameData().PrivateRoom = mbPrivateRoom;
 				
         // Lobby handlers are removed before the start event is published, so room events during
         // the scene change do not reach this script.

@@ -242,7 +242,7 @@ namespace BrariVex
             }
         }
 
-        // bSave marks the data for the next save
+        // bSave schedules a save (GameApp.Save)
         public void AddGold(int value, bool bSave = false) { Add(m_Gold, value, bSave); }
         public void AddCrystal(int value, bool bSave = false) { Add(m_Crystal, value, bSave); }
         public void AddVoucher(int value, bool bSave = false) { Add(m_Voucher, value, bSave); }
@@ -262,7 +262,7 @@ namespace BrariVex
             money.Set(money.Get() + value);
             if (bSave)
             {
-                Dirty = true;
+                GameApp.GetInstance().Save();
             }
         }
 

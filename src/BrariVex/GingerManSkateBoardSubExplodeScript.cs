@@ -46,9 +46,9 @@ namespace BrariVex
                 // once across the network.
                 if (GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
                 {
-                    // The query uses the same layer 16 and layer 12 mask as the grenades, and each
+                    // The query uses the same items, enemy and player mask as the grenades, and each
                     // collider is then classified by PhysicsLayer.
-                    int layerMask = 0x10000 | (1 << 12);
+                    int layerMask = 0x10000 | (1 << 12) | (1 << PhysicsLayer.PLAYER) | (1 << PhysicsLayer.PLAYER_HEAD) | (1 << PhysicsLayer.PLAYER_BODY);
                     DataConfig.ExplosionConfigData configData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.GingerManSkateboardExplode);
                     Collider[] attackCollides = Physics.OverlapSphere(transform.position, configData.m_MaxAttackRange, layerMask);
                     for (int a = 0; a < attackCollides.Length; a++)

@@ -47,10 +47,9 @@ namespace BrariVex
 
         protected override void OnExit()
         {
-            // OnExit re-enables receiving whenever the component exists, even on the master where
-            // OnEnter never disabled it.
+            // Undoes OnEnter: only a copy that is not the master stopped taking network transforms.
             NetworkTransformReceiver component = this.m_player.PlayerObject.GetComponent<NetworkTransformReceiver>();
-            if (component != null)
+            if (component != null && !GameApp.GetInstance().GetGameScene().IsMaster(this.m_player))
             {
                 component.SetReceive(true);
                 this.m_player.SetMoveFromNetwork(true);

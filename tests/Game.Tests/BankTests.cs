@@ -12,10 +12,11 @@ namespace Game.Tests
 		const string ProPack = "com.ralvenor.callofminiinfinity.299cents";
 		readonly List<string> m_server = new List<string>();
 		GameData m_data;
+		string m_dir;
 
 		void OpenBank()
 		{
-			Run.Hub();
+			m_dir = Run.Hub();
 			Servers.Game.Log = line => { lock (m_server) m_server.Add(line); };
 			Host.Frames(5);
 			Host.Click("TUI/m_bankButton", "Click_BankButton");
@@ -79,6 +80,12 @@ namespace Game.Tests
 			Assert.Equal(gold + 5000, m_data.Gold);
 			Assert.Equal(0, m_data.Crystal);
 			Assert.Equal("Insufficient crystal!", Host.Find("TUI/m_commonPopPanel").GetComponent<Hola_CommonPopPanel>().m_descText.Text);
+			// the exchange is saved: a restart keeps it
+			Assert.True(Host.RunUntil(() => !m_data.Dirty, 30));
+			Assert.True(Run.Wait(() => Servers.Game.FindUser(m_data.DeviceID).Data == m_data.GetDataToString()));
+			Run.Start(m_dir);
+			Assert.True(Run.Until("MapUI_NGUI"));
+			Assert.Equal(gold + 5000, GameApp.GetInstance().GetGameData().Gold);
 		}
 
 		[Fact]

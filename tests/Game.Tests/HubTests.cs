@@ -1,6 +1,7 @@
 using System;
 using BrariVex;
 using Play;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -85,6 +86,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FifthLoginAsksForAReviewYesOpensTheStoreNoCloses()
+		{
+			string dir = Run.Hub();
+			for (int login = 3; login <= 5; login++)
+			{
+				Run.Start(dir);
+				Assert.True(Run.Until("MapUI_NGUI"));
+			}
+			Host.Frames(5);
+			Hola_CommonPopPanel review = Hub().m_reviewPopPanel;
+			Assert.True(review.gameObject.activeSelf);
+			Host.Click("TUI/m_reviewPopPanel/m_noButton");
+			Assert.False(review.gameObject.activeSelf);
+			Assert.Equal(0, PlayerPrefs.GetInt("Reviewed", 0));
+			review.Open();
+			Host.Click("TUI/m_reviewPopPanel/m_yesButton");
+			Assert.False(review.gameObject.activeSelf);
+			Assert.Equal(1, PlayerPrefs.GetInt("Reviewed", 0));
+		}
+
+		[Fact]
 		public void PlayModeLeadsToItsRoomOnceUnlocked()
 		{
 			Run.Hub();
@@ -96,6 +118,14 @@ namespace Game.Tests
 			Host.Frames(5);
 			Assert.Equal("MapUI_NGUI", Host.CurrentScene);
 			Assert.NotEqual(GamePlayMode.DeathMatch_Team_KOH, data.CurPlayMode);
+			// the third equip set needs its crystal unlock, as in the shop, not only its level
+			while (data.Level < MiscData.EquipSlot3UnlockLevel)
+				data.CollectKillExp(500);
+			Host.Click("-", "Click_ChooseModeButton");
+			Transform equip3 = Hub().m_SelectEquipSets[2].transform;
+			Host.Click(equip3.parent.name + "/" + equip3.name, "Select_EquipSet");
+			Assert.True(Hub().m_SelectEquipSets[2].m_bDisable);
+			Assert.False(Host.Find("TUI/m_equipEmptyWarnPopPanel").activeSelf);
 
 			Assert.Equal("clicked TUI/m_Button_Modes2", Host.Click("TUI/m_Button_Modes2", "Click_DeathMatch"));
 			Assert.True(Run.Until("RoomUI", 100));

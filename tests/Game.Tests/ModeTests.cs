@@ -89,6 +89,14 @@ namespace Game.Tests
 		public void TeamDeathmatchDeathGivesItsTeamGoldToTheOtherAndTheRicherTeamWinsWhenTimeIsUp()
 		{
 			Rival rival = Team(GamePlayMode.DeathMatch_Team, GameMapType.MapType_001);
+			// A kill in a private room pays neither gold nor exp.
+			GameData data = GameApp.GetInstance().GetGameData();
+			int gold = data.Gold;
+			uint level = data.Level;
+			float exp = data.Exp;
+			rival.Tell(Data.E_Statistics_Killed, d => { d.AddInt(rival.Net.Myself.Id); d.AddInt((int)WeaponCategory.Weapon_001); for (int i = 0; i < 4; i++) d.AddBool(false); });
+			Assert.True(rival.Until(() => data.GetPlayerStatistics(Me.Myself.Id).m_iKillCount == 1));
+			Assert.Equal(new object[] { gold, level, exp }, new object[] { data.Gold, data.Level, data.Exp });
 			rival.Kill();
 			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death) != null));
 			Assert.Equal(600 - GameSetup.TEAM_GOLD_PER_DEATH, Setup.BlueTeamGold);
@@ -135,11 +143,13 @@ namespace Game.Tests
 			Func<string> state = () => rival.Room(TNetRoomVarType.R_BombInfo)?.GetUtfString("state");
 			Assert.True(rival.Until(() => state() == "BombStateIdle"));
 
-			// I walk onto the box: the room's lock makes me its owner, for the rival too.
+			// I walk onto the box: the room's lock makes me its owner, for the rival too; carrying it I walk faster.
+			float walk = Self.WalkSpeed;
 			Self.GetTransform().position = bomb.transform.position + new Vector3(0f, 0.1f, 0f);
 			Assert.True(rival.Until(() => state() == "BombStatePickup"));
 			Assert.Equal(Me.Myself.Id, rival.Room(TNetRoomVarType.R_BombInfo).GetInt("ownerNetId"));
 			Assert.Same(Self, bomb.Owner);
+			Assert.True(Self.WalkSpeed > walk);
 
 			// Killed carrying it: it drops, without owner.
 			Self.GetTransform().position = new Vector3(5f, 1.1f, 5f);

@@ -149,6 +149,14 @@ namespace Game.Tests
 			Assert.Equal("Insufficient Crystal!", popup.GetComponent<CommonPopPanel>().m_titleText.text);
 			Assert.False(data.WeaponSlot2Unlock);
 			Assert.Equal(new[] { 1000, 10 }, new[] { data.Gold, data.Crystal });
+
+			// a class above the player's level shows locked, with no buy button
+			Open();
+			Host.Click("UI Root/ShopMenu/m_toggles1");
+			Open("Click_Profession");
+			Pick<ProfessionDataUI>(c => (int)c.ProfType == 1);
+			Assert.Equal("LOCKED", UnityEngine.Object.FindObjectsOfType<ProfessionDataUI>().First(c => (int)c.ProfType == 1).m_stateImage.spriteName);
+			Assert.False(Host.Find("UI Root/m_professionUI/m_leftGeneral/m_buyButton").activeSelf);
 		}
 
 		[Fact]

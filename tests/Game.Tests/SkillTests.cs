@@ -90,11 +90,26 @@ namespace Game.Tests
 				return data.CurrentEquipSet;
 			});
 			Player me = Self;
-			// The throw clip's event throws the grenade, its fuse blows it up; the button waits out the 15 s cool-down.
+			// After a roll the stick moves the player again.
+			const string Stick = "GameUI/m_hudPopPanel/m_moveJoyStick";
+			Host.Click("-", "Click_JumpButton");
+			Assert.Equal(me.ROLL_STATE, me.GetState());
+			Assert.True(Until(() => me.GetState() == me.IDLE_STATE, 120));
+			Vector3 rolled = me.GetTransform().position;
+			Host.Press(Stick, true);
+			Host.Drag(Stick, new Vector2(0f, 60f));
+			Until(() => false, 30);
+			Host.Press(Stick, false);
+			Assert.True(Vector3.Distance(me.GetTransform().position, rolled) > 1f, "DBG " + me.GetState() + " " + typeof(Player).GetField("m_bMoveFromNetwork", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(me) + " " + rolled + " " + me.GetTransform().position + " " + me.IsMove);
+
+			// The throw clip's event throws the grenade, its fuse blows it up beside the rival, who takes its damage; the button
+			// waits out the 15 s cool-down.
 			Host.Click("-", "Click_Skill1Button");
 			Assert.True(me.GetState() == me.THROWGRENADE_STATE && Hud.CheckInSkillCD(1));
 			Assert.True(Until(() => Spawned("FragGrenade") != null, 30));
-			Assert.True(Until(() => me.GetState() == me.IDLE_STATE && Spawned("FragGrenade") == null, 90));
+			Assert.True(Until(() => { GameObject g = Spawned("FragGrenade"); if (g != null) Foe.GetTransform().position = g.transform.position + Vector3.right;
+				return me.GetState() == me.IDLE_STATE && g == null; }, 90));
+			Assert.True(Until(() => hits.Count > 0, 30));
 			Until(() => false, 300);
 			Host.Click("-", "Click_Skill1Button");
 			Assert.Equal(me.IDLE_STATE, me.GetState());

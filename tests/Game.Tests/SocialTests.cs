@@ -159,6 +159,10 @@ namespace Game.Tests
 			int crystal = Data.Crystal;
 			Host.Click("-", "Click_MailButton");
 			Host.Frames(30);
+			// opening marks them read, whatever the refresh asked for before answers; a system mail shows its title as text
+			Assert.Equal(0, MailRefresh.Instance.GetNewMailsCount());
+			Assert.False(Host.Find("TUI/mailCountBg").activeSelf);
+			Assert.Contains("title  \"Hi\"", Host.Screen());
 			Host.Find("TUI/mailModule/grid").GetComponentsInChildren<MailReward>().Single().OK();
 			Host.Frames(30);
 			Assert.Empty(Host.Find("TUI/mailModule/grid").GetComponentsInChildren<MailReward>());

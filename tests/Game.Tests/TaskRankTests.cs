@@ -43,6 +43,10 @@ namespace Game.Tests
 		{
 			string dir = Run.Hub();
 			OpenDailyTask("Slayer");
+			// each stage's slot shows its own reward
+			DailyTaskUI ui = Host.Find("UI Root").GetComponent<DailyTaskUI>();
+			Assert.Equal(new[] { "Kill 100 enemies", "[0/100]", "Kill 300 enemies", "[0/300]" }, new[] { ui.reward_item_1_.m_Reward1Text.text,
+				ui.reward_item_1_.m_Reward1ProgressText.text, ui.reward_item_2_.m_Reward1Text.text, ui.reward_item_2_.m_Reward1ProgressText.text });
 			Host.Click("-", "Click_GoButton");
 			Assert.True(Run.Until("RoomUI"));
 			Assert.Equal("Slayer", Data.m_CurDailyTask.TaskInfo.m_DailyTaskTitle);
