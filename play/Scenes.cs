@@ -13,12 +13,13 @@ namespace Play
 		static readonly string[] Menu = { "GameApp: GameScript" };
 		// The chat panel of the menus, with the player and guild cards it opens.
 		static readonly string[] MenuChat = With(Menu, "Chat: UIChatRoom", "Chat/tweener: TweenScale", "Chat/PlayerInfo: PlayerInfoPanel", "Chat/GuildInfo: GuildInfoPanel", "Chat/ChatPop: UIChatPopPanel");
-		// A map: the camera, the floor and two spawn points per team (just over a unit above the floor: the player's controller is
-		// centred on its position); a network battle's map has its GameSetup too. The training maps' target spawn points
+		// A map: the camera, the floor (on the FLOOR layer, 9, where rays look for the ground) and a spawn point per seat of a room
+		// (8) for each team, two apart (just over a unit above the floor: the player's controller is centred on its position; a
+		// player takes the point of its seat); a network battle's map has its GameSetup too. The training maps' target spawn points
 		// are TrainEnemySpawnScripts under their roots (the trigger collects them).
-		static readonly string[] MapBase = { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
-			"Floor@0,-0.5,0*200,1,200: BoxCollider", "SpawnBlue1#PlayerRespawn@-20,1.1,0", "SpawnBlue2#PlayerRespawn@-20,1.1,4",
-			"SpawnRed1#PlayerRespawn@20,1.1,0", "SpawnRed2#PlayerRespawn@20,1.1,4" };
+		static readonly string[] MapBase = new[] { "GameApp: GameScript", "Main Camera#MainCamera@0,2,-6: Camera, AudioListener, TPSSimpleCameraScript",
+			"Floor@0,-0.5,0*200,1,200: BoxCollider(layer=9)" }.Concat(Enumerable.Range(0, 16).Select(i => (i < 8 ? "SpawnBlue" : "SpawnRed") + (i % 8 + 1)
+			+ "#PlayerRespawn@" + (i < 8 ? -1 : 1) * (20 + i % 2 * 2) + ",1.1," + (i % 8 / 2 * 2 - 1))).ToArray();
 		static readonly string[] Map = With(MapBase, "GameSetup: GameSetup");
 		// The training maps are played alone: one spawn point, the targets' spawn points ahead of it (on the line of fire:
 		// the nearest target takes the shots first), the range's weapon pick-ups on its root, the tutorial's move marker.
@@ -31,9 +32,11 @@ namespace Play
 			"Learn/m_v3SpawnPositionShoot2Root", "Learn/m_v3SpawnPositionShoot2Root/Shoot1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionShoot2Root/Shoot2@0,0,11: TrainEnemySpawnScript",
 			"Learn/m_v3SpawnPositionShoot2Root/Shoot3@0,0,12: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot",
 			"Learn/m_v3SpawnPositionChangeWeaponRoot/Target1@0,0,10: TrainEnemySpawnScript", "Learn/m_v3SpawnPositionChangeWeaponRoot/Target2@0,0,11: TrainEnemySpawnScript");
-		// KOH: the hill (its radius) and the places it moves between. BOMB: the box (a trigger) at its born position, and each
-		// team's stronghold, a trigger on the project's "Stronghold" layer (24) around the team's spawn points.
-		static readonly string[] KOH = With(Map, "KOH: KOHRadius(radius=5), KOHRandomPositions, KOHMode", "KOH/Hill1@0,0,10", "KOH/Hill2@0,0,-10");
+		// KOH: the hill (its radius) and, under their own root (the hill moves), the places it moves between. BOMB: the box (a
+		// trigger) at its born position, and each team's stronghold, a trigger on the project's "Stronghold" layer (24) around the
+		// team's spawn points.
+		static readonly string[] KOH = With(Map, "KOH: KOHRadius(radius=5), KOHMode", "KOHPositions: KOHRandomPositions",
+			"KOHPositions/Hill1@0,0,10", "KOHPositions/Hill2@0,0,-10");
 		static readonly string[] BOMB = With(Map, "BombHome@0,1,0", "Bomb@0,1,0: Animation, Bomb(bornPosition=BombHome), Rigidbody(isKinematic=True useGravity=False), SphereCollider(isTrigger=True radius=1)",
 			"StrongholdBlue@-20,1,2*8,4,12: Stronghold(groupId=1 layer=24), BoxCollider(isTrigger=True)", "StrongholdRed@20,1,2*8,4,12: Stronghold(groupId=2 layer=24), BoxCollider(isTrigger=True)");
 		// The shop's page per equip set (ShopMenuUI.m_contentTrans, by EquipSetSlot), each with a cell per kind that ShopDataUI shows:
@@ -56,12 +59,15 @@ namespace Play
 				"GameUI/m_hudPopPanel/ProtossAmmo/m_bulletCountProtoss0", "GameUI/m_hudPopPanel/ArrowAmmo", "GameUI/m_hudPopPanel/ArrowAmmo/m_bulletCountArrow0" },
 			["EndUI"] = With(Menu, "TUI: Hola_EndUI, Hola_EndUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/NextButton: TUIButtonClick"),
 			["ShopUI_NGUI"] = With(Menu, "PrefabCache: PrefabCache", "UI Root: MainShopUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/ShopMenu: ShopMenuUI",
-				"UI Root/UpgradePopPanel: UpgradePopPanel").Concat(ShopCells).ToArray(),
+				"UI Root/UpgradePopPanel: UpgradePopPanel").Concat(ShopCells).Concat(new[] { "UI Root/popPanel: CommonPopPanelTip",
+				"UI Root/m_talentUI: TalentUI", "UI Root/m_talentUI/Points" }).ToArray(),
 			["BankUI"] = With(Menu, "TUI: Hola_BankUI, Hola_BankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["RankUI_NGUI"] = With(Menu, "TUI: Halo_RankUI, Halo_RankUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
-			["DailyTaskUI"] = With(Menu, "UI Root: DailyTaskUI, DailyTaskUIMain, TopGeneralUI, TopGeneralUI_ForUser"),
+			["DailyTaskUI"] = With(Menu, "UI Root: DailyTaskUI, DailyTaskUIMain, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/m_PopPanel: Hola_CommonPopPanelTip_NGUI"),
 			["GuildMainUI"] = With(Menu, "UI Root: GuildUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/GuildTask: GuildTaskUI"),
-			["ChristmasGiftUI_NGUI"] = With(Menu, "TUI: Hola_ChristmasGiftUI, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
+			// the tabs: the screen tells them by the end of their name
+			["ChristmasGiftUI_NGUI"] = With(Menu, "TUI: Hola_ChristmasGiftUI(ButtonStocking=TUI/Tab_stocking ButtonIAP=TUI/Tab_iap ButtonTiming=TUI/Tab_timing), Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser",
+				"TUI/Tab_stocking: TUIButtonSelect", "TUI/Tab_iap: TUIButtonSelect", "TUI/Tab_timing: TUIButtonSelect", "TUI/PopPanelTip: Hola_CommonPopPanelTip"),
 			["BrariVex_Map010_Net"] = Map, ["BrariVex_Map011_Net"] = Map, ["BrariVex_Map012_Net"] = Map, ["BrariVex_Map013_Net"] = Map,
 			["BrariVex_Map014_Net"] = Map, ["BrariVex_Map018_Net"] = Map,
 			["BrariVex_Map010_Net_ModeKOH"] = KOH, ["BrariVex_Map011_Net_ModeKOH"] = KOH, ["BrariVex_Map013_Net_ModeKOH"] = KOH,
@@ -87,8 +93,8 @@ namespace Play
 			return Prefabs.TryGetValue(path, out scripts) ? scripts.Split(',').Select(s => FindType(s.Trim())).Where(t => t != null).ToArray() : null;
 		}
 
-		// Serialized fields whose scene content the code reads by name or index: "Script.field" -> the array's objects (blanks
-		// under the script's object with these names; "" = a slot that gets a blank), or "-": the scenes leave the field empty.
+		// Serialized fields whose scene content the code reads by name or index: "Script.field" -> the array's (or the field's) objects
+		// (blanks under the script's object with these names or paths; "" = a slot that gets a blank), or "-": the scenes leave the field empty.
 		public static readonly Dictionary<string, string> Fields = new Dictionary<string, string>
 		{
 			// the hub's equip set buttons (Select_EquipSet reads the slot from "EquipN"); its mode buttons and notices by GamePlayMode
@@ -98,10 +104,15 @@ namespace Play
 			["ShopMenuUI.m_contentTrans"] = "Page0, Page1, Page2",
 			// the shop's upgrade pop-up (one for its pages) shows up to six level stars
 			["UpgradePopPanel.m_starImage"] = ",,,,,",
+			// the talent page's points panel, which the evolve page hides (the points label's parent)
+			["TalentUI.m_remainPoints"] = "Points/m_remainPoints", ["TalentUI.m_externPoints"] = "Points/m_externPoints", ["TalentUI.m_addPointButton"] = "Points/m_addPointButton",
+			// the pop-up tips' three pictures (their callers pass three names); the battle count-down's one label
+			["CommonPopPanelTip.m_textures"] = ",,", ["Hola_CommonPopPanelTip.m_textures"] = ",,", ["Hola_CommonPopPanelTip_NGUI.m_textures"] = ",,",
+			["Halo_HudPopPanel.m_countDownText"] = "",
 			// a skill's partner object (the other portal, the other ninja clone) is set when it is placed
 			["PortalScript.Partner"] = "-", ["NinjaFenshenScript.Partner"] = "-",
-			// the training range's two weapon pick-up points
 			["KOHRandomPositions.positions"] = "Hill1, Hill2",
+			// the training range's two weapon pick-up points
 			["TrainEnemyTriggerScript.m_transWeaponSpawnPoint1"] = "WeaponLeft", ["TrainEnemyTriggerScript.m_transWeaponSpawnPoint2"] = "WeaponRight",
 		};
 
@@ -111,13 +122,16 @@ namespace Play
 			["MapUI_NGUI"] = new[] { "TUI/m_dailyPopPanel", "TUI/m_equipEmptyWarnPopPanel", "TUI/m_PromotionPanel", "TUI/mailModule" },
 			["ShopUI_NGUI"] = new[] { "UI Root/m_InsufficientGoldCrystalPopPanel", "UI Root/popPanel", "UI Root/ShopMenu/m_unlockPopPanel" },
 			// the NGUI top bar's shop: only the shop scene shows it
-			["GuildMainUI"] = new[] { "UI Root/m_mainShopUI" }, ["TeamBattleUI"] = new[] { "UI Root/m_mainShopUI" }, ["DailyTaskUI"] = new[] { "UI Root/m_mainShopUI" },
+			["GuildMainUI"] = new[] { "UI Root/m_mainShopUI" }, ["TeamBattleUI"] = new[] { "UI Root/m_mainShopUI" }, ["DailyTaskUI"] = new[] { "UI Root/m_mainShopUI", "UI Root/m_PopPanel" },
+			["ChristmasGiftUI_NGUI"] = new[] { "TUI/PopPanelTip" },
 		};
 
-		// Toggle arrays whose changes the scenes wire to their script's handlers: "Script.field" -> a handler per toggle.
+		// Toggles whose changes the scenes wire to their script's handlers: "Script.field[, field]" -> a handler per toggle (a field holds
+		// one or an array; "" = none); the toggles of several fields are one radio group (a page's tabs).
 		public static readonly Dictionary<string, string> ToggleHandlers = new Dictionary<string, string>
 		{
 			["ShopMenuUI.m_toggles"] = "Select_Normal, Select_Profession1, Select_Profession2",
+			["LeftGeneralUI_Profession.m_toggle_avatar, m_toggle_weapon, m_toggle_other"] = "Select_Avatar_Weapon, Select_Avatar_Weapon,",
 		};
 
 		// Once the scene is built, before its scripts wake.
@@ -127,13 +141,22 @@ namespace Play
 			if (Inactive.TryGetValue(scene, out paths))
 				foreach (string path in paths)
 					Host.Find(path).SetActive(false);
+			int group = 200;
 			foreach (KeyValuePair<string, string> wired in ToggleHandlers)
-				foreach (Component script in EngineHost.AllObjects.Where(o => !EngineHost.IsBlank(o)).SelectMany(o => o.GetComponents(FindType(wired.Key.Split('.')[0]))))
+				foreach (Component script in EngineHost.AllObjects.SelectMany(o => o.GetComponents(FindType(wired.Key.Split('.')[0]))))
 				{
-					UIToggle[] toggles = (UIToggle[])script.GetType().GetField(wired.Key.Split('.')[1]).GetValue(script);
+					string[] fields = wired.Key.Split('.')[1].Split(',').Select(f => f.Trim()).ToArray();
+					UIToggle[] toggles = fields.SelectMany(f => { object v = script.GetType().GetField(f).GetValue(script); return v as UIToggle[] ?? new[] { (UIToggle)v }; }).ToArray();
 					string[] handlers = wired.Value.Split(',').Select(h => h.Trim()).ToArray();
-					for (int i = 0; toggles != null && i < toggles.Length && i < handlers.Length; i++)
-						EventDelegate.Add(toggles[i].onChange, new EventDelegate((MonoBehaviour)script, handlers[i]));
+					group++;
+					// (a blank deeper than the scene's blanks has no toggles)
+					for (int i = 0; i < toggles.Length && i < handlers.Length && toggles[i] != null; i++)
+					{
+						if (fields.Length > 1)
+							toggles[i].group = group;
+						if (handlers[i].Length > 0)
+							EventDelegate.Add(toggles[i].onChange, new EventDelegate((MonoBehaviour)script, handlers[i]));
+					}
 				}
 		}
 
@@ -149,13 +172,18 @@ namespace Play
 			{
 				FieldInfo f = script.GetType().GetField(field.Key.Substring(field.Key.IndexOf('.') + 1));
 				string[] names = field.Value.Split(',').Select(n => n.Trim()).ToArray();
-				Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+				bool one = !f.FieldType.IsArray && !f.FieldType.IsGenericType;
+				Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : one ? f.FieldType : f.FieldType.GetGenericArguments()[0];
 				Array objects = Array.CreateInstance(et, names.Length);
-				// a child that the table placed under the script's object with that name, else a blank
+				// a child that the table placed under the script's object at that path, else a blank under the path's parent
 				for (int i = 0; i < names.Length; i++)
+				{
+					int slash = names[i].LastIndexOf('/');
 					if (names[i].Length > 0)
-						objects.SetValue((script.transform.Find(names[i]) != null ? script.transform.Find(names[i]).gameObject : EngineHost.MakeBlank(script.gameObject, names[i])).GetComponent(et), i);
-				f.SetValue(script, f.FieldType.IsArray ? objects : Activator.CreateInstance(f.FieldType, objects));
+						objects.SetValue((script.transform.Find(names[i]) != null ? script.transform.Find(names[i]).gameObject : EngineHost.MakeBlank(slash < 0 ? script.gameObject
+							: script.transform.Find(names[i].Substring(0, slash)).gameObject, names[i].Substring(slash + 1))).GetComponent(et), i);
+				}
+				f.SetValue(script, one ? objects.GetValue(0) : f.FieldType.IsArray ? objects : Activator.CreateInstance(f.FieldType, objects));
 			}
 		}
 

@@ -89,6 +89,21 @@ namespace Game.Tests
 		public void TeamDeathmatchDeathGivesItsTeamGoldToTheOtherAndTheRicherTeamWinsWhenTimeIsUp()
 		{
 			Rival rival = Team(GamePlayMode.DeathMatch_Team, GameMapType.MapType_001);
+			// Each seat of a room of eight has its own spawn point in each team, where its player is free to walk.
+			Self.GetTransform().position = new Vector3(0f, 1.1f, -30f);
+			foreach (int group in new[] { 1, 2 })
+			{
+				Transform[] points = Enumerable.Range(0, 8).Select(seat => PlayerManager.Instance.GetPlayerSpawnPoint(GamePlayMode.DeathMatch_Team, group, seat, false, false)).ToArray();
+				Assert.Equal(8, points.Distinct().Count());
+				CharacterController[] players = points.Select(p => ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Player/Player"), p.position, p.rotation)).GetComponent<CharacterController>()).ToArray();
+				foreach (CharacterController player in players)
+				{
+					Vector3 from = player.transform.position;
+					player.Move(new Vector3(0.5f, 0f, 0.5f));
+					Assert.Equal(from + new Vector3(0.5f, 0f, 0.5f), player.transform.position);
+					UnityEngine.Object.Destroy(player.gameObject);
+				}
+			}
 			rival.Kill();
 			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death) != null));
 			Assert.Equal(600 - GameSetup.TEAM_GOLD_PER_DEATH, Setup.BlueTeamGold);
@@ -101,7 +116,14 @@ namespace Game.Tests
 		public void HillHeldAloneScoresTwoASecondAHeadContestedNothingAndItsTeamWinsAtThreeHundred()
 		{
 			Rival rival = Team(GamePlayMode.DeathMatch_Team_KOH, GameMapType.MapType_001);
-			Vector3 hill = UnityEngine.Object.FindObjectOfType<KOHRadius>().transform.position;
+			// The hill stands on one of its two spots and, when its time there is up, moves to the other.
+			Transform radius = UnityEngine.Object.FindObjectOfType<KOHRadius>().transform;
+			Assert.True(rival.Until(() => rival.Room(TNetRoomVarType.R_KOHInfo) != null));
+			Vector3 hill = radius.position;
+			Assert.Equal(10f, Mathf.Abs(hill.z));
+			typeof(KOHMode).GetField("m_MoveTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(UnityEngine.Object.FindObjectOfType<KOHMode>(), KOHMode.MOVE_INTERVAL - 1f);
+			Assert.True(rival.Until(() => radius.position != hill, 60));
+			Assert.Equal(new Vector3(0f, 0f, -hill.z), hill = radius.position);
 			Self.GetTransform().position = hill + new Vector3(1f, 1.1f, 0f);
 			Assert.True(rival.Until(() => rival.Room(TNetRoomVarType.R_KOHInfo)?.GetInt("blue") >= 4));
 			Assert.Equal(-1, rival.Room(TNetRoomVarType.R_KOHInfo).GetInt("state"));
@@ -141,16 +163,17 @@ namespace Game.Tests
 			Assert.Equal(Me.Myself.Id, rival.Room(TNetRoomVarType.R_BombInfo).GetInt("ownerNetId"));
 			Assert.Same(Self, bomb.Owner);
 
-			// Killed carrying it: it drops, without owner.
+			// Killed carrying it: it drops onto the floor, without owner.
 			Self.GetTransform().position = new Vector3(5f, 1.1f, 5f);
 			rival.Kill();
 			Assert.True(rival.Until(() => state() == "BombStateDropOut"));
+			Assert.Equal(0f, bomb.transform.position.y);
 			Assert.Null(bomb.Owner);
 			Assert.Equal(-1, rival.Room(TNetRoomVarType.R_BombInfo).GetInt("ownerNetId"));
 
 			// Alive again I take it up; in my own stronghold nothing, in the red one it explodes and blue's third point wins.
 			Assert.True(rival.Until(() => Self.GetState() != Self.DEAD_STATE, 400));
-			Self.GetTransform().position = bomb.transform.position + new Vector3(0f, -1f, 0f);
+			Self.GetTransform().position = bomb.transform.position + new Vector3(0f, 1.1f, 0f);
 			Assert.True(rival.Until(() => state() == "BombStatePickup"));
 			Setup.BlueTeamBombScore = BOMBMode.VICTORY_SCORE - 1;
 			Self.GetTransform().position = new Vector3(-20f, 1.1f, 2f);

@@ -98,6 +98,10 @@ namespace Game.Tests
 			Host.Click("UI Root/m_talentUI/m_commonPopPanel/m_yesButton");
 			Pick<TalentDataUI>(c => (int)c.TalentType == 101);
 			Left("m_talentUI", "m_upgradeButton", "Click_Upgrade");
+			// the evolve page is the same page without the talent points
+			Open("Click_Evolve");
+			Assert.True(Host.Find("UI Root/m_talentUI").activeSelf);
+			Assert.False(Host.Find("UI Root/m_talentUI").GetComponent<TalentUI>().m_remainPoints.gameObject.activeInHierarchy);
 
 			Open("Click_Item");
 			Pick<ItemDataUI>(c => (int)c.ItemType == 1);
@@ -110,6 +114,14 @@ namespace Game.Tests
 			Pick<ProfessionDataUI>(c => (int)c.ProfType == 1);
 			Left("m_professionUI", "m_buyButton", "Click_Buy");
 			Left("m_professionUI", "m_equipButton", "Click_Equip");
+			// its tabs switch between the avatar's and the weapon's attributes
+			Func<string> attributes = () => Host.Find("UI Root/m_professionUI/m_leftGeneral/m_scrollView").GetComponentsInChildren<UILabel>()[0].text;
+			foreach (string tab in new[] { "m_toggle_weapon", "m_toggle_avatar", "m_toggle_weapon" })
+			{
+				Host.Click("UI Root/m_professionUI/m_leftGeneral/" + tab);
+				Host.Frames(1);
+				Assert.StartsWith(tab == "m_toggle_weapon" ? "[65aefd]DAMAGE" : "[65aefd]SHIELD", attributes());
+			}
 
 			Assert.Equal(100000 - 6000 - 1000 - 3000 - 5000 - 1000 - 1000 - 3000 - 20000, data.Gold);
 			Assert.True(Host.RunUntil(() => !data.Dirty, 30));
@@ -149,6 +161,13 @@ namespace Game.Tests
 			Assert.Equal("Insufficient Crystal!", popup.GetComponent<CommonPopPanel>().m_titleText.text);
 			Assert.False(data.WeaponSlot2Unlock);
 			Assert.Equal(new[] { 1000, 10 }, new[] { data.Gold, data.Crystal });
+
+			// a weapon priced in screwcaps offers the missing ones for crystals
+			Open("Click_Weapon1");
+			Pick<WeaponDataUI>(c => c.WeaponCat == WeaponCategory.Weapon_052);
+			Left("m_weaponUI", "m_buyButton", "Click_Buy");
+			Assert.True(Host.Find("UI Root/popPanel").activeSelf);
+			Assert.Equal("1000", Host.Find("UI Root/popPanel").GetComponent<CommonPopPanelTip>().m_textures[1].transform.Find("count").GetComponent<UILabel>().text);
 		}
 
 		[Fact]

@@ -55,6 +55,9 @@ namespace Game.Tests
 			Host.Click("-", "Click_BackButton");
 			Assert.True(Run.Until("MapUI_NGUI"));
 			Assert.Equal("Reward!", OpenDailyTask("Slayer").m_statusText.text);
+			// too few screwcaps for the exchange: the tip offers them for crystals
+			Host.Click("-", "OnClickVoucherButton");
+			Assert.Equal("800", Object.FindObjectOfType<Hola_CommonPopPanelTip_NGUI>().m_textures[1].transform.Find("count").GetComponent<TUILabel>().Text);
 			gold = Data.Gold;
 			Host.Click("-", "Click_GetStage1RewardButton");
 			Assert.Equal(gold + 5000, Data.Gold);
@@ -148,6 +151,16 @@ namespace Game.Tests
 			Host.Click("-", "Click_GetGiftPopOKButton");
 			bool cash = Data.Gold == gold + 300;
 			Assert.True(cash != (props.Count(p => Data.ContainsProps(p)) == 1));	// gold or one of the table's items
+
+			// too few spin tokens: the tip offers them for gold; the tabs open their shelves
+			Host.Frames(20);
+			Host.Click("-", "OnClickStockingVoucher");
+			Assert.Equal(((30 - Data.HalloweenCake) * 800).ToString(), Object.FindObjectOfType<Hola_CommonPopPanelTip>().m_textures[1].transform.Find("count").GetComponent<TUILabel>().Text);
+			Host.Click("TUI/Tab_iap", "OnSelectInfo");
+			Assert.True(Host.Find("TUI/InfoIAP").activeSelf && !Host.Find("TUI/InfoStocking").activeSelf);
+			Assert.Equal("$ 19.99", Host.Find("TUI/InfoIAP/IapTargetCount").GetComponent<TUILabel>().Text);
+			Host.Click("TUI/Tab_timing", "OnSelectInfo");
+			Assert.True(Host.Find("TUI/InfoTiming").activeSelf);
 		}
 
 		[Fact]

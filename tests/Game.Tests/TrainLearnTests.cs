@@ -110,6 +110,9 @@ namespace Game.Tests
 				Hola_GameUI hud = Host.Find("GameUI").GetComponent<Hola_GameUI>();
 				Assert.True(hud.m_trainEnemyHardLevelSelectObj.activeSelf);
 				Host.Click("-", "Click_TrainEasyLevelButton");
+				// the count-down, 4 to 1, takes 4 s
+				Assert.Equal("4", hud.m_hudPopPanel.m_countDownText[0].GetComponent<UILabel>().text);
+				Assert.True(Host.RunUntil(() => !hud.m_hudPopPanel.m_countDownText[0].activeInHierarchy, 125));
 				Fire(true);
 				// after the count-down the first wave's target stands at the near point; shot down, it scores
 				Assert.True(Host.RunUntil(() => range.CurEnemyCount == 1, 900));
