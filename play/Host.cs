@@ -84,7 +84,7 @@ namespace Play
 		public static string Click(string path, string handler = null)
 		{
 			GameObject go = path == "-" ? null : Find(path);
-			if (go == null && path != "-")
+			if (go == null && (path != "-" || handler == null))
 				return "no object " + path;
 			MonoBehaviour owner = null;
 			MethodInfo method = null;
@@ -125,7 +125,7 @@ namespace Play
 		public static string Press(string path, bool pressed, string handler = null)
 		{
 			GameObject go = path == "-" ? null : Find(path);
-			if (go == null && path != "-")
+			if (go == null && (path != "-" || handler == null))
 				return "no object " + path;
 			if (handler == null)
 			{

@@ -89,14 +89,6 @@ namespace Game.Tests
 		public void TeamDeathmatchDeathGivesItsTeamGoldToTheOtherAndTheRicherTeamWinsWhenTimeIsUp()
 		{
 			Rival rival = Team(GamePlayMode.DeathMatch_Team, GameMapType.MapType_001);
-			// A kill in a private room pays neither gold nor exp.
-			GameData data = GameApp.GetInstance().GetGameData();
-			int gold = data.Gold;
-			uint level = data.Level;
-			float exp = data.Exp;
-			rival.Tell(Data.E_Statistics_Killed, d => { d.AddInt(rival.Net.Myself.Id); d.AddInt((int)WeaponCategory.Weapon_001); for (int i = 0; i < 4; i++) d.AddBool(false); });
-			Assert.True(rival.Until(() => data.GetPlayerStatistics(Me.Myself.Id).m_iKillCount == 1));
-			Assert.Equal(new object[] { gold, level, exp }, new object[] { data.Gold, data.Level, data.Exp });
 			// Each seat of a room of eight has its own spawn point in each team, where its player is free to walk.
 			Self.GetTransform().position = new Vector3(0f, 1.1f, -30f);
 			foreach (int group in new[] { 1, 2 })
@@ -112,6 +104,14 @@ namespace Game.Tests
 					UnityEngine.Object.Destroy(player.gameObject);
 				}
 			}
+			// A kill in a private room pays neither gold nor exp.
+			GameData data = GameApp.GetInstance().GetGameData();
+			int gold = data.Gold;
+			uint level = data.Level;
+			float exp = data.Exp;
+			rival.Tell(Data.E_Statistics_Killed, d => { d.AddInt(rival.Net.Myself.Id); d.AddInt((int)WeaponCategory.Weapon_001); for (int i = 0; i < 4; i++) d.AddBool(false); });
+			Assert.True(rival.Until(() => data.GetPlayerStatistics(Me.Myself.Id).m_iKillCount == 1));
+			Assert.Equal(new object[] { gold, level, exp }, new object[] { data.Gold, data.Level, data.Exp });
 			rival.Kill();
 			Assert.True(rival.Until(() => rival.Last(Cmd.CMD_SyncPlayerDataInfo, (int)Data.E_Statistics_Death) != null));
 			Assert.Equal(600 - GameSetup.TEAM_GOLD_PER_DEATH, Setup.BlueTeamGold);
