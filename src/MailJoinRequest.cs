@@ -1,4 +1,3 @@
-using UnityEngine;
 using Boomlagoon.JSON;
 
 /// <summary>
@@ -6,22 +5,14 @@ using Boomlagoon.JSON;
 /// officer takes in with Accept or turns down with Refuse. The server's answer deletes the
 /// request's mails (the copies of the other officers too).
 /// </summary>
-public class MailJoinRequest : MailTemplate
+public class MailJoinRequest : MailSystem
 {
-    [SerializeField]
-    private UILabel title;
-    [SerializeField]
-    private UILabel content;
-
     private string applicant;
 
     public override void Set(Mail data)
     {
         base.Set(data);
-        JSONObject obj = JSONObject.Parse(data.data);
-        title.text = obj["title"].Str;
-        content.text = obj["content"].Str;
-        applicant = obj["applicant"].Str;
+        applicant = JSONObject.Parse(data.data)["applicant"].Str;
     }
 
     public void Accept()
