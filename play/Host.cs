@@ -244,6 +244,8 @@ namespace Play
 			if (label != null && !string.IsNullOrEmpty(label.text)) what.Add("\"" + label.text + "\"");
 			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault(w => w.enabled);
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) what.Add("[" + sprite.spriteName + "]");
+			TUIMeshSprite ts = t.GetComponents<TUIMeshSprite>().FirstOrDefault(w => w.enabled);
+			if (ts != null && !string.IsNullOrEmpty(ts.texture)) what.Add("[" + ts.texture + "]");
 			TUILabel tl = t.GetComponents<TUILabel>().FirstOrDefault(w => w.enabled);
 			if (tl != null && !string.IsNullOrEmpty(tl.Text)) what.Add("\"" + tl.Text + "\"");
 			UIProgressBar bar = t.GetComponents<UIProgressBar>().FirstOrDefault(w => w.enabled);

@@ -49,7 +49,9 @@ namespace Play
 		{
 			["PreStartUI"] = With(Menu, "TUI: Halo_PreStartUI"),
 			["StartUI"] = With(Menu, "TUI: Halo_StartUI, Halo_StartUI_ForUser"),
-			["MapUI_NGUI"] = With(MenuChat, "TUI: Hola_MapUI, Hola_MapUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/mailModule: MailModule"),
+			// the promotion panel's buttons: the hub tells them by their name
+			["MapUI_NGUI"] = With(MenuChat, "TUI: Hola_MapUI, Hola_MapUI_ForUser, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser", "TUI/mailModule: MailModule", "TUI/m_PromotionPanel")
+				.Concat("Brawlers,Carnival,Dino Hunter,Double Shot,Sniper,Zombies,Zombies2,Infinity".Split(',').Select(n => "TUI/m_PromotionPanel/COM_" + n + ": TUIButtonClick")).ToArray(),
 			["Loading_NGUI"] = new[] { "TUI: LoadingUI" },
 			["RoomUI"] = With(MenuChat, "TUI: Hola_RoomUI, Hola_RoomUI_ForUser, NetworkLoginScript, Hola_TopGeneralUI, Hola_TopGeneralUI_ForUser"),
 			["TeamBattleUI"] = With(MenuChat, "UI Root: TeamBattleUI, TopGeneralUI, TopGeneralUI_ForUser", "UI Root/Room: TeamBattleRoomScript"),

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BrariVex;
 using Play;
 using UnityEngine;
@@ -104,6 +105,27 @@ namespace Game.Tests
 			Host.Click("TUI/m_reviewPopPanel/m_yesButton");
 			Assert.False(review.gameObject.activeSelf);
 			Assert.Equal(1, PlayerPrefs.GetInt("Reviewed", 0));
+		}
+
+		// Each of the promotion panel's buttons opens its own game's page, told by the button's name.
+		[Fact]
+		public void PromotionButtonsOpenTheirOwnPages()
+		{
+			Run.Hub();
+			Host.Click("-", "Click_Promotion");
+			List<string> log = new List<string>();
+			try
+			{
+				EngineHost.LogReceived = (type, line) => log.Add(line);
+				Host.Click("TUI/m_PromotionPanel/COM_Brawlers", "Click_PromotionEvent");
+				Host.Click("TUI/m_PromotionPanel/COM_Dino Hunter", "Click_PromotionEvent");
+			}
+			finally
+			{
+				EngineHost.LogReceived = null;
+			}
+			Assert.Equal(new[] { "Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.android.callofminibrawlers",
+				"Application.OpenURL: https://play.google.com/store/apps/details?id=com.example.android.callofminidinohunter" }, log);
 		}
 
 		[Fact]

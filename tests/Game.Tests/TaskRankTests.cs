@@ -152,6 +152,8 @@ namespace Game.Tests
 			Host.Frames(90);
 			Assert.Equal(80, Data.Crystal);
 			Assert.Equal(1, Data.LotteryCount);
+			string icon = Object.FindObjectOfType<Hola_ChristmasGiftUI>().GetGiftPopPanel.m_iconImage.texture;
+			Assert.Contains("m_iconImage  [" + icon + "]", Host.Screen());
 			Host.Click("-", "Click_GetGiftPopOKButton");
 			bool cash = Data.Gold == gold + 300;
 			Assert.True(cash != (props.Count(p => Data.ContainsProps(p)) == 1));	// gold or one of the table's items
