@@ -105,8 +105,9 @@ public class AdvancingShieldScript : ItemScript
         SendItemDestroy();
         if (destroy_effect_ != null)
         {
-            // The break effect is a child that is only enabled here. It removes itself after 2
+            // The break effect is a child that is detached and enabled here. It removes itself after 2
             // seconds through TimerDestroyScript.
+            destroy_effect_.transform.parent = null;
             destroy_effect_.SetActive(true);
             TimerDestroyScript _timerdestory = destroy_effect_.AddComponent<TimerDestroyScript>();
             _timerdestory.m_Life = 2.0f;
