@@ -379,7 +379,10 @@ public class Bomb : MonoBehaviour {
 						m_LastAttackTime = Time.time;
 						//生成弹丸,造成伤害
 						ShootBullet(m_CurPlayerTarget.PlayerObject);
-					} 
+					} else {
+						//搜寻新的目标
+						FindNextTarget();
+					}
 				} else {
 					//搜寻新的目标
 					FindNextTarget();
@@ -547,8 +550,7 @@ public class Bomb : MonoBehaviour {
 		}
 	}
 	void Awake() {
-		// The network listeners are added here but not removed in OnDestroy; only the EventCenter
-		// handlers are unregistered.
+		// The network listeners and EventCenter handlers added here are removed in OnDestroy.
 		TNetManager.Instance().Connection.AddEventListener(TNetSdk.TNetEventRoom.LOCK_STH, OnLockSthResponse);
 		TNetManager.Instance().Connection.AddEventListener(TNetSdk.TNetEventRoom.ROOM_VARIABLES_UPDATE, OnRoomVariablesUpdate);
 		EventCenter.Instance.Register<PlayerDeadEvent>(HandlePlayerDeadEvent);
@@ -557,6 +559,8 @@ public class Bomb : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.LOCK_STH, OnLockSthResponse);
+		TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_VARIABLES_UPDATE, OnRoomVariablesUpdate);
 		EventCenter.Instance.Unregister<PlayerDeadEvent>(HandlePlayerDeadEvent);
 		EventCenter.Instance.Unregister<UserLeaveRoomEvent>(HandleUserLeaveRoomEvent);
 	}
