@@ -2171,7 +2171,7 @@ namespace BrariVex
 
                         // sync skill object position
                         Transform t = itemScr.transform;
-                        float[] trnasRot = {t.position.x,t.position.y,t.position.z, t.rotation.x,t.rotation.y,t.rotation.z};
+                        float[] trnasRot = {t.position.x,t.position.y,t.position.z, t.eulerAngles.x,t.eulerAngles.y,t.eulerAngles.z};
                         skillItemData.PutFloatArray("sTrans", trnasRot);
 
                         if (itemScr is PortalScript && (itemScr as PortalScript).Partner != null)
@@ -2179,7 +2179,7 @@ namespace BrariVex
                             skillItemData.PutBool("2Portal", true);
 
                             Transform t1 = (itemScr as PortalScript).Partner.transform;
-                            float[] trnasRotPortal = { t1.position.x, t1.position.y, t1.position.z, t1.rotation.x, t1.rotation.y, t1.rotation.z };
+                            float[] trnasRotPortal = { t1.position.x, t1.position.y, t1.position.z, t1.eulerAngles.x, t1.eulerAngles.y, t1.eulerAngles.z };
                             skillItemData.PutFloatArray("2PTrans", trnasRotPortal);
                         }
 
