@@ -68,7 +68,7 @@ namespace BrariVex
 
 		public virtual string GetAttackAnimation(SplitType splitType)
 		{
-			string anim = GetSplitAnimation(splitType, "Run01");
+			string anim = GetSplitAnimation(splitType, "Fire01");
 			return anim;
 		}
 
