@@ -33,7 +33,7 @@ namespace BrariVex
             // A direction with zero z, even one purely along x, falls back to the random angle.
             if (m_player.m_HitBackDir.z != 0) // 手动指定了方向
             {
-                fExplodeRandomRadin = Mathf.Atan2(m_player.m_HitBackDir.z, m_player.m_HitBackDir.x);
+                fExplodeRandomRadin = Mathf.Atan2(m_player.m_HitBackDir.x, m_player.m_HitBackDir.z);
             }
             // Horizontal launch speed has length 8; for example, an angle of 0 gives (0, 0, 8).
             m_v3ExplodeHitDir = new Vector3(m_fExplodeHitRadius * Mathf.Sin(fExplodeRandomRadin), 0, m_fExplodeHitRadius * Mathf.Cos(fExplodeRandomRadin));
