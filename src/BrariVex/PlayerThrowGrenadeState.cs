@@ -85,7 +85,7 @@ namespace BrariVex
                 }
             }
 
-            if (UnityEngine.Time.time - m_fThrowGrenadeStartTime >= m_ThrowGrenadeAnimLength)
+            if (UnityEngine.Time.time - m_fThrowGrenadeStartTime >= m_ThrowGrenadeAnimLength / m_ThrowGrenadeAnimSpeed)
             {
                 m_player.PlayerObject.GetComponent<Animation>().Stop(m_ThrowGrenadeAnim);
                 // The hand-off picks the state that matches the fire and move input at the moment
