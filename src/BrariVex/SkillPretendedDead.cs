@@ -40,13 +40,17 @@ namespace BrariVex
         }
 
         /// <summary>
-        /// Drains 10 stamina per second on every call, even when not started, so at 0.5s delta it
+        /// Drains 10 stamina per second on every call while playing dead, so at 0.5s delta it
         /// loses 5 per frame.
         /// </summary>
         public override void Update(float delta_time)
         {
+            if (!Started)
+            {
+                return;
+            }
             m_Player.Stamina -= m_StaminaLoseSpeed * delta_time;
-            // Stop runs again on every later update while stamina stays at or below zero.
+            // Stops once stamina reaches zero.
             if (m_Player.Stamina <= 0f)
             {
                 Stop();
