@@ -84,10 +84,14 @@ namespace BrariVex
 		private void DoArrive(Vector3 targetPosition)
 		{
 			Debug.LogError("DoArrive()-------------- ");
-			// Stored as the blast centre for CalcDamage's falloff. The cast throws if the player
-			// is no longer in the sprint state.
+			// Stored as the blast centre for CalcDamage's falloff. The target is applied only if
+			// the player is still in the sprint state.
 			mTargetPosition = targetPosition;
-			((PlayerGingerManSprintState)(m_Player.GetState())).DoTarget(targetPosition);
+			PlayerGingerManSprintState sprintState = m_Player.GetState() as PlayerGingerManSprintState;
+			if (sprintState != null)
+			{
+				sprintState.DoTarget(targetPosition);
+			}
 		}
 		// call from Ani event
 		public void DoExplode()
