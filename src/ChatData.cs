@@ -17,7 +17,7 @@ public class ChatData
         data.deviceId = json.Obj["deviceid"].Str;
         data.name = json.Obj["userName"].Str;
         // Unlike other fields, force is optional inside userInfo and bp stays 0 without it.
-        if (json.Obj["userInfo"].Obj.ContainsKey("force"))
+        if (json.Obj["userInfo"].Obj != null && json.Obj["userInfo"].Obj.ContainsKey("force"))
         {
             data.bp = (int)json.Obj["userInfo"].Obj["force"].Number;
         }
