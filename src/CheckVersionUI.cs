@@ -64,7 +64,7 @@ public class CheckVersionUI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The running flag is cleared on the next frame after a pass, so a new check can only start
+	/// The running flag is cleared when a check passes, so a new check can only start
 	/// once a check has passed; after an error, update or maintenance result it stays set.
 	/// </summary>
 	void Update ()
@@ -141,6 +141,7 @@ public class CheckVersionUI : MonoBehaviour
         else
         {
             m_bPassCheckVersion = true;
+            m_bCheckVersion = false;
             pass = true;
 
             gameObject.SetActive(false);
