@@ -52,10 +52,10 @@ public class CommonModule_PageFooter : TUIPageFooter
 		}
 		else
 		{
-			// When the page count shrinks, this branch also activates the surplus dots.
+			// When the page count shrinks, this branch deactivates the surplus dots.
 			for (int i = pageFrame.Count; i < this.usefulCount; i++)
 			{
-				Utils.ObjectSetActiveRecursively(this.points[i].gameObject, true);
+				Utils.ObjectSetActiveRecursively(this.points[i].gameObject, false);
 			}
 		}
 		this.usefulCount = pageFrame.Count;
