@@ -34,7 +34,7 @@ public class DeathSickAbsorbScript : MonoBehaviour
                 selfTransform.Translate(selfTransform.forward * speed * Time.deltaTime, Space.World);
                 Vector3 dir = Vector3.Normalize(targetPos - selfTransform.position);
                 Vector3 axis = Vector3.Cross(selfTransform.forward, dir);
-                float angle = Mathf.Acos(Vector3.Dot(selfTransform.forward, dir)) * Mathf.Rad2Deg;
+                float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(selfTransform.forward, dir), -1.0f, 1.0f)) * Mathf.Rad2Deg;
                 // Turns half the remaining angle each frame, giving a smooth curve instead of an
                 // instant snap.
                 selfTransform.Rotate(axis, angle * 0.5f, Space.World);
