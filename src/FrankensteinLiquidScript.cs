@@ -62,13 +62,15 @@ public class FrankensteinLiquidScript : PropsBuffScript
 						| (1 << 12)
 						| (1 << 16));
 
+					System.Collections.Generic.HashSet<Player> hitPlayers = new System.Collections.Generic.HashSet<Player>();
 					for (int i = 0; i < colliders.Length; ++i)
 					{
 						if (PhysicsLayer.CollisionWithPlayer(colliders[i].gameObject))
 						{
 							Player targetPlayer = PlayerManager.Instance.GetRecipientByObj(colliders[i].transform.root.gameObject, false);
 							if (targetPlayer != null
-								&& targetPlayer.m_iNGroupID != GameApp.GetInstance().GetGameScene().GetPlayer().m_iNGroupID)
+								&& targetPlayer.m_iNGroupID != GameApp.GetInstance().GetGameScene().GetPlayer().m_iNGroupID
+								&& hitPlayers.Add(targetPlayer))
 							{
 								// Damage is a share of maximum health, not current health. For
 								// example, 1000 max HP * 0.2 = 200, and the shield is ignored.
