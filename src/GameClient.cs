@@ -397,7 +397,7 @@ public class GameClient : MonoBehaviour
 	public void SendJsonToPlatformServer(string action, string strRequestJson, string param, string strCallbackFunc)
 	{
 		HttpClient.Instance().SendRequest(
-			m_PlatformServer,
+			m_PlatformServerName,
 			action,
 			strRequestJson,
 			this.gameObject.name, 
