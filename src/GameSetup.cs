@@ -512,20 +512,26 @@ public class GameSetup : MonoBehaviour
 
 			int BP = sfsObjBKillDeath.GetInt("BP");
 
-			int DeaderLevel = BattlePoint.GetCurrentLevelByBP(m_GameData.bp).level;
-			int AttackerLevel = BattlePoint.GetCurrentLevelByBP(attacker.GetVariable(TNetUserVarType.E_PlayerInfo).GetInt("BP")).level;
+			if (attacker != null)
+			{
+				int DeaderLevel = BattlePoint.GetCurrentLevelByBP(m_GameData.bp).level;
+				int AttackerLevel = BattlePoint.GetCurrentLevelByBP(attacker.GetVariable(TNetUserVarType.E_PlayerInfo).GetInt("BP")).level;
 
-			sfsObjBKillDeath.PutInt("BP", (BP - BattlePoint.GetDecrease(DeaderLevel, AttackerLevel)));
+				sfsObjBKillDeath.PutInt("BP", (BP - BattlePoint.GetDecrease(DeaderLevel, AttackerLevel)));
+			}
 
 			TNetManager.Instance().SetUserVariable(TNetUserVarType.E_StatisticsInfo, sfsObjBKillDeath);
 			DebugMsg = "[Require UserVariables] -||Time:" + Time.time;
 
 			ReqSyncPlayerData(NPlayerDataType.E_Statistics_Death);
 			LoseTeamHead(GetGroupId(me.Id, true));
-			SendPlayerKilledToKiller(attacker.Id, deadProperty);
-			SendPlayerKilledInfo(attacker.Id);
-			string text = GameApp.GetInstance().GetGameData().GetNName(attacker.Name) + "[De!ath#Msg%]" + GameApp.GetInstance().GetGameData().GetNName(me.Name);
-			ReqChatMsg(text, NetWorkMessageInfo.E_NetCMD.CMD_StruckInformation);
+			if (attacker != null)
+			{
+				SendPlayerKilledToKiller(attacker.Id, deadProperty);
+				SendPlayerKilledInfo(attacker.Id);
+				string text = GameApp.GetInstance().GetGameData().GetNName(attacker.Name) + "[De!ath#Msg%]" + GameApp.GetInstance().GetGameData().GetNName(me.Name);
+				ReqChatMsg(text, NetWorkMessageInfo.E_NetCMD.CMD_StruckInformation);
+			}
             GameApp.GetInstance().GetGameData().AddNBattleStatisticsOnce(NetworkGameData.NBattleStatistics.E_NBATTLEDEATHS);
 
             //PVP统计数据
@@ -1832,11 +1838,11 @@ public class GameSetup : MonoBehaviour
 			{
 				if (receiveData.Size() > 2)
 				{
-					valueForOne = receiveData.GetFloat(2);
+					valueForOne = info == NPlayerDataType.E_KillerPropsBuffItem ? receiveData.GetInt(2) : receiveData.GetFloat(2);
 				}
 				if (receiveData.Size() > 3)
 				{
-					valueForTwo = receiveData.GetFloat(3);
+					valueForTwo = info == NPlayerDataType.E_KillerPropsBuffItem ? receiveData.GetInt(3) : receiveData.GetFloat(3);
 				}
 				PlayerManager.Instance.SyncPlayerDataInfo(sender.Id, TNetManager.Instance().Connection.Myself.Id, info, valueForOne, valueForTwo);
 			}
