@@ -72,8 +72,8 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     private bool mbCreateExternChallenge = false;
 
     /// <summary>
-    /// Once set, it is never cleared in this class. So after one paid refresh, every later list
-    /// result also deducts RefreshListPrice, including the free search from the create button.
+    /// Set by a paid refresh and cleared when a free search starts, so only a paid refresh's list
+    /// result deducts RefreshListPrice.
     /// </summary>
     private bool mbRefresh = false;
 
@@ -781,6 +781,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         }
         else
         {
+            mbRefresh = false;
             mbGetGuildChallengeList = true;
             GameClient.Instance().GetGuildChallengeList();
             mGuildUI.ShowLoadingPanel(true);
@@ -953,6 +954,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     public void OnClickCreateChallengeConfirmCommonPopPanel_Yes()
     {
         mCreateChallengeShieldNotice.Close();
+        mbRefresh = false;
         mbGetGuildChallengeList = true;
         GameClient.Instance().GetGuildChallengeList();
         mGuildUI.ShowLoadingPanel(true);
