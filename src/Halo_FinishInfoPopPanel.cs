@@ -40,8 +40,8 @@ public class Halo_FinishInfoPopPanel : CommonModule_PopPanel
 	public TUIButtonClick m_clickButton;
 	
 	/// <summary>
-	/// Set once the animation ends on its own or is cut short; it is never cleared, so a second
-	/// SetFinishInfoData starts a coroutine that exits at once.
+	/// Set once the animation ends on its own or is cut short; SetFinishInfoData clears it before
+	/// starting a new animation.
 	/// </summary>
 	bool m_isFinish;
 	
@@ -106,6 +106,7 @@ public class Halo_FinishInfoPopPanel : CommonModule_PopPanel
 		m_goldCount3 = data.avatarInfo3.goldCount;
 		m_goldCount4 = data.avatarInfo4.goldCount;
 		
+		m_isFinish = false;
 		StartCoroutine(GoldAnimation());
 	}
 	
