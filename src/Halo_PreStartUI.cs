@@ -28,8 +28,8 @@ public class Halo_PreStartUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads only the first character of the version string, so "10.3" parses as 1 and a two-digit
-	/// major version compares as its first digit. Any parse failure yields false.
+	/// Reads the major version, the part of the version string before the first '.', and compares
+	/// it. Any parse failure yields false.
 	/// </summary>
 	public static bool IOSAboveVersion(int version = 7)
 	{
@@ -38,7 +38,7 @@ public class Halo_PreStartUI : MonoBehaviour
 		string iosVersion = dp.GetSysVersion ();
 		if (!string.IsNullOrEmpty (iosVersion)) {
 			try {
-				int v = int.Parse(iosVersion[0].ToString ());
+				int v = int.Parse(iosVersion.Split('.')[0]);
 				if (v >= version) {
 					ret = true;
 				} else {
