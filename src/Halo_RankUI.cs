@@ -345,6 +345,7 @@ public class Halo_RankUI : MonoBehaviour
 		if(Halo_RankUI_ForUser.enRankTabType.RankType_DayKill == type || Halo_RankUI_ForUser.enRankTabType.RankType_WeekKill == type) {
 			Utils.ObjectSetActiveRecursively(m_rankTitleGo, false);
 			Utils.ObjectSetActiveRecursively(m_rank1TitleGo, true);
+			Utils.ObjectSetActiveRecursively(m_rank2TitleGo, false);
 			
 			for(int i = 0; i < m_rankDataList.Count; ++i) {
 				GameObject go = (GameObject)GameObject.Instantiate(m_rank1Prefab);
