@@ -206,7 +206,7 @@ public class Halo_StartUI : MonoBehaviour {
 	{
 		if(eventType == (int)EventType.EU_TUI_Button_OnClick)
 		{
-			m_useLoginGameCenterPopPanel.Close();
+			m_useLoginGameCenterPopPanel01.Close();
 			m_startForUser.OnClickUseLoginGameCenter01YesButton();
 		}
 	}
@@ -214,7 +214,7 @@ public class Halo_StartUI : MonoBehaviour {
 	{
 		if(eventType == (int)EventType.EU_TUI_Button_OnClick)
 		{
-			m_useLoginGameCenterPopPanel.Close();
+			m_useLoginGameCenterPopPanel01.Close();
 			m_startForUser.OnClickUseLoginGameCenter01NoButton();
 		}
 	}
