@@ -188,11 +188,17 @@ public class RightInfoObj : MonoBehaviour
                     script.Image.texture = info.m_IconName;
                     script.Image.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
                 }
+                else if (cfg.RealCategory == BrariVex.DataConfig.LotteryCfg.Category.Profession)
+                {
+                    BrariVex.Profession.ProfessionInfo info = ConfigManager.Instance().GetDataConfig().GetProfessionInfo((BrariVex.Profession.ProfessionType)cfg.RealID);
+                    script.Image.texture = info.IconImage;
+                    script.Image.transform.localScale = new Vector3(0.4f, 0.35f, 0.4f);
+                }
                 else
                 {
                     script.Image.texture = "giftMoney";
                     script.Image.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
-                    // Cells of any category other than avatar, weapon or prop cannot be clicked.
+                    // Cells of any category other than avatar, weapon, prop or profession cannot be clicked.
                     go.GetComponent<TUIButtonClickEx>().enabled = false;
                 }
 
@@ -227,8 +233,8 @@ public class RightInfoObj : MonoBehaviour
     //买完一个物体后,删除物体
     public void UpdateScrollerObjects(List<BrariVex.DataConfig.LotteryCfg.LotteryItemType> deleteCfg)
     {
-        // This returns early if nothing is left on the shelf. It only removes the dictionary
-        // entries; the cell GameObjects stay in the scroller.
+        // This returns early if nothing is left on the shelf. It removes the dictionary
+        // entries and destroys their cell GameObjects.
         if (lotterObjects.Count <= 0)
         {
             return;
@@ -238,6 +244,7 @@ public class RightInfoObj : MonoBehaviour
         {
             if (lotterObjects.ContainsKey(type))
             {
+                GameObject.Destroy(lotterObjects[type]);
                 lotterObjects.Remove(type);
             }
         }
