@@ -311,6 +311,7 @@ public class Hola_InnateUI : MonoBehaviour
 	/// </summary>
 	void SetInnateList()
 	{
+		m_innateScrollList.Clear(true);
 		m_innateDataUIList = new List<Halo_InnateDataUI>();
 		for (int i = 0; i < m_totalRow; i++)
 		{
