@@ -155,7 +155,8 @@ public class Hola_TopGeneralUI : MonoBehaviour
 				StartCoroutine( ca.ScaleAndChangeAlphaAnimation( m_optionCircle, 0.15f, 1.05f, 1.5f, 0.95f, 0.05f ) );
 			}
 		}
-		ca.AddEndAnimationEvent( EndCircleAnimation );
+		if( ca != null )
+			ca.AddEndAnimationEvent( EndCircleAnimation );
 	}
 
 	public void PlayBankCircleAnimation()
