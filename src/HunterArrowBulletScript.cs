@@ -43,7 +43,7 @@ public class HunterArrowBulletScript : WeaponBulletScript
             // Aims one unit up the target's up axis rather than at its feet.
             Vector3 target_dir = Vector3.Normalize(target_player_.PlayerObject.transform.position + target_player_.PlayerObject.transform.up - transform.position);
             Vector3 axis = Vector3.Cross(transform.forward, target_dir);
-            float angle = Mathf.Acos(Vector3.Dot(target_dir, transform.forward)) * Mathf.Rad2Deg;
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(target_dir, transform.forward), -1.0f, 1.0f)) * Mathf.Rad2Deg;
             // Turns half the remaining angle each frame, so the arrow curves in rather than
             // snapping onto the target.
             transform.Rotate(axis, angle * 0.5f, Space.World);
