@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using BrariVex;
 
@@ -19,7 +20,7 @@ public class ItemOnHitInfo
     public string DataToString()
     {
         string dataString = string.Empty;
-        dataString += "D\t" + Damage.ToString() + "\n";
+        dataString += "D\t" + Damage.ToString(CultureInfo.InvariantCulture) + "\n";
         dataString += "SI\t" + (ShieldIgnore ? 1 : 0).ToString() + "\n";
         dataString += "IT\t" + ((int)ItemType).ToString() + "\n";
         dataString += "ID\t" + ID.ToString() + "\n";
@@ -43,7 +44,7 @@ public class ItemOnHitInfo
 
                 if (strData_Key == "D")
                 {
-                    Damage = float.Parse(strData_Value);
+                    Damage = float.Parse(strData_Value, CultureInfo.InvariantCulture);
                 }
                 else if (strData_Key == "SI")
                 {
