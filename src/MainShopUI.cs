@@ -118,7 +118,10 @@ public class MainShopUI : MonoBehaviour
 				CurShopType = ShopType.Profession;
 			}
 
-			FadeOut(CurShopType);
+			if (CurShopType != ShopType.MainShop)
+			{
+				FadeOut(CurShopType);
+			}
 		}
 
 		yield return 0;
