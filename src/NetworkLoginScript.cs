@@ -509,7 +509,7 @@ public class NetworkLoginScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Failure is reported on every timeout, even when another port is tried next.
+    /// Failure is reported only when no further port is tried next.
     /// </summary>
     public void OnConnectionTimeOut(TNetEventData evt)
     {
@@ -517,7 +517,7 @@ public class NetworkLoginScript : MonoBehaviour
         TimeManager.Instance.DestroyCalculagraph(1);
 
         //连接失败
-        if (m_NetworkEventCallBack != null)
+        if (m_bConnectAPort && m_NetworkEventCallBack != null)
         {
             m_NetworkEventCallBack.ConnectFailed();
         }
