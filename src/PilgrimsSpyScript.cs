@@ -44,9 +44,7 @@ public class PilgrimsSpyScript : ItemScript
                 // Within 10 units of the player the spy starts running to a hide point.
                 if (distance < 10f)
                 {
-                    // A fresh StateMove is created here, so the later check against
-                    // PILGRIMSSPY_IDLE in OnHit compares by reference and a new instance never
-                    // matches the static ones.
+                    // A fresh StateMove is created here, as each spy keeps its own target position.
                     phigrims_spy.SetState(new StateMove());
                 }
             }
@@ -84,7 +82,7 @@ public class PilgrimsSpyScript : ItemScript
 			if(distance < 0.1f)
 			{
 				// arrive here! go idle
-				phigrims_spy.SetState(new StateIdle());
+				phigrims_spy.SetState(PILGRIMSSPY_IDLE);
 			}
         }
 
@@ -159,7 +157,7 @@ public class PilgrimsSpyScript : ItemScript
             if (Time.time - phigrims_spy.m_curDamageAnimStartTime >= phigrims_spy.m_curDamageAnimLength)
             {
                 // back to move state
-                phigrims_spy.SetState(PILGRIMSSPY_MOVE);
+                phigrims_spy.SetState(new StateMove());
             }
         }
     }
@@ -178,7 +176,7 @@ public class PilgrimsSpyScript : ItemScript
     private BaseState m_State= null;
     /// <summary>
     /// Shared static instances let OnHit and the damage state compare or reuse states by reference;
-    /// StateMove keeps its target position, so this one instance is shared by every spy.
+    /// StateMove keeps its target position, so each spy enters its own new StateMove instead.
     /// </summary>
     private static StateIdle PILGRIMSSPY_IDLE = new StateIdle();
     private static StateMove PILGRIMSSPY_MOVE = new StateMove();
@@ -209,6 +207,10 @@ public class PilgrimsSpyScript : ItemScript
         // Hp can go below zero; nothing here clamps it.
         if (m_Hp <= 0f)
         {
+            if (m_State != PILGRIMSSPY_DEAD)
+            {
+                SetState(PILGRIMSSPY_DEAD);
+            }
         }
         else
         {
@@ -217,7 +219,7 @@ public class PilgrimsSpyScript : ItemScript
             if (m_State == PILGRIMSSPY_IDLE)
             {
                 // start run
-                SetState(PILGRIMSSPY_MOVE);
+                SetState(new StateMove());
             }
         }
     }
