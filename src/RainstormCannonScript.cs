@@ -55,9 +55,14 @@ public class RainstormCannonScript : ItemScript
         // 20 seconds to reach the 1000 maximum.
         if (Time.time - m_LastHittedTime >= 3f)
         {
+            float prevHp = m_Hp;
             m_Hp += 50f * Time.deltaTime;
             if (m_Hp >= m_MaxHp)
             {
+                if (prevHp < m_MaxHp)
+                {
+                    ShowBrokenLevel1Effect(false);
+                }
                 m_Hp = m_MaxHp;
             }
         }
@@ -133,9 +138,9 @@ public class RainstormCannonScript : ItemScript
 
         m_LastHittedTime = Time.time;
 
-        // Thresholds: falling from above 500 to between 100 and 500 shows light damage, to 100 or
-        // below shows heavy damage. Falling from between 100 and 500 to 100 or below swaps light
-        // for heavy and locks the turret until full.
+        // Thresholds: falling from above 500 to between 100 and 500 shows light damage. Falling to
+        // 100 or below shows heavy damage, in place of light damage if that showed, and locks the
+        // turret until full.
         if (old_hp > 500f)
         {
             if (m_Hp < 500f && m_Hp > 100f)
@@ -145,6 +150,8 @@ public class RainstormCannonScript : ItemScript
             else if (m_Hp <= 100f)
             {
                 ShowBrokenLevel2Effect(true);
+
+                m_bRestoreToFull = true;
             }
             else
             {
@@ -313,7 +320,7 @@ public class RainstormCannonScript : ItemScript
 
     void Decline()
     {
-		iTween.MoveBy(gameObject, iTween.Hash("z", .0f, "time", .5f, "easetype", "easeinoutexpo",
+		iTween.MoveBy(gameObject, iTween.Hash("z", -.3f, "time", .5f, "easetype", "easeinoutexpo",
 		                                       "onstart", "segmentStarted", "onstartparams", "Rise started...",
 		                                       "onupdate", "segmentUpdated", "onupdateparams", "move", //move the model
 		                                       "oncomplete", "segmentComplete", "oncompleteparams", "Rise stopped."));
