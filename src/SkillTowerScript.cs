@@ -509,8 +509,7 @@ public class SkillTowerScript : ItemScript {
 				}
 				else if(m_CurPlayerTarget != null && m_CurPlayerTarget.GetTransform() != null)
 				{
-					// A dead player target is kept and not retargeted until it leaves the radius
-					// and is cleared.
+					// A dead player target is dropped and the next target in range is sought.
 					if(m_CurPlayerTarget.HP > 0)
 					{
 						transform.FindChild("Dummy01").LookAt(m_CurPlayerTarget.GetTransform().position + new Vector3(0,1.0f,0));
@@ -525,6 +524,10 @@ public class SkillTowerScript : ItemScript {
 						{
 							ShootBullet();
 						}
+					}
+					else
+					{
+						FindNextTarget();
 					}
 				}
 				else
