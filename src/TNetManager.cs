@@ -273,6 +273,7 @@ public class TNetManager : MonoBehaviour
   public void Clear()
   {
     m_Connection.RemoveAllEventListeners();
+    m_bLogin = false;
   }
 
   /// <summary>
@@ -290,6 +291,7 @@ public class TNetManager : MonoBehaviour
     {
       return;
     }
+    m_Connection.RemoveAllEventListeners();
     m_Connection.AddEventListener(TNetEventSystem.CONNECTION, OnConnectSuccess);
     m_Connection.AddEventListener(TNetEventSystem.CONNECTION_KILLED, OnConnectKilled);
     m_Connection.AddEventListener(TNetEventSystem.CONNECTION_TIMEOUT, OnConnectTimeout);
