@@ -5,6 +5,8 @@ using UnityEngine;
 public class TPSInputController : InputController
 {
 	private bool m_bUsePCInput = true;
+	private Vector3 m_LastMoveDirection = Vector3.zero;
+	private bool m_LastFire = false;
 
 	public TPSInputController()
 	{
@@ -12,10 +14,10 @@ public class TPSInputController : InputController
 
     public override void Update(float deltaTime)
     {
-        // Old values are read before the enable flags clear them, so disabling input counts as a
+        // Old values are the ones kept from the previous frame, so disabling input counts as a
         // change and is sent.
-        Vector3 oldMoveDir = m_MoveDirection;
-        bool oldFire = IsFire;
+        Vector3 oldMoveDir = m_LastMoveDirection;
+        bool oldFire = m_LastFire;
 
         if (!EnableMoveInput)
         {
@@ -38,5 +40,8 @@ public class TPSInputController : InputController
                     GameSetup.Instance.ReqSyncPlayerInputSignal(m_MoveDirection, IsFire);
             }
         }
+
+        m_LastMoveDirection = m_MoveDirection;
+        m_LastFire = IsFire;
     }
 }
