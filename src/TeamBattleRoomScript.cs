@@ -233,12 +233,15 @@ public class TeamBattleRoomScript : MonoBehaviour {
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventSystem.CONNECTION_KILLED, OnConnectionKilled);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventSystem.REVERSE_HEART_TIMEOUT, OnHeartBeatTimeOut);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_VARIABLES_UPDATE, OnRoomVariablesUpdate);
+        TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_REMOVE, OnRoomDestroy);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.USER_ENTER_ROOM, OnUserEnterRoom);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.USER_EXIT_ROOM, OnUserLeaveRoom);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_MASTER_CHANGE, OnMasterChanged);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.OBJECT_MESSAGE, OnObjectMessage);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.USER_VARIABLES_UPDATE, OnUserVariableUpdate);
+        TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_COMMENT_CHANGE, OnRoomCommentUpdate);
         TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.ROOM_MODIFY_GROUP_ID, OnGroupIdChanged);
+        TNetManager.Instance().Connection.RemoveEventListener(TNetSdk.TNetEventRoom.USER_INDEX_CHANGE, OnUserSeatIndexChanged);
     }
 
     /// <summary>
