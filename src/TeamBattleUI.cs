@@ -104,10 +104,7 @@ public class TeamBattleUI : MonoBehaviour
                 return;
             }
 
-            if (TNetManager.Instance().IsValid)
-            {
-                CleanUp();
-            }
+            CleanUp();
             mTopGeneralUI.FadeOut("MapUI_NGUI", false);
 
         }
@@ -116,10 +113,7 @@ public class TeamBattleUI : MonoBehaviour
 			// This resets the ad flag on resume, so the next pause is not treated as an ad again.
 			SyrolorAdAndroidPlugin.Instance().isadshow = false;
 			
-            if (TNetManager.Instance().IsValid)
-            {
-                CleanUp();
-            }
+            CleanUp();
             mTopGeneralUI.FadeOut("MapUI_NGUI", false);
         }
     }
@@ -295,7 +289,14 @@ public class TeamBattleUI : MonoBehaviour
         mPrivateRoomToggle.value = bPrivate;
 
         DataConfig.PlayModeData playModeData1 = ConfigManager.Instance().GetDataConfig().GetPlayModeData((int)mRoomScript.mCurPlayMode);
-        mTitle2Label.text = playModeData1.m_Name;
+        if (bPrivate)
+        {
+            mTitle2Label.text = "Room number:" + TNetManager.Instance().Connection.CurRoom.Id;
+        }
+        else
+        {
+            mTitle2Label.text = playModeData1.m_Name;
+        }
         mPrivateRoomNotice.gameObject.SetActive(bPrivate);
     }
 
