@@ -305,7 +305,7 @@ public class TrainEnemyTriggerScript : MonoBehaviour, ITrainEnemyCallback
 					// in the second group gets the second, so the two groups always differ in
 					// kind.
 					WeaponInfo weaponCfg = ConfigManager.Instance().GetDataConfig().GetWeaponInfo( randomWeaponList[0] );
-					for(int i = 0; i < m_transWeaponSpawnPoint1.Length; i++) {
+					for(int i = 0; weaponCfg!=null && i < m_transWeaponSpawnPoint1.Length; i++) {
 						GameObject weapon_go = (GameObject)Instantiate(PrefabCache.Load<GameObject>("Weapons/"+weaponCfg.model), m_transWeaponSpawnPoint1[i].position, Quaternion.identity);
 						//设置隐藏
 						Transform[] trans = weapon_go.GetComponentsInChildren<Transform>();
@@ -327,7 +327,7 @@ public class TrainEnemyTriggerScript : MonoBehaviour, ITrainEnemyCallback
 						m_lsWeapons.Add( new KeyValuePair<GameObject, WeaponCategory>(weapon_go, weaponCfg.category) );
 					}
 					weaponCfg = ConfigManager.Instance().GetDataConfig().GetWeaponInfo( randomWeaponList[1] );
-					for(int i = 0; i < m_transWeaponSpawnPoint2.Length; i++) {
+					for(int i = 0; weaponCfg!=null && i < m_transWeaponSpawnPoint2.Length; i++) {
 						GameObject weapon_go = (GameObject)Instantiate(PrefabCache.Load<GameObject>("Weapons/"+weaponCfg.model), m_transWeaponSpawnPoint2[i].position, Quaternion.identity);
 						//设置隐藏
 						Transform[] trans = weapon_go.GetComponentsInChildren<Transform>();
