@@ -98,6 +98,7 @@ public class UIChatRoom : MonoBehaviour
     {
         ChatRefresh.SetReceiveGlobalChatCallback(null);
         ChatRefresh.SetReceiveGuildChatCallback(null);
+        ChatRefresh.SetReceiveBattleMsgCallback(null);
     }
 
 	void Start ()
@@ -261,7 +262,10 @@ public class UIChatRoom : MonoBehaviour
         }
 
         GameClient.Instance().ReadRecruitBattleMsg(GameApp.GetInstance().GetGameData().DeviceID);
-        Fill(list, guildChatTeamRecruitPrefab);
+        if (current == ChatRoomType.BattleMsg)
+        {
+            Fill(list, guildChatTeamRecruitPrefab);
+        }
     }
     
     private void Fill(List<ChatData> dataList, Chat prefab, bool clear = false, float waitTime = 0)
