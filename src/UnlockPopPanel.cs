@@ -18,6 +18,9 @@ public class UnlockPopPanel : CommonModule_PopPanel_New
 		
 		// The crystal price wins when both counts are positive. With neither, the price and both
 		// icons are hidden.
+		m_goldImage.gameObject.SetActive( true );
+		m_crystalImage.gameObject.SetActive( true );
+		m_price.gameObject.SetActive( true );
 		if ( crystalCount > 0 ){
 			m_goldImage.gameObject.SetActive( false );
 			m_price.text = "X " + crystalCount;
