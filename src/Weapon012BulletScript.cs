@@ -218,13 +218,16 @@ public class Weapon012BulletScript : MonoBehaviour
             // 搜索当前是否还有攻击的成员
             if (m_CurPlayerTarget != null && m_CurPlayerTarget.GetTransform() != null)
             {
-                // A dead target is kept but not fired at, so no new target is searched until it
-                // leaves range.
+                // A dead target is not fired at; a new target is searched instead.
                 if (m_CurPlayerTarget.HP > 0)
                 {
                     m_FirePoint.LookAt(m_CurPlayerTarget.GetTransform().position + new Vector3(0, 1, 0));
                     m_LastAttackTime = Time.time; 
                     ShootBullet();
+                }
+                else
+                {
+                    FindNextTarget();
                 }
                 
             }
