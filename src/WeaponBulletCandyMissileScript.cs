@@ -65,6 +65,7 @@ public class WeaponBulletCandyMissileScript : WeaponBulletScript
         if (owner_player != null && GameApp.GetInstance().GetGameScene().IsMaster(owner_player))
         {
             int mask1 = 71680;
+            m_Damage = m_WeaponHitInfo.damage;
 
             DataConfig.ExplosionConfigData data = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.Missile);
             // Blast damage is resolved only on the host; the effect and destroy happen on every
@@ -238,7 +239,7 @@ public class WeaponBulletCandyMissileScript : WeaponBulletScript
             // Linear falloff from full damage at the centre to m_MaxRangeDamageMinPercent at the
             // edge; with a range of 10 and a 0.2 minimum, a target at 5 takes 60 percent.
             float fDamagePer = 1 - distance / data.m_MaxAttackRange * (1 - data.m_MaxRangeDamageMinPercent);
-            damage = m_WeaponHitInfo.damage * fDamagePer;
+            damage = m_Damage * fDamagePer;
         }
 
         return damage;
