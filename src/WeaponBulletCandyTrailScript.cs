@@ -45,7 +45,7 @@ public class WeaponBulletCandyTrailScript : WeaponBulletScript
     {
         // Ignores contact with the owner's own objects so the bullet is not consumed at the
         // muzzle.
-        if (m_Weapon != null && m_Weapon.GetWeaponOwner() != null && m_Weapon.GetWeaponOwner().GetOwnerGameObject() == collider.transform.root)
+        if (m_Weapon != null && m_Weapon.GetWeaponOwner() != null && m_Weapon.GetWeaponOwner().GetOwnerGameObject() == collider.transform.root.gameObject)
         {
             return;
         }
