@@ -85,6 +85,8 @@ public class WeaponBulletIceScript : WeaponBulletScript {
         int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
         ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.BulletIce);
         Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
+        float baseDamage = m_WeaponHitInfo.damage;
+        float baseSpeedDebuff = m_WeaponHitInfo.iceGunSpeedDebuff;
         foreach (Collider collider in colliders)
         {
             if (PhysicsLayer.CollisionWithPlayer(collider.gameObject))    // 玩家
@@ -96,10 +98,10 @@ public class WeaponBulletIceScript : WeaponBulletScript {
                 }
                 
                 float ratio = CalcRatio(recipient.transform.position, explisionConfigData);
-                // m_WeaponHitInfo is overwritten for each target, so the next target's damage and
-                // slow are scaled from the previous scaled value and shrink with each target.
-                float damage = m_WeaponHitInfo.damage * ratio;
-                float speedDebuff = m_WeaponHitInfo.iceGunSpeedDebuff * ratio;
+                // m_WeaponHitInfo is overwritten for each target, so each target's damage and
+                // slow are scaled from the values taken before the loop.
+                float damage = baseDamage * ratio;
+                float speedDebuff = baseSpeedDebuff * ratio;
                 // The slow alone is enough to count as a hit, even when damage is 0.
                 if (damage > 0 || Mathf.Abs(speedDebuff) > 0)
                 {
@@ -122,7 +124,7 @@ public class WeaponBulletIceScript : WeaponBulletScript {
                 // 这里会是出生点，目前不对出生点做伤害处理
                 GameObject item = collider.transform.gameObject;
                 float ratio = CalcRatio(item.transform.position, explisionConfigData);
-                float damage = m_WeaponHitInfo.damage * ratio;
+                float damage = baseDamage * ratio;
 
                 if (damage > 0)
                 {
@@ -139,12 +141,12 @@ public class WeaponBulletIceScript : WeaponBulletScript {
     }
 
     /// <summary>
-    /// Returns 1 when distance is at or past the range, not 0, so far targets get full effect.
+    /// Returns 0 when distance is at or past the range, so far targets get no effect.
     /// Example: range 4, min 0.5, distance 2 gives 1 − 0.5 × 0.5 = 0.75.
     /// </summary>
     private float CalcRatio(Vector3 hitPosition, ExplosionConfigData explisionConfigData)
     {
-        float ratio = 1f;
+        float ratio = 0f;
         float distance = Vector3.Distance(base.transform.position, hitPosition);
         if (distance < explisionConfigData.m_MaxAttackRange)
         {
