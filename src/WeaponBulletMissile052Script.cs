@@ -27,6 +27,7 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
             int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
             ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Weapon052Bullet);
             Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
+            float baseDamage = m_WeaponHitInfo.damage;
             for (int i = 0; i < colliders.Length; i++)
             {
                 if (PhysicsLayer.CollisionWithPlayer(colliders[i].gameObject))    // 玩家
@@ -38,12 +39,13 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
                     }
                     if (GameApp.GetInstance().GetGameScene().IsMaster(player))  // 主机结算
                     {
+                        m_WeaponHitInfo.damage = baseDamage;
                         float damage = CalcDamage(recipient.transform.position);
 
                         if (damage > 0)
                         {
-                            // Writing into the shared m_WeaponHitInfo changes the base that
-                            // CalcDamage uses for every collider processed after this one.
+                            // The shared m_WeaponHitInfo base is reset to baseDamage before
+                            // CalcDamage runs for each collider.
                             m_WeaponHitInfo.damage = damage;
                             m_WeaponHitInfo.hitBackType = WeaponHitInfo.enHitBackType.HitBack_Explode;
                             m_WeaponHitInfo.hitDir = new Vector3(recipient.transform.position.x - transform.position.x, 0, recipient.transform.position.z - transform.position.z);
@@ -65,6 +67,7 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
                     // 这里会是出生点，目前不对出生点做伤害处理
                     GameObject item = colliders[i].transform.gameObject;
 
+                    m_WeaponHitInfo.damage = baseDamage;
                     float damage = CalcDamage(item.transform.position);
                     if (damage > 0)
                     {
