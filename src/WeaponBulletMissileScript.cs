@@ -26,8 +26,10 @@ public class WeaponBulletMissileScript : WeaponBulletScript
             int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
             ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Missile);
             Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
+            float baseDamage = m_WeaponHitInfo.damage;
             for (int i = 0; i < colliders.Length; i++)
             {
+                m_WeaponHitInfo.damage = baseDamage;
                 if (PhysicsLayer.CollisionWithPlayer(colliders[i].gameObject))    // 玩家
                 {
                     GameObject recipient = colliders[i].transform.gameObject;
@@ -41,8 +43,8 @@ public class WeaponBulletMissileScript : WeaponBulletScript
 
                         if (damage > 0)
                         {
-                            // Overwrites the shared hit info, so later targets scale from an
-                            // already reduced base.
+                            // Overwrites the shared hit info; the base damage is restored at
+                            // the start of each iteration.
                             m_WeaponHitInfo.damage = damage;
                             m_WeaponHitInfo.hitBackType = WeaponHitInfo.enHitBackType.HitBack_Explode;
                             m_WeaponHitInfo.hitDir = new Vector3(recipient.transform.position.x - transform.position.x, 0, recipient.transform.position.z - transform.position.z);
