@@ -46,8 +46,8 @@ public class WeaponBulletProtossScript : WeaponBulletScript
 
             Vector3 target = Vector3.Normalize(TargetObject.transform.position + TargetObject.transform.up- bulletTransform.position);
             Vector3 axis = Vector3.Cross(bulletTransform.forward, target);
-            // Dot is not clamped, so rounding just past ±1 would make Acos return NaN.
-            float angle = Mathf.Acos(Vector3.Dot(target, bulletTransform.forward)) * Mathf.Rad2Deg;
+            // Dot is clamped, so rounding just past ±1 cannot make Acos return NaN.
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(target, bulletTransform.forward), -1f, 1f)) * Mathf.Rad2Deg;
 
             // Turns halfway toward the target each frame, whatever the frame rate.
             bulletTransform.Rotate(axis, angle * 0.5f, Space.World);
