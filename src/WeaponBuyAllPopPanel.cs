@@ -97,6 +97,7 @@ public class WeaponBuyAllPopPanel : CommonModule_PopPanel
             sprite.transform.localScale = new Vector3(0.4f,0.4f,1f);
             sprite.transform.localPosition = new Vector3(i * m_grid.cellWidth, 0f, 0f);
             sprite.spriteName = listImages[i];
+            sprite.gameObject.SetActive(true);
 		}
 
         m_weaponIconPrefab.gameObject.SetActive(false);
