@@ -155,6 +155,10 @@ public abstract class WeaponEnemy : WeaponBase
         else
         {
 	        m_fire = false;
+			m_fLastStopFireTime = Time.time;
+			m_bEnergyRestoreEnable = true;
+			m_bEnergyRestoreToFull = true;
+			m_ammoEnergyRestoreInterval = m_WeaponInfo.ammoEnergyRestoreToFullAmount;
 		
 			OnStopFire();
         }
