@@ -275,6 +275,7 @@ public class WeaponEnemy060 : WeaponEnemyShotgun
                                         info.headShot = false;
                                     }
                                     info.targetBeCritFacPer = player.GetBeCritFacPer();
+                                    m_weaponOwner.HandleHitInfo(info);
                                 }
                                 player.NPlayerOnHitted(info);
                                 PlayerHitProperty property = player.OnHit(info);
