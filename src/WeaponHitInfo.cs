@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using BrariVex;
 
@@ -73,7 +74,7 @@ public class WeaponHitInfo
 
         retStr += "PT\t" + (int)propsType + "\n";
 
-        retStr += "Dmg\t" + damage.ToString() + "\n";
+        retStr += "Dmg\t" + damage.ToString(CultureInfo.InvariantCulture) + "\n";
 
         retStr += "HS\t" + ((int)(headShot ? 1 : 0)).ToString() + "\n";
 
@@ -83,13 +84,13 @@ public class WeaponHitInfo
 
         retStr += "HBT\t" + (int)hitBackType + "\n";
 
-        retStr += "HBD\t" + hitBackDistance.ToString() + "\n";
+        retStr += "HBD\t" + hitBackDistance.ToString(CultureInfo.InvariantCulture) + "\n";
 
-        retStr += "HBDir\t" + hitDir.x.ToString() + ";" + hitDir.y.ToString() + ";" + hitDir.z.ToString() + "\n";
+        retStr += "HBDir\t" + hitDir.x.ToString(CultureInfo.InvariantCulture) + ";" + hitDir.y.ToString(CultureInfo.InvariantCulture) + ";" + hitDir.z.ToString(CultureInfo.InvariantCulture) + "\n";
 
-        retStr += "IGSD\t" + iceGunSpeedDebuff.ToString() + "\n";
+        retStr += "IGSD\t" + iceGunSpeedDebuff.ToString(CultureInfo.InvariantCulture) + "\n";
 
-        retStr += "HRA\t" + hitRateAdd.ToString() + "\n";
+        retStr += "HRA\t" + hitRateAdd.ToString(CultureInfo.InvariantCulture) + "\n";
 
         return retStr;
     }
@@ -131,7 +132,7 @@ public class WeaponHitInfo
                 }
                 else if (cmd == "Dmg")
                 {
-                    damage = float.Parse(content);
+                    damage = float.Parse(content, CultureInfo.InvariantCulture);
                 }
                 else if (cmd == "HS")
                 {
@@ -151,7 +152,7 @@ public class WeaponHitInfo
                 }
                 else if (cmd == "HBD")
                 {
-                    hitBackDistance = float.Parse(content);
+                    hitBackDistance = float.Parse(content, CultureInfo.InvariantCulture);
                 }
                 else if (cmd == "HBDir")
                 {
@@ -159,16 +160,16 @@ public class WeaponHitInfo
                     string[] itemsHBDir = content.Split(';');
                     if (itemsHBDir.Length == 3)
                     {
-                        hitDir = new Vector3(float.Parse(itemsHBDir[0]), float.Parse(itemsHBDir[1]), float.Parse(itemsHBDir[2]));
+                        hitDir = new Vector3(float.Parse(itemsHBDir[0], CultureInfo.InvariantCulture), float.Parse(itemsHBDir[1], CultureInfo.InvariantCulture), float.Parse(itemsHBDir[2], CultureInfo.InvariantCulture));
                     }
                 }
                 else if (cmd == "IGSD")
                 {
-                    iceGunSpeedDebuff = float.Parse(content);
+                    iceGunSpeedDebuff = float.Parse(content, CultureInfo.InvariantCulture);
                 }
                 else if (cmd == "HRA")
                 {
-                    hitRateAdd = float.Parse(content);
+                    hitRateAdd = float.Parse(content, CultureInfo.InvariantCulture);
                 }
             }
         }
