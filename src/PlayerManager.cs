@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using BrariVex;
 using TNetSdk;
@@ -451,7 +452,7 @@ public class PlayerManager : MonoBehaviour
 					break;
 				}
 				string[] xyz = content.Split(',');
-				sender.ShowNPlayerALive(new Vector3(float.Parse(xyz[0]), float.Parse(xyz[1]), float.Parse(xyz[2])));
+				sender.ShowNPlayerALive(new Vector3(float.Parse(xyz[0], CultureInfo.InvariantCulture), float.Parse(xyz[1], CultureInfo.InvariantCulture), float.Parse(xyz[2], CultureInfo.InvariantCulture)));
 				break;
 			}
 			case GameSetup.NPlayerDataType.E_ProtossWeaponTarget:

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Room state carried in the room comment string as tab-separated fields: KD, create time, closed
@@ -55,9 +56,9 @@ public class RoomComment
       // Fewer than four fields, or text that does not parse as a number, throws here instead of
       // returning false.
       miKDValue        = int.Parse(commentMembers[0]);
-      mCreateTime      = double.Parse(commentMembers[1]);
+      mCreateTime      = double.Parse(commentMembers[1], CultureInfo.InvariantCulture);
       mbClosed         = int.Parse(commentMembers[2]) != 0 ? true : false;
-      mGameStartTime   = double.Parse(commentMembers[3]);
+      mGameStartTime   = double.Parse(commentMembers[3], CultureInfo.InvariantCulture);
       // A string of exactly RoomCommentLength fields has no private value. Any other length reads
       // field 4, so a length of 4 is only safe if RoomCommentLength is 4.
       if( commentMembers.Length == BrariVex.Constant.RoomCommentLength )
@@ -70,8 +71,8 @@ public class RoomComment
   }
 
   /// <summary>
-  /// Always writes all five fields, for example "3\t12.5\t1\t40\t0". Doubles use the current
-  /// culture's format, and the same culture must parse them in ParseComment.
+  /// Always writes all five fields, for example "3\t12.5\t1\t40\t0". Doubles use the invariant
+  /// culture's format, as ParseComment reads them.
   /// </summary>
   public override string ToString()
   {
@@ -79,11 +80,11 @@ public class RoomComment
 
     retStr += miKDValue.ToString();
     retStr += "\t";
-    retStr += mCreateTime.ToString();
+    retStr += mCreateTime.ToString(CultureInfo.InvariantCulture);
     retStr += "\t";
     retStr += (mbClosed == false) ? "0" : "1";
     retStr += "\t";
-    retStr += mGameStartTime.ToString();
+    retStr += mGameStartTime.ToString(CultureInfo.InvariantCulture);
     retStr += "\t";
     retStr += mTeamBattlePrivateValue.ToString();
 

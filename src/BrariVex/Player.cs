@@ -1,5 +1,6 @@
 using BrariVex;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using TNetSdk;
@@ -3368,7 +3369,7 @@ namespace BrariVex
                         playerObject.transform.rotation = trans.rotation;
                         ((TPSSimpleCameraScript)GameApp.GetInstance().GetGameScene().GetCamera()).ForceSetAngleH(true, playerTransform.rotation.eulerAngles.y);
                     }
-                    GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_PlayerALive, playerObject.transform.position.x + "," + playerObject.transform.position.y + "," + playerObject.transform.position.z);
+                    GameSetup.Instance.ReqSyncPlayerInfo(GameSetup.NPlayerDataType.E_PlayerALive, playerObject.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + playerObject.transform.position.y.ToString(CultureInfo.InvariantCulture) + "," + playerObject.transform.position.z.ToString(CultureInfo.InvariantCulture));
                 }
             }
 
