@@ -97,6 +97,7 @@ namespace Game.Tests
 			Team.mPrivateRoomToggle.value = true;
 			Host.Click("-", "OnClickPrivateRoomToggle");
 			Host.Click("-", "OnClickCreateButton");
+			Assert.Equal("Room number:" + Me.CurRoom.Id, Team.mTitle2Label.text);
 			Assert.True(rival.Until(() => rival.Net.CurRoom.GroupId != 5100 && rival.Net.CurRoom.MaxUsers == 8));
 			// The master moves to the empty red seat 3, the rival (red seat 1) to the blue seat 0.
 			string master = Team.mBlueTeamItems[0].mName.text;

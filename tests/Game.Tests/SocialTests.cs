@@ -117,6 +117,12 @@ namespace Game.Tests
 			Assert.Equal("The notice has been published.", Said());
 			Host.Click("-", "OnClickCreateChallengeButton");
 			Idle();
+			int gold = Data.Gold;		// a paid refresh costs its price once, the free search after it nothing
+			Host.Click("-", "OnClickRefreshChallengeListButton");
+			Idle();
+			Host.Click("-", "OnClickCreateChallengeButton");
+			Idle();
+			Assert.Equal("X " + (gold - Data.Gold), UnityEngine.Object.FindObjectOfType<GuildTaskUI>().mLabelRefreshPrice.text);
 			Host.Click("UI Root/GuildTask/mSearchChallengeGrid/GuildChallengeListItem_0/mCreateButton", "OnClickCreateChallengeButton");
 			Host.Click("-", "OnClickCreateChallengeOKButton");
 			Idle();

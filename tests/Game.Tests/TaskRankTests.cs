@@ -121,9 +121,12 @@ namespace Game.Tests
 			Host.Click("-", "Click_GloryRankButton");
 			Assert.True(Run.Until("RankUI_NGUI"));
 			Host.Frames(60);
+			Host.Click("TUI/m_trainRankSelectButton", "Click_SelectTrainButton");
+			Host.Frames(60);
 			Host.Click("TUI/m_dayKillRankSelectButton", "Click_SelectDayKillButton");
 			Host.Frames(60);
 			Halo_RankUI ui = Object.FindObjectOfType<Halo_RankUI>();
+			Assert.False(ui.m_rank2TitleGo.activeSelf);
 			string[] rows = ui.m_rankScrollList.GetComponentsInChildren<Halo_RankData1UI>().Select(r => r.m_rankText.Text + " " + r.m_nameText.Text + " " + r.m_killsText.Text).ToArray();
 			Assert.Equal(new[] { "1 Ann 10  x", "2  5  x", "3 Bob 2  x" }, rows);
 			Assert.Equal("2", ui.m_selfRank1Data.m_rankText.Text);
