@@ -57,10 +57,7 @@ public class FrankensteinLiquidScript : PropsBuffScript
 					
 					// The sphere is centred on the liquid, not on the player who touched it, so
 					// everyone within DamageRange of the liquid can be hit.
-					Collider[] colliders = Physics.OverlapSphere( transform.position, DamageRange,
-						(1 << 11)
-						| (1 << 12)
-						| (1 << 16));
+					Collider[] colliders = Physics.OverlapSphere( transform.position, DamageRange, PhysicsLayer.LayerMasks_BulletHit);
 
 					System.Collections.Generic.HashSet<Player> hitPlayers = new System.Collections.Generic.HashSet<Player>();
 					for (int i = 0; i < colliders.Length; ++i)

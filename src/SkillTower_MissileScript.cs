@@ -79,7 +79,7 @@ public class SkillTower_MissileScript : MonoBehaviour {
 				if(m_Player != null && BrariVex.GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
 				{
 					// Bit mask of physics layers that splash damage reaches.
-					int layerMask = 71680;
+					int layerMask = BrariVex.PhysicsLayer.LayerMasks_BulletHit;
 					
 					BrariVex.DataConfig.ExplosionConfigData data = BrariVex.ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.TowerMissile);
 					

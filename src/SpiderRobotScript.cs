@@ -480,7 +480,7 @@ public class SpiderRobotScript : ItemScript
 						{
 							// Layers 11, 12 and 16 are the sphere's targets. The loop then sorts
 							// each hit into player or item.
-							int enemyLayerMask = (1 << 11) | (1 << 12) | (1 << 16);
+							int enemyLayerMask = PhysicsLayer.LayerMasks_BulletHit;
 							DataConfig.ExplosionConfigData explosionCfg = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.SpiderRobot);
 							Collider[] colliders = Physics.OverlapSphere(transform.position, explosionCfg.m_MaxAttackRange, enemyLayerMask);
 							for (int i = 0; i < colliders.Length; ++i)

@@ -64,7 +64,7 @@ public class WeaponBulletCandyMissileScript : WeaponBulletScript
 
         if (owner_player != null && GameApp.GetInstance().GetGameScene().IsMaster(owner_player))
         {
-            int mask1 = 71680;
+            int mask1 = PhysicsLayer.LayerMasks_BulletHit;
             m_Damage = m_WeaponHitInfo.damage;
 
             DataConfig.ExplosionConfigData data = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.Missile);

@@ -162,7 +162,7 @@ public class WeaponBulletHalloween012PumpkinScript : ItemScript
              {
                  // Only colliders on layers 11, 12 and 16 are collected; everything else in range
                  // is ignored.
-                 int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
+                 int layerMask = PhysicsLayer.LayerMasks_BulletHit;
                  ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Halloween012Skill2);
                  Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
                  for (int i = 0; i < colliders.Length; i++)

@@ -82,7 +82,7 @@ public class WeaponBulletIceScript : WeaponBulletScript {
         }
 
         // Only colliders on layers 11, 12 and 16 are collected.
-        int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
+        int layerMask = PhysicsLayer.LayerMasks_BulletHit;
         ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.BulletIce);
         Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
         float baseDamage = m_WeaponHitInfo.damage;

@@ -24,7 +24,7 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
         Player player = m_Weapon.GetWeaponOwner().GetOwnerPlayer();
         if (null != player && GameApp.GetInstance().GetGameScene().IsMaster(player))   // 主机结算
         {
-            int layerMask = (1 << 11) | (1 << 12) | (1 << 16);
+            int layerMask = PhysicsLayer.LayerMasks_BulletHit;
             ExplosionConfigData explisionConfigData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.Weapon052Bullet);
             Collider[] colliders = Physics.OverlapSphere(transform.position, explisionConfigData.m_MaxAttackRange, layerMask);
             float baseDamage = m_WeaponHitInfo.damage;

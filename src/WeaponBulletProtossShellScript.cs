@@ -112,7 +112,7 @@ public class WeaponBulletProtossShellScript : WeaponBulletScript
 		if (p != null && BrariVex.GameApp.GetInstance().GetGameScene().IsMaster(p))
 		{
 			// Calculate the collisions around the explosion and deal damage
-			int mask = 71680;
+			int mask = BrariVex.PhysicsLayer.LayerMasks_BulletHit;
 
 			BrariVex.DataConfig.ExplosionConfigData explodeData = BrariVex.ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.ProtossShell);
 			Collider[] hitColliders = Physics.OverlapSphere(this.transform.position, explodeData.m_MaxAttackRange, mask);

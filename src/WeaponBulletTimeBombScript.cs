@@ -64,7 +64,7 @@ public class WeaponBulletTimeBombScript : WeaponBulletScript
 		    && BrariVex.GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
 		{
 			// Calculate the collisions around the bomb and deal damage
-			int mask = 71680;
+			int mask = BrariVex.PhysicsLayer.LayerMasks_BulletHit;
 			
 			BrariVex.DataConfig.ExplosionConfigData explodeData = BrariVex.ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(BrariVex.DataConfig.ExplosionConfigData.enExplisionType.TimeBomb);
 			Collider[] hitColliders = Physics.OverlapSphere(this.transform.position, explodeData.m_MaxAttackRange, mask);

@@ -156,7 +156,7 @@ namespace BrariVex
 					if(m_Player != null && GameApp.GetInstance().GetGameScene().IsMaster(m_Player))
 					{
 						Vector3 center = m_Player.GetTransform().position;
-						int layerMask = 71680;
+						int layerMask = PhysicsLayer.LayerMasks_BulletHit;
 						DataConfig.ExplosionConfigData explosionData = ConfigManager.Instance().GetDataConfig().GetExplisionConfigData(DataConfig.ExplosionConfigData.enExplisionType.Halloween012Skill1);
 						
 						// Colliders are gathered around the player, but each one's damage falls
