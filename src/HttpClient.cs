@@ -65,8 +65,8 @@ public class HttpClient
 	}
 
 	/// <summary>
-	/// Sends the request and returns its task id. The server is a registered name, or the URL of a
-	/// registered server. An unknown server answers Exception at the next HandleResponse.
+	/// Sends the request to the server registered under serverName and returns its task id. An
+	/// unknown server answers Exception at the next HandleResponse.
 	/// </summary>
 	public int SendRequest(string serverName, string action, string json, string objectName, string componentName,
 		string callback, string param, bool keepAlive = true)
@@ -80,8 +80,8 @@ public class HttpClient
 		request.Callback = callback;
 		request.Param = param;
 
-		Server server = FindServer(serverName);
-		if (server == null)
+		Server server;
+		if (!m_servers.TryGetValue(serverName, out server))
 		{
 			Debug.LogError("HttpClient: no server " + serverName);
 			request.Result = NetErrorCode.Exception;
@@ -115,23 +115,6 @@ public class HttpClient
 			method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, new object[] {
 				request.TaskId, (int)request.Result, request.ServerName, request.Action, request.Response, request.Param }, null);
 		}
-	}
-
-	private Server FindServer(string nameOrUrl)
-	{
-		Server server;
-		if (m_servers.TryGetValue(nameOrUrl, out server))
-		{
-			return server;
-		}
-		foreach (Server s in m_servers.Values)
-		{
-			if (s.Url == nameOrUrl)
-			{
-				return s;
-			}
-		}
-		return null;
 	}
 
 	private async System.Threading.Tasks.Task Post(Request request, Server server, string body, bool keepAlive)
