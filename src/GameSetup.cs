@@ -1227,7 +1227,7 @@ public class GameSetup : MonoBehaviour
 		data.AddInt((int)NetWorkMessageInfo.E_NetCMD.CMD_SyncPlayerDataInfo);
 		data.AddInt((int)infoType);
 		data.AddDouble(value);
-		data.AddInt((int)0);//int
+		data.AddInt(0);//int
 		message.PutSFSArray("Game", data);
         if (userID == -1)
 		{

@@ -349,7 +349,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
         {
             // Status keys and result objects are read from GameClient's shared property store by
             // string name. They must match the names GameClient writes.
-            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("getGuildChallengeList_Status", (int)0);
+            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("getGuildChallengeList_Status", 0);
             if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbGetGuildChallengeList = false;
@@ -421,7 +421,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     {
         if (mbCreateGuildChallenge)
         {
-            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("setChallengeGuild_Status", (int)0);
+            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("setChallengeGuild_Status", 0);
             if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbCreateGuildChallenge = false;
@@ -524,7 +524,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     {
         if (mbAddChallengeCount)
         {
-            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("AddChallengeCount_Status", (int)0);
+            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("AddChallengeCount_Status", 0);
             if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbAddChallengeCount = false;
@@ -612,7 +612,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     {
         if (mbGetOtherGuildInfo)
         {
-            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetGuildInfo_Status", (int)0);
+            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("GetGuildInfo_Status", 0);
             if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbGetOtherGuildInfo = false;
@@ -682,7 +682,7 @@ public class GuildTaskUI : UnityEngine.MonoBehaviour
     {
         if (mbBuyShield)
         {
-            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("BuyGuildShield_Status", (int)0);
+            GameClient.GetServerDataStatus status = (GameClient.GetServerDataStatus)GameClient.Instance().sProp.GetInt("BuyGuildShield_Status", 0);
             if (status != GameClient.GetServerDataStatus.Loading)
             {
                 mbBuyShield = false;

@@ -268,8 +268,8 @@ public class Hola_InnateUI : MonoBehaviour
 			{
 				// Blue tint for an unlocked talent that can still be upgraded. The same colour is
 				// used for the description header.
-				CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color((float)(101f/255), (float)(174f/255), (float)(253f/255)));
-				CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color((float)(101f/255), (float)(174f/255), (float)(253f/255)));
+				CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color(101f/255, 174f/255, 253f/255));
+				CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color(101f/255, 174f/255, 253f/255));
 
 				CommonModule_TUIMisc.ShowGameObjectRecursively(m_upgradeButton.gameObject,true);
 				m_upgradeButton.Reset();
@@ -278,8 +278,8 @@ public class Hola_InnateUI : MonoBehaviour
 			{
 				// Green tint for a maxed talent. SetTextColor uses the same colour to mark the
 				// current level row.
-				CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color((float)(100f/255), (float)(235f/255), (float)(161f/255)));
-				CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color((float)(100f/255), (float)(235f/255), (float)(161f/255)));
+				CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color(100f/255, 235f/255, 161f/255));
+				CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color(100f/255, 235f/255, 161f/255));
 
 				CommonModule_TUIMisc.ShowGameObjectRecursively(m_upgradeButton.gameObject,false);
 			}
@@ -292,8 +292,8 @@ public class Hola_InnateUI : MonoBehaviour
 			}
 			// Grey tint for a locked talent. SetTextColor uses the same colour for rows that are
 			// not the current level.
-			CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color((float)(66f/255), (float)(66f/255), (float)(66f/255)));
-			CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color((float)(66f/255), (float)(66f/255), (float)(66f/255)));
+			CommonModule_TUIMisc.SetImageColor(m_iconImage,new Color(66f/255, 66f/255, 66f/255));
+			CommonModule_TUIMisc.SetImageColor(m_iconBGImage,new Color(66f/255, 66f/255, 66f/255));
 		}
 	}
 
@@ -560,11 +560,11 @@ public class Hola_InnateUI : MonoBehaviour
 			int currentLevel = level * 5 + i - 1;
 			if( info.currentLevel == currentLevel )
 			{
-				m_controlList[i].GetComponent<Hola_AttributeDataUI>().m_nameText.Color = new Color((float)(100f/255), (float)(235f/255), (float)(161f/255));
+				m_controlList[i].GetComponent<Hola_AttributeDataUI>().m_nameText.Color = new Color(100f/255, 235f/255, 161f/255);
 			}
 			else
 			{
-				m_controlList[i].GetComponent<Hola_AttributeDataUI>().m_nameText.Color = new Color((float)(66f/255), (float)(66f/255), (float)(66f/255));
+				m_controlList[i].GetComponent<Hola_AttributeDataUI>().m_nameText.Color = new Color(66f/255, 66f/255, 66f/255);
 			}
 		}
 	}
@@ -591,7 +591,7 @@ public class Hola_InnateUI : MonoBehaviour
 				
 				if( data != null )
 				{
-					data.m_nameText.Color = new Color( (float)(191f/255),(float)(1f/255),(float)(1f/255));
+					data.m_nameText.Color = new Color( 191f/255,1f/255,1f/255);
 					SetDescritpionData(info.unlockDesc,data,0);
 					m_leftScrollList.Add(data);
 				}
@@ -609,7 +609,7 @@ public class Hola_InnateUI : MonoBehaviour
 				
 				if( data != null )
 				{
-					data.m_nameText.Color = new Color((float)(101f/255), (float)(174f/255), (float)(253f/255));
+					data.m_nameText.Color = new Color(101f/255, 174f/255, 253f/255);
 					SetDescritpionData(info.description,data,1);
 					m_leftScrollList.Add(data);
 				}
