@@ -30,6 +30,7 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
             float baseDamage = m_WeaponHitInfo.damage;
             for (int i = 0; i < colliders.Length; i++)
             {
+                m_WeaponHitInfo.damage = baseDamage;
                 if (PhysicsLayer.CollisionWithPlayer(colliders[i].gameObject))    // 玩家
                 {
                     GameObject recipient = colliders[i].transform.gameObject;
@@ -39,13 +40,12 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
                     }
                     if (GameApp.GetInstance().GetGameScene().IsMaster(player))  // 主机结算
                     {
-                        m_WeaponHitInfo.damage = baseDamage;
                         float damage = CalcDamage(recipient.transform.position);
 
                         if (damage > 0)
                         {
-                            // The shared m_WeaponHitInfo base is reset to baseDamage before
-                            // CalcDamage runs for each collider.
+                            // Overwrites the shared hit info; the base damage is restored at
+                            // the start of each iteration.
                             m_WeaponHitInfo.damage = damage;
                             m_WeaponHitInfo.hitBackType = WeaponHitInfo.enHitBackType.HitBack_Explode;
                             m_WeaponHitInfo.hitDir = new Vector3(recipient.transform.position.x - transform.position.x, 0, recipient.transform.position.z - transform.position.z);
@@ -67,7 +67,6 @@ public class WeaponBulletMissile052Script : WeaponBulletScript
                     // 这里会是出生点，目前不对出生点做伤害处理
                     GameObject item = colliders[i].transform.gameObject;
 
-                    m_WeaponHitInfo.damage = baseDamage;
                     float damage = CalcDamage(item.transform.position);
                     if (damage > 0)
                     {
