@@ -17,8 +17,11 @@ public class CheckVersionUI : MonoBehaviour
     private GameCommonPopPanel mNewVersionPopPanel;
     private GameCommonPopPanel mMaintainPopPanel;
     
+    /// <summary>
+    /// The running flag is cleared when a check passes, so a new check can only start once a check
+    /// has passed; after an error, update or maintenance result it stays set.
+    /// </summary>
     private bool m_bCheckVersion = false;
-    private bool m_bPassCheckVersion = false;
     
 	void Awake ()
     {
@@ -62,18 +65,6 @@ public class CheckVersionUI : MonoBehaviour
         mNewVersionPopPanel.gameObject.SetActive(false);
         mMaintainPopPanel.gameObject.SetActive(false);
 	}
-	
-	/// <summary>
-	/// The running flag is cleared when a check passes, so a new check can only start
-	/// once a check has passed; after an error, update or maintenance result it stays set.
-	/// </summary>
-	void Update ()
-    {
-	    if(m_bCheckVersion && m_bPassCheckVersion)
-        {
-            m_bCheckVersion = false;
-        }
-	}
 
     /// <summary>
     /// Returns false without starting anything while a check is already running. Each call makes a
@@ -91,7 +82,6 @@ public class CheckVersionUI : MonoBehaviour
         mPassCheckVersion = passCheckVersionCallback;
 
         m_bCheckVersion = true;
-        m_bPassCheckVersion = false;
 
         GameObject obj = new GameObject("_CheckVersionObj"); ;
         CheckVersionScript checkVersionScript = obj.AddComponent<CheckVersionScript>();
@@ -140,7 +130,6 @@ public class CheckVersionUI : MonoBehaviour
         }
         else
         {
-            m_bPassCheckVersion = true;
             m_bCheckVersion = false;
             pass = true;
 
