@@ -735,21 +735,7 @@ public class TeamBattleUI : MonoBehaviour
             mStartRoomButton.gameObject.SetActive(false);
         }
 
-        TNetRoom room = TNetManager.Instance().Connection.CurRoom;
-        RoomComment comments = new RoomComment();
-        comments.ParseComment(room.Commnet);
-        bool isPrivate = comments.IsPrivate();
- 		if (isPrivate)
-        {
-			mTitle2Label.text = "Room number:" + room.Id;
-        }
-        else
-        {
-            DataConfig.PlayModeData playModeData = ConfigManager.Instance().GetDataConfig().GetPlayModeData((int)mRoomScript.mCurPlayMode);
-            mTitle2Label.text = playModeData.m_Name;
-        }
-        mPrivateRoomNotice.gameObject.SetActive(isPrivate);
-
+        // UpdateBattleData sets the title (the room number of a private room) and the private notice.
         UpdateBattleData();
         UpdateUserData();
     }
