@@ -179,7 +179,6 @@ public class PilgrimsSpyScript : ItemScript
     /// StateMove keeps its target position, so each spy enters its own new StateMove instead.
     /// </summary>
     private static StateIdle PILGRIMSSPY_IDLE = new StateIdle();
-    private static StateMove PILGRIMSSPY_MOVE = new StateMove();
     private static StateDead PILGRIMSSPY_DEAD = new StateDead();
     private static StateDamage PILGRIMSSPY_DAMAGE = new StateDamage();
 
