@@ -66,6 +66,7 @@ public class Hola_ShopUI : MonoBehaviour
 	/// </summary>
 	private void SetShopList()
 	{
+		m_shopScrollList.Clear(true);
 		m_shopDataUIList = new List<Hola_ShopDataUI>();
 		int count = m_shopDataList.Count;
 		for (int i = 0; i < count / 3;++i)
