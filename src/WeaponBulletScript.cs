@@ -300,7 +300,7 @@ public class WeaponBulletScript : MonoBehaviour
 					// Fragments fly at a third of the speed, for 8 units, at 70% damage.
 					// SplitBullet false stops them from splitting again.
 					bullet.Speed = Speed/3.0f;
-					bullet.HitInfo = m_WeaponHitInfo;
+					bullet.HitInfo = m_WeaponHitInfo.Clone();
 					bullet.HitInfo.damage = m_WeaponHitInfo.damage * 0.7f;
 					bullet.AttackRange = 8f;
 					bullet.SplitBullet = false;

@@ -54,6 +54,11 @@ public class WeaponHitInfo
 
     public WeaponHitInfo() {}
 
+    public WeaponHitInfo Clone()
+    {
+        return (WeaponHitInfo)MemberwiseClone();
+    }
+
     //////////////////////////////////////////////
     // 数据同步使用到的encode和decode方法无需修改
     // 新增数据成员，需要在encode方法和decode方法中增加相应的代码
